@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using DataModule;
+using midaVo.Pages.PagesClient.DataAnalysis.UnMatch;
+using System.Windows.Controls;
+using System.Windows;
+using System.Data;
+using midaVo.Control.Client.ParsingTable.Table;
+
+namespace midaVo.Control.Client.DataAnalysis.UnMatch
+{
+    class C_PregnancyTest
+    {
+        Dictionary<string, object> dic;
+        List<Dictionary<string, object>> aryList;
+        string message = "";
+        public void Select(PagePregnancyTest ppt, ClassMsg cmRecv)
+        {
+            aryList = cmRecv.aryList;
+            if (aryList.Count <= 0)
+            {
+                if (cmRecv.manualQueryMessage != "")
+                    message = cmRecv.manualQueryMessage;
+                else
+                    message = "没有查询到数据！";
+                new System.Windows.Controls.ProgressBar().Value = 0;
+                NoticeUser.ShowCloseNotice(message, 3);
+            }
+            else
+            {
+                dic = aryList[0];
+                DataTable dt = (DataTable)dic["dt"];
+                CreateTable ct = new CreateTable();
+                ct.CreateTableFromDataTable(ppt.table, dt);
+                ppt.scroll.Content = ppt.table;
+            }
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System.Data;
+using System.Windows.Controls;
+
+using DataModule;
+using midaVo.Pages.PagesClient.ReportCenter;
+
+namespace midaVo.Control.Client.ReportCenter
+{
+    /// <summary>
+    /// Only Select acts on the reply. CheckRepeat, Insert, Edit and Delete do nothing for this
+    /// report.
+    /// </summary>
+    public class C_ConsumeMaterielDayReport
+    {
+        #region 物料消耗日报表 t_ConsumeMaterielDayReport
+        public void CheckRepeat(object ob, ClassMsg cmRecv)
+        {
+        }
+        /// <summary>
+        /// An empty aryList shows msgRlt. Otherwise the first table is bound to the grid.
+        /// </summary>
+        public void Select(object ob, ClassMsg cmRecv)
+        {
+            PageConsumeMaterielDayReport page = ob as PageConsumeMaterielDayReport;
+            if (cmRecv.aryList.Count == 0)
+            {
+                App.PageMessageBox(cmRecv.msgRlt);
+            }
+            else
+            {
+                DataTable dt = cmRecv.aryList[0] as DataTable;
+                page.dgFind.ItemsSource = dt.DefaultView;
+            }
+
+        }
+        public void Insert(object ob, ClassMsg cmRecv)
+        { }
+        public void Edit(object ob, ClassMsg cmRecv)
+        { }
+        public void Delete(object ob, ClassMsg cmRecv)
+        {
+        }
+        #endregion
+    }
+}

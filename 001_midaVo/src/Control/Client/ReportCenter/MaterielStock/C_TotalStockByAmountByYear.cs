@@ -1,0 +1,65 @@
+using System.Data;
+using System.Windows.Documents;
+using midaVo.Pages.PagesClient.CalfIfno;
+using midaVo.Pages.PagesClient.ReportCenter.OutputDaily;
+using midaVo.Pages.PagesClient.ReportCenter.OutputWeekly;
+using midaVo.Pages.PagesClient.ReportCenter.WeightManage;
+using midaVo.Pages.PagesClient.Revision;
+using midaVo.Pages.PagesClient.StaffManager;
+using DataModule;
+using midaVo.Pages.PagesClient.ReportCenter.MaterielStock;
+
+namespace midaVo.Control.Client.ReportCenter.MaterielStock
+{
+    /// <summary>
+    /// 操作总库存详情查询控件
+    /// </summary>
+    public class C_TotalStockByAmountByYear
+    {
+        /// <summary>
+        /// Handles the reply to the yearly total-stock query. An empty aryList means no data, so
+        /// msgRlt is shown and the table is left as it was.
+        /// </summary>
+        public void Select(object ob, ClassMsg cmRecv)
+        {
+            PageTotalStockByAmountByYear pTotalStockByAmount = ob as PageTotalStockByAmountByYear;
+            if (cmRecv.aryList.Count == 0)
+            {
+                App.PageMessageBox(cmRecv.msgRlt, "");
+            }
+            else
+            {
+                DataTable dtData = cmRecv.aryList[0] as DataTable;
+                // Only the group at index 1 is removed and group 0 stays. This replaces the
+                // previous result instead of appending to it, as long as no more than one data
+                // group was added before.
+                if (pTotalStockByAmount.table.RowGroups.Count > 1)
+                {
+                    pTotalStockByAmount.table.RowGroups.RemoveAt(1);
+                }
+
+                TableRowGroup trg = new TableRowGroup();
+                pTotalStockByAmount.table.RowGroups.Add(trg);
+                for (int i = 0; i < dtData.Rows.Count; i++)
+                {
+                    DataRow dr = dtData.Rows[i];
+                    TableRow tr = new TableRow();
+
+                    for (int j = 0; j < dtData.Columns.Count; j++)
+                    {
+                        TableCell tc = new TableCell();
+                        Paragraph paragraph = new Paragraph();
+                        TextRange textRange = new TextRange(paragraph.ContentStart, paragraph.ContentEnd);
+                        // Cells follow the DataTable column order, one cell per column. DBNull
+                        // renders as empty text.
+                        textRange.Text = dr[j].ToString();
+                        tc.Blocks.Add(paragraph);
+                        tr.Cells.Add(tc);
+                    }
+                    trg.Rows.Add(tr);
+                }
+            }
+
+        }
+    }
+}

@@ -1,0 +1,128 @@
+using DataModule;
+using midaVo.Data;
+using midaVo.LargeDataAnalysis.Pages.ActiveUserAnalysis;
+using System;
+using System.Collections.Generic;
+using System.Windows.Controls;
+
+using Visifire.Charts;
+using System.Data;
+using System.Windows.Input;
+using System.Windows;
+
+
+namespace midaVo.LargeDataAnalysis.Control.ActiveUserAnalysis
+{
+    /// <summary>
+    /// Function: 用户活跃度分析：在线时长
+    /// </summary>
+    public class C_OnlineTimesLength
+    {
+
+        private PageOnlineTimesLength source;
+        public void Select(object ob, ClassMsg cmRecv)
+        {
+            // 查询结果为空
+            if (cmRecv.aryList.Count == 0)
+            {
+                App.PageMessageBox(cmRecv.msgRlt, Data.D_Message.mbLDA);
+                return;
+            }
+            List<string> valuex = new List<string>();
+            List<string> valuey = new List<string>();
+            source = ob as PageOnlineTimesLength;
+            DataTable tableData = cmRecv.aryList[0] as DataTable;
+            // 转换类型
+            DataTable tableChange = tableData.Clone();
+            // farmCode is made int while the clone is still empty, because the type cannot change
+            // after import. The grid then sorts it numerically.
+            tableChange.Columns["farmCode"].DataType = typeof(int);
+            // The old chart is cleared so each query shows a single chart.
+            source.spGraph.Children.Clear();
+
+            for (int i = 0; i < tableData.Rows.Count; i++)
+            {
+                // Rows whose 总时长 text is exactly "0" are dropped from both the grid and the chart.
+                if (tableData.Rows[i]["总时长"].ToString() == "0")
+                {
+                    continue;
+                }
+                tableChange.ImportRow(tableData.Rows[i]);
+                valuex.Add(tableData.Rows[i]["farmName"].ToString());
+                valuey.Add(tableData.Rows[i]["总时长"].ToString());
+            }
+
+            source.dgFind.ItemsSource = tableChange.DefaultView;
+            CreateChartColumn("猪场用户在线时长（单位：分钟）", valuex, valuey);
+        }
+
+
+
+        /// <summary>
+        /// Children 11, 10 and 9 of the legend's parent grid are removed from the highest index
+        /// down, so earlier removals do not move later ones. Failures are swallowed silently.
+        /// </summary>
+        private void chart_Rendered(object sender, EventArgs e)
+        {
+            try
+            {
+                Chart temp = sender as Chart;
+                Legend legend = temp.Legends[0];
+                Grid pp = (legend as FrameworkElement).Parent as Grid;
+                pp.Children.RemoveAt(11);
+                pp.Children.RemoveAt(10);
+                pp.Children.RemoveAt(9);
+            }
+            catch (Exception)
+            {
+            }
+        }
+        public void CreateChartColumn(string name, List<string> valuex, List<string> valuey)//柱状图
+        {
+            Chart str = new Chart();
+            str.Rendered += chart_Rendered;//图例显示样式
+
+            // The size comes from spGraph's ActualWidth and ActualHeight when the call is made.
+            // Both are 0 if spGraph is not yet laid out.
+            str.Width = source.spGraph.ActualWidth;
+            str.Height = source.spGraph.ActualHeight;
+            str.ToolBarEnabled = false;
+            str.ScrollingEnabled = false;
+            str.View3D = true;
+            Title title = new Title();
+            title.Text = name;//显示在图外名称
+            title.Padding = new Thickness(0, 10, 5, 0);
+            str.Titles.Add(title);
+            Axis axisy = new Axis();
+            axisy.AxisMinimum = 0;
+            str.AxesY.Add(axisy);
+
+            DataSeries dataseries = new DataSeries();
+            dataseries.RenderAs = RenderAs.StackedColumn;
+            dataseries.LabelEnabled = true;//显示label值
+
+            for (int i = 0; i < valuex.Count; i++)
+            {
+                DataPoint dp = new DataPoint();
+                dp.AxisXLabel = valuex[i];
+                // Each 总时长 value must be numeric text, or Double.Parse throws.
+                dp.YValue = Double.Parse(valuey[i]);
+                dp.MouseLeftButtonDown += dataPoint_MouseLeftButtonDown;
+                dataseries.DataPoints.Add(dp);
+            }
+            str.Series.Add(dataseries);
+            Grid pp = new Grid();
+            pp.Children.Add(str);
+            source.spGraph.Children.Add(pp);
+        }
+
+        private void dataPoint_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+        }
+
+        private void chart_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+        }
+
+    }
+}
