@@ -1054,8 +1054,8 @@ namespace midaVo
         public static void checkRepeatData(string sendSource, string sendTarget, ArrayList aryListCondition)
         {
             ClassMsg msgOpenUpload = new ClassMsg();
-            msgOpenUpload.cmd = msgCommand.msgCheckRepeat;
-            msgOpenUpload.mtype = msgType.msgTypeDatabase;
+            msgOpenUpload.cmd = msgCommand.CheckRepeat;
+            msgOpenUpload.mtype = msgType.SendRequest;
             msgOpenUpload.source = sendSource;
             msgOpenUpload.target = sendTarget;
             msgOpenUpload.aryList=aryListCondition;

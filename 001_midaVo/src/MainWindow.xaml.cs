@@ -275,8 +275,8 @@ namespace midaVo
         private void GetMenu()//获取菜单数据
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.SELECT;
-            cmSend.mtype = msgType.COMMAND;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             // msgRltDisplay is false so no result text pops up for this request. target names the
             // server-side handler class.
             cmSend.msgRltDisplay = false;

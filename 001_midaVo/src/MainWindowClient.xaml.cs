@@ -204,11 +204,11 @@ namespace midaVo
             if (bytMenu == null)
             {
                 ClassMsg cmSend = new ClassMsg();
-                cmSend.cmd = msgCommand.Select;
-                cmSend.mtype = msgType.RequestAndResponse;
+                cmSend.cmd = msgCommand.SelectData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.msgRltDisplay=false;
                 cmSend.source = this.GetType().Name;
-                cmSend.target = "qualeRen.Control.C_sys_menu";
+                cmSend.target = "jnDataServer.Control.C_sys_menu";
 
                 byte[] bytSend = DataModule.Method.Method.GetBinaryFormatData(cmSend);
                 try
@@ -391,12 +391,12 @@ namespace midaVo
             bdPSYProgressWindow.Visibility = System.Windows.Visibility.Visible;
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.RequestAndResponse;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.source = this.GetType().Name;
             cmSend.methodName = "PSYDataRequest";
-            cmSend.target = "qualeRen.Control.Client.GetFunction";
+            cmSend.target = "jnDataServer.Control.Client.GetFunction";
             cmSend.aryList.Add(App.dt_PigFarm.Rows[0]["farmCode"].ToString());
             byte[] bytSend = DataModule.Method.Method.GetBinaryFormatData(cmSend);
             try
@@ -1121,11 +1121,11 @@ namespace midaVo
                 return;
             }
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.RequestAndResponse;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.GetFunction";
+            cmSend.target = "jnDataServer.Control.Client.GetFunction";
             cmSend.methodName = "RefreshData";
             Dictionary<string, string> dicPara = new Dictionary<string, string>();
             dicPara.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
@@ -1351,12 +1351,12 @@ namespace midaVo
             }
             //发送修改密码请求
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Update;
-            cmSend.mtype = msgType.RequestAndResponse;
+            cmSend.cmd = msgCommand.EditData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.source = this.GetType().Name;
             cmSend.methodName = "UpdatePwd";
-            cmSend.target = "qualeRen.Control.Client.GetFunction";
+            cmSend.target = "jnDataServer.Control.Client.GetFunction";
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("id", aryListUserInfo.Rows[0]["id"].ToString());
             dic.Add("password", strNewPwd);

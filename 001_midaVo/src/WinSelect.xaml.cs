@@ -141,8 +141,8 @@ namespace midaVo
             App.mainWin.selectFarmCode = lst.SelectedValue.ToString();
 
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.send;
-            cmSend.mtype = DataModule.msgType.clientToServer;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.GetFunction";

@@ -119,8 +119,8 @@ namespace midaVo
             {
                 #region 检查服务器连接状态和档次登录用户信息
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.login;
-                cm.mtype = msgType.sendCommand;
+                cm.cmd = msgCommand.Login;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
                 cm.aryList.Add(txtID.Text.Trim());
                 cm.aryList.Add(txtPWD.Password.Trim());

@@ -28,7 +28,9 @@ namespace DataModule
         KeepOn = 11,      //心跳包
         ErrRlt = 12,      //错误返回
         UpdateNotice = 13,//更新公告
-        UpdateShortCut=14//更新快捷键配置
+        UpdateShortCut=14,//更新快捷键配置
+        AlertLogin = 15,  //已在别处登录,是否继续
+        UserPost = 16     //上报错误及截图
     }
     /// <summary>
     /// 消息状态枚举

@@ -175,8 +175,8 @@ namespace midaVo.Control{
             lstId.Add(strId);
             lstId = DiGuiFindChildrenID(allMenu,lstId);
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Delete;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.target = "jnDataServer.Control.C_sys_menu";
             cm.aryList.Add(lstId);
             byte[] bret = DataModule.Method.Method.GetBinaryFormatData(cm);

@@ -226,8 +226,8 @@ namespace midaVo.Control
             lstId = DiGuiFindChildrenID(lstMenu, lstId);
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.delete;
-            cm.mtype = msgType.normal;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.target = "jnDataServer.Control.C_sys_menu";
             cm.aryList.Add(lstId);
             byte[] data = DataModule.Method.Method.GetBinaryFormatData(cm);

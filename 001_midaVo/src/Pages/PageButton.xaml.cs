@@ -221,8 +221,8 @@ namespace midaVo.Pages
             DataRow dr = ((DataRowView)dgButton.SelectedItem).Row;
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Modify;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.source = GetType().Name;
             cm.target = "jnDataServer.Control.C_sys_button";
             // The request's aryList order is the row id first, then the new enabled flag.
@@ -264,8 +264,8 @@ namespace midaVo.Pages
         private void btnFind_Click(object sender, RoutedEventArgs e)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.displayDisabled = true;
             cm.source = GetType().Name;
             cm.target = "jnDataServer.Control.C_sys_button";

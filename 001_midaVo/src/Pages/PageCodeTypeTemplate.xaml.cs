@@ -127,8 +127,8 @@ namespace midaVo.Pages
         private void btnFind_Click(object sender, RoutedEventArgs e)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Find;
-            cm.mtype = msgType.Select;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.displayDisabled = true;
             cm.source = this.GetType().Name;
             // This is a class name given as text and must match the server's handler.
@@ -333,8 +333,8 @@ namespace midaVo.Pages
             {
                 MenuItem mi = (MenuItem)sender;
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.Disable;
-                cm.mtype = msgType.Select;
+                cm.cmd = msgCommand.DeleteData;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
                 cm.target = "jnDataServer.Control.C_sys_codeTypeTemplate";
                 cm.aryList.Add(menuClass.id);

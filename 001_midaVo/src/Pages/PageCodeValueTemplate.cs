@@ -126,8 +126,8 @@ namespace midaVo.Pages
             }
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.REQ_DataRow;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.sourceRecvedDoAction = "tree";
             cmSend.source = this.GetType().Name;
@@ -244,8 +244,8 @@ namespace midaVo.Pages
             
             DataRow row = (System.Data.DataRow)(gdCodeValueTemplate.SelectedItem as DataRowView).Row;
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.EnabledDisabled;
-            cmSend.mtype = msgType.REQ_DataRow;
+            cmSend.cmd = msgCommand.DeleteData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.C_sys_codeValueTemplate";
             // The server reads aryList by position: row id first, then the new enabled flag.
@@ -288,8 +288,8 @@ namespace midaVo.Pages
             M_sys_codeTypeTemplate m = (tvCodeTypeTemplate.SelectedItem as TreeViewItem).Tag as M_sys_codeTypeTemplate;
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.REQ_DataRow;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.queryWhere = true;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;

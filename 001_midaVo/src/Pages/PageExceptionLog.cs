@@ -92,8 +92,8 @@ namespace midaVo.Pages
         {
             App.addSourceToDic(this,false);
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.REQ_DataRow;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;

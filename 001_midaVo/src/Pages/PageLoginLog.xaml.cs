@@ -101,8 +101,8 @@ namespace midaVo.Pages
         {
             App.addSourceToDic(this, false);
             ClassMsg cm = new ClassMsg();
-            cm.cmd = DataModule.msgCommand.查询;
-            cm.mtype = DataModule.msgType.请求;
+            cm.cmd = DataModule.msgCommand.SelectData;
+            cm.mtype = DataModule.msgType.SendRequest;
             // Page indexes here are 1-based.
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;

@@ -300,8 +300,8 @@ namespace midaVo.Pages
             }
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Delete;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.C_sys_menu";
             // The entry's id is the only argument the delete request carries.
@@ -378,8 +378,8 @@ namespace midaVo.Pages
         private void btnFind_Click(object sender, RoutedEventArgs e)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.displayDisabled = true;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.C_sys_menu";

@@ -118,8 +118,8 @@ namespace midaVo.Pages
             App.addSourceToDic(this, false);
             DataModule.ClassMsg cm = new DataModule.ClassMsg();
 
-            cm.cmd = DataModule.msgCommand.FindAll;
-            cm.mtype = DataModule.msgType.Order;
+            cm.cmd = DataModule.msgCommand.SelectData;
+            cm.mtype = DataModule.msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;

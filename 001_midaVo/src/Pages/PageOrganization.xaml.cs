@@ -227,8 +227,8 @@ namespace midaVo.Pages
 
             DataModule.ClassMsg cm = new DataModule.ClassMsg();
 
-            cm.cmd = DataModule.msgCommand.Delete;
-            cm.mtype = DataModule.msgType.Order;
+            cm.cmd = DataModule.msgCommand.DeleteData;
+            cm.mtype = DataModule.msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.C_sys_organization";
             cm.aryList.Add(sodel.id);
@@ -290,8 +290,8 @@ namespace midaVo.Pages
         {
             DataModule.ClassMsg cm = new DataModule.ClassMsg();
 
-            cm.cmd = DataModule.msgCommand.FindAll;
-            cm.mtype = DataModule.msgType.Order;
+            cm.cmd = DataModule.msgCommand.SelectData;
+            cm.mtype = DataModule.msgType.SendRequest;
             cm.displayDisabled = true;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.C_sys_organization";

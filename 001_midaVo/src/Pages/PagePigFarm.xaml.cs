@@ -146,8 +146,8 @@ namespace midaVo.Pages
         {
             //把消息加到队列中
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.DataReq;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.displayDisabled = true;
 
             cmSend.source = this.GetType().Name;
@@ -243,8 +243,8 @@ namespace midaVo.Pages
             DataRow drSelect = (this.gridList.SelectedItem as DataRowView).Row;
             //把消息加到队列中
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Delete;
-            cmSend.mtype = msgType.DataReq;
+            cmSend.cmd = msgCommand.DeleteData;
+            cmSend.mtype = msgType.SendRequest;
 
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.C_sys_pigFarm";

@@ -110,8 +110,8 @@ namespace midaVo.Pages
         private void btnFind_Click(object sender, RoutedEventArgs e)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.select;
-            cmSend.mtype = msgType.request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.displayDisabled = true;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.C_sys_user";
@@ -220,8 +220,8 @@ namespace midaVo.Pages
         {
             DataRow drSelected = (gridList.SelectedItem as DataRowView).Row;
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.delete;
-            cmSend.mtype = msgType.request;
+            cmSend.cmd = msgCommand.DeleteData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.C_sys_user";
             cmSend.aryList.Add(drSelected["id"].ToString());

@@ -125,8 +125,8 @@ namespace midaVo.Pages
         private void btnFind_Click(object sender, RoutedEventArgs e)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.bus;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.displayDisabled = true;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.C_sys_role";
@@ -249,8 +249,8 @@ namespace midaVo.Pages
             DataRow dr = (dgSysRole.SelectedItem as DataRowView).Row;
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.DefinedOper;
-            cm.mtype = msgType.bus;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.C_sys_role";
             cm.aryList.Add(dr["id"].ToString());
@@ -467,8 +467,8 @@ namespace midaVo.Pages
             }
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.bus;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.C_sys_role";
@@ -555,8 +555,8 @@ namespace midaVo.Pages
             }
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Insert;
-            cm.mtype = msgType.bus;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.C_sys_role_menu_btn";
             cm.aryList.Add(dt);
@@ -597,8 +597,8 @@ namespace midaVo.Pages
 
             //从数据库获取配制权限
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.bus;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.C_sys_role_menu_btn";

@@ -174,8 +174,8 @@ namespace midaVo.Pages
 
                 }
                 ClassMsg cmSend = new ClassMsg();
-                cmSend.cmd = msgCommand.Load;
-                cmSend.mtype = msgType.Request;
+                cmSend.cmd = msgCommand.SelectData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.source = this.GetType().Name;
                 cmSend.target = "jnDataServer.Control.C_sys_user_pigFarm";
                 // "GetBaseUserPigFarmInfo" is the first aryList entry of the initial load request.
@@ -296,8 +296,8 @@ namespace midaVo.Pages
             DataRow drSelected = ((dgUserPigFarm.SelectedItem as DataRowView).Row);
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Delete;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.DeleteData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.C_sys_user_pigFarm";
             cmSend.aryList.Add(drSelected["id"].ToString());
@@ -336,8 +336,8 @@ namespace midaVo.Pages
         private void btnFind_Click(object sender, RoutedEventArgs e)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Load;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.displayDisabled = true;//禁用数据也显示
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.C_sys_user_pigFarm";
@@ -429,8 +429,8 @@ namespace midaVo.Pages
                     this.IsEnabled = false;
                     
                     ClassMsg cmSend = new ClassMsg();
-                    cmSend.cmd = msgCommand.Load;
-                    cmSend.mtype = msgType.Request;
+                    cmSend.cmd = msgCommand.SelectData;
+                    cmSend.mtype = msgType.SendRequest;
                     cmSend.msgRltDisplay = false;
                     // The reply carries this tag back, so its receiver can tell which follow-up to
                     // run.
@@ -505,8 +505,8 @@ namespace midaVo.Pages
             dgUser.ItemsSource = distUser.DefaultView;
             //加载猪场角色联系分配系统角色，猪场角色不选择，不存在区域性的
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Load;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.sourceRecvedDoAction = "get_role";
             cmSend.source = this.GetType().Name;
@@ -719,8 +719,8 @@ namespace midaVo.Pages
         public void getUserFarmRole(string uId)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Load;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.C_sys_user_farm_role";
@@ -826,8 +826,8 @@ namespace midaVo.Pages
             }
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Update;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.EditData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.C_sys_user_farm_role";
             cmSend.aryList.Add(dt);

@@ -96,8 +96,8 @@ namespace midaVo.TcpModule
                             try
                             {
                                 ClassMsg cm = new ClassMsg();
-                                cm.cmd = msgCommand.CHECK_USER;
-                                cm.mtype = msgType.CLIENT;
+                                cm.cmd = msgCommand.ReConnect;
+                                cm.mtype = msgType.SendRequest;
                                 cm.aryList.Add(user);
                                  if (App.dt_PigFarm != null)
                                 {
@@ -209,7 +209,7 @@ namespace midaVo.TcpModule
             try
             {
                 cmSource = Method.RetrieveObject(e.Data) as ClassMsg;
-                if (cmSource.cmd == msgCommand.SEND_PROGRAM)
+                if (cmSource.cmd == msgCommand.Files)
                 {
                     return;
                 }
@@ -262,8 +262,8 @@ namespace midaVo.TcpModule
                 try
                 {
                     ClassMsg cm = new ClassMsg();
-                    cm.cmd = msgCommand.CHECK_USER;
-                    cm.mtype = msgType.CLIENT;
+                    cm.cmd = msgCommand.ReConnect;
+                    cm.mtype = msgType.SendRequest;
                     cm.aryList.Add(user);
                     if (App.dt_PigFarm != null)
                     {
@@ -341,7 +341,7 @@ namespace midaVo.TcpModule
         //start函数用来处理收到的客户端信息
         public void Start(ClassMsg cmRecv)
         {
-            if (cmRecv.mtype == msgType.SERVER)
+            if (cmRecv.mtype == msgType.SendResult)
             {
                 if (cmRecv.target == "WinSelect")
                 {
@@ -355,10 +355,10 @@ namespace midaVo.TcpModule
                     }
                     else
                     {
-                        if (cmRecv.cmd == msgCommand.CHECK_LOGIN
-                            || cmRecv.cmd == msgCommand.CHECK_USER
-                            || cmRecv.cmd == msgCommand.QUIT_APP
-                            || cmRecv.cmd == msgCommand.ALERT_LOGIN)
+                        if (cmRecv.cmd == msgCommand.Login
+                            || cmRecv.cmd == msgCommand.ReConnect
+                            || cmRecv.cmd == msgCommand.Exit
+                            || cmRecv.cmd == msgCommand.AlertLogin)
                         {
 
                         }
@@ -372,7 +372,7 @@ namespace midaVo.TcpModule
                     }
                     switch (cmRecv.cmd)
                     {
-                        case msgCommand.GET:
+                        case msgCommand.SelectData:
                             if (cmRecv.target == "MainWindow" || cmRecv.target == "MainWindowClient")
                             {
                                 if (mWin != null)
@@ -400,10 +400,10 @@ namespace midaVo.TcpModule
                                 (App.objMsgRecv as InterNetMessage).ReivceSelect(cmRecv);
                             }
                             break;
-                        case msgCommand.INSERT:
+                        case msgCommand.InsertData:
                              (App.objMsgRecv as InterNetMessage).ReivceInsert(cmRecv);
                             break;
-                        case msgCommand.UPDATE:
+                        case msgCommand.EditData:
                             if (cmRecv.target == "MainWindowClient" && mWinClnt != null && cmRecv.methodName == "UpdatePwd")
                             {
                                 mWinClnt.Dispatcher.BeginInvoke(mWinClnt.mothedUpdatePwdRlt, cmRecv);
@@ -413,13 +413,13 @@ namespace midaVo.TcpModule
                                 (App.objMsgRecv as InterNetMessage).ReivceEdit(cmRecv);
                             }
                             break;
-                        case msgCommand.DELETE:
+                        case msgCommand.DeleteData:
                             (App.objMsgRecv as InterNetMessage).ReivceDelete(cmRecv);
                             break;
-                        case msgCommand.CHECK_REPEAT:
+                        case msgCommand.CheckRepeat:
                             (App.objMsgRecv as InterNetMessage).ReivceCheckRepeat(cmRecv);
                             break;
-                        case msgCommand.CHECK_LOGIN:
+                        case msgCommand.Login:
                             if (App.isAdmin)
                             {
                                 login.Dispatcher.BeginInvoke(login.mothedLogin, cmRecv);
@@ -429,7 +429,7 @@ namespace midaVo.TcpModule
                                 loginClnt.Dispatcher.BeginInvoke(loginClnt.mothedLogin, cmRecv);
                             }
                             break;
-                        case msgCommand.CHECK_USER:
+                        case msgCommand.ReConnect:
                             //连接重连
                             isSendUserInfo = true;
                                 if ((App.app.StartupUri.LocalPath.IndexOf("Login.xaml") != -1) && !login.IsVisible && (mWin == null || !mWin.IsVisible))
@@ -449,11 +449,11 @@ namespace midaVo.TcpModule
                                     mWinClnt.Dispatcher.BeginInvoke(mWinClnt.m_dDataState, false, cmRecv);
                                 }
                             break;
-                        case msgCommand.SEND_MSG_SERVER:
+                        case msgCommand.GetNotice:
                             MessageServer ms = cmRecv.aryList[0] as MessageServer;
                             lstMsgSvr.Add(ms);
                             break;
-                        case msgCommand.ALERT_LOGIN:
+                        case msgCommand.AlertLogin:
                             blnRecvFinish = true;
                             if (cmRecv.methodName == "login")
                             {
@@ -469,8 +469,8 @@ namespace midaVo.TcpModule
                                     {
 
                                         ClassMsg newCm = new ClassMsg();
-                                        newCm.cmd = msgCommand.ALERT_LOGIN;
-                                        newCm.mtype = msgType.CLIENT;
+                                        newCm.cmd = msgCommand.AlertLogin;
+                                        newCm.mtype = msgType.SendRequest;
                                         newCm.aryList = cmRecv.aryList;
                                         newCm.methodName = cmRecv.methodName;
                                         byte[] bck = Method.GetBinaryFormatData(newCm);
@@ -486,7 +486,7 @@ namespace midaVo.TcpModule
                                 }
                             }
                             break;
-                        case msgCommand.QUIT_APP:
+                        case msgCommand.Exit:
                             exitConnect = true;
                             tcpSession.Close();
                             if (mWinClnt != null && mWinClnt.IsVisible)
@@ -594,15 +594,15 @@ namespace midaVo.TcpModule
 
                 blnIsCheck = true;
 
-                byte[] flag = System.Text.Encoding.UTF8.GetBytes("pelvevan://");
+                byte[] flag = System.Text.Encoding.UTF8.GetBytes(ServerClientParms.protocolHeader);
                 byte[] ip = System.Text.Encoding.UTF8.GetBytes(szLocalIP);
                 byte[] mac = System.Text.Encoding.UTF8.GetBytes(szMac);
 
-                bySendTemp = new byte[flag.Length + ip.Length + mac.Length + (15 - ip.Length) + (17 - mac.Length)];
+                bySendTemp = new byte[flag.Length + ip.Length + mac.Length + (ServerClientParms.iIPLen - ip.Length) + (ServerClientParms.iMacLen - mac.Length)];
 
                 Buffer.BlockCopy(flag, 0, bySendTemp, 0, flag.Length);
                 Buffer.BlockCopy(ip, 0, bySendTemp, flag.Length, ip.Length);
-                Buffer.BlockCopy(mac, 0, bySendTemp, flag.Length + 15, mac.Length);
+                Buffer.BlockCopy(mac, 0, bySendTemp, flag.Length + ServerClientParms.iIPLen, mac.Length);
 
                 try
                 {
@@ -725,8 +725,8 @@ namespace midaVo.TcpModule
                 try
                 {
                     ClassMsg cm = new ClassMsg();
-                    cm.cmd = msgCommand.USER_POST;
-                    cm.mtype = msgType.CLIENT;
+                    cm.cmd = msgCommand.UserPost;
+                    cm.mtype = msgType.SendRequest;
                     cm.aryList.Add(Message);
                     cm.bBinary = bitsScreen;
                     byte[] bck = Method.GetBinaryFormatData(cm);

@@ -141,8 +141,8 @@ namespace midaVo.LargeDataAnalysis.Pages
             }
             #region 封装消息
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Query;
-            cmSend.mtype = msgType.liveDataAnalysis;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.isManualQuery = true;
             cmSend.source = this.GetType().Name;

@@ -147,12 +147,12 @@ namespace midaVo.LargeDataAnalysis.Pages
                 return;
             }
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand._SELECT;
-            cmSend.mtype = msgType._client;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.isManualQuery = true;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.LargeDataAnalysis.C_SowsDayLivestock";
+            cmSend.target = "jnDataServer.Control.LargeDataAnalysis.C_SowsDayLivestock";
             Dictionary<string, string> dicDtp = new Dictionary<string, string>();
             for (int i = 0; i < dic.Count; i++)
             {

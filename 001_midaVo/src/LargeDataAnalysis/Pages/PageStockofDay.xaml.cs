@@ -137,8 +137,8 @@ namespace midaVo.LargeDataAnalysis.Pages
             }
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.edit;
-            cmSend.mtype = msgType.StockofDay;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.isManualQuery = true;
             cmSend.source = this.GetType().Name;

@@ -186,8 +186,8 @@ namespace midaVo.LargeDataAnalysis.Pages
             }
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.QUERY;
-            cmSend.mtype = msgType.DB;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.isManualQuery = true;
 

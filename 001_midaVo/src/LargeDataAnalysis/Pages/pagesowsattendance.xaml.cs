@@ -166,8 +166,8 @@ namespace midaVo.LargeDataAnalysis.Pages
             }
 
             ClassMsg cmSnd = new ClassMsg();
-            cmSnd.cmd = msgCommand.selectData;
-            cmSnd.mtype = msgType.request;
+            cmSnd.cmd = msgCommand.SelectData;
+            cmSnd.mtype = msgType.SendRequest;
             cmSnd.msgRltDisplay = false;
             cmSnd.isManualQuery = true;
             cmSnd.isExport = isExport;

@@ -50,8 +50,8 @@ namespace midaVo.Pages.Dialog
             // Cleared first so later name checks from LostFocus do not send another save.
             isSaveing = false;
             ClassMsg cm = new ClassMsg();
-            cm.cmd = OperMode == DataOperMode.Insert ? msgCommand.Insert : msgCommand.Update;
-            cm.mtype = msgType.Manipulate;
+            cm.cmd = OperMode == DataOperMode.Insert ? msgCommand.InsertData : msgCommand.EditData;
+            cm.mtype = msgType.SendRequest;
             // The opener must set this.Tag; it is sent as the message source.
             cm.source = this.Tag.ToString();
             cm.target = "jnDataServer.Control.C_sys_button";
@@ -106,8 +106,8 @@ namespace midaVo.Pages.Dialog
             #region Load根菜单under的树
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Manipulate;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.source = this.Tag.ToString();
             cm.target = "jnDataServer.Control.C_sys_menu";

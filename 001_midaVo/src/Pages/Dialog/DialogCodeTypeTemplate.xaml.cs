@@ -44,8 +44,8 @@ namespace midaVo.Pages.Dialog
         {
             App.setVisibleState(this); 
             DataModule.ClassMsg classmsg = new ClassMsg();
-            classmsg.cmd = DataModule.msgCommand.PageLoad;
-            classmsg.mtype = DataModule.msgType.request;
+            classmsg.cmd = DataModule.msgCommand.SelectData;
+            classmsg.mtype = DataModule.msgType.SendRequest;
             classmsg.msgRltDisplay = false;
             // The opener must set Tag before the window loads, or ToString throws here.
             classmsg.source = this.Tag.ToString();
@@ -214,8 +214,8 @@ namespace midaVo.Pages.Dialog
         public void Save()
         {
             ClassMsg classmsg = new ClassMsg();
-            classmsg.cmd = (OperMode == DataOperMode.Insert ? DataModule.msgCommand.InsertRequest : DataModule.msgCommand.UpdateRequest);
-            classmsg.mtype = DataModule.msgType.request;
+            classmsg.cmd = (OperMode == DataOperMode.Insert ? DataModule.msgCommand.InsertData : DataModule.msgCommand.EditData);
+            classmsg.mtype = DataModule.msgType.SendRequest;
 
             classmsg.source = this.Tag.ToString();
             classmsg.target = "jnDataServer.Control.C_sys_codeTypeTemplate";

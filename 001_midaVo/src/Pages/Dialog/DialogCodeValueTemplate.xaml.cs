@@ -34,8 +34,8 @@ namespace midaVo.Pages.Dialog
         public void Save()
         {
             DataModule.ClassMsg classmsg = new DataModule.ClassMsg();
-            classmsg.cmd = (OperMode == DataOperMode.Insert ? DataModule.msgCommand.InsertRequest : DataModule.msgCommand.UpdateRequest);
-            classmsg.mtype = DataModule.msgType.request;
+            classmsg.cmd = (OperMode == DataOperMode.Insert ? DataModule.msgCommand.InsertData : DataModule.msgCommand.EditData);
+            classmsg.mtype = DataModule.msgType.SendRequest;
             classmsg.source = this.Tag.ToString();
             classmsg.target = "jnDataServer.Control.C_sys_codeValueTemplate";
 
@@ -126,8 +126,8 @@ namespace midaVo.Pages.Dialog
                 // 加载类型树，以备找到对应的pName的父类键值
                 treeType.Visibility = Visibility.Visible;
                 DataModule.ClassMsg classmsg = new DataModule.ClassMsg();
-                classmsg.cmd = DataModule.msgCommand.PageLoad;
-                classmsg.mtype = DataModule.msgType.request;
+                classmsg.cmd = DataModule.msgCommand.SelectData;
+                classmsg.mtype = DataModule.msgType.SendRequest;
                 classmsg.sourceRecvedDoAction = "dlgTree";
                 classmsg.msgRltDisplay = false;
                 classmsg.source = this.Tag.ToString();

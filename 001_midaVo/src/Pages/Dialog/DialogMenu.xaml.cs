@@ -39,14 +39,14 @@ namespace midaVo.Pages.Dialog
             ClassMsg tcMsg = new ClassMsg();
             if (OperMode == DataOperMode.Insert)
             {
-                tcMsg.cmd = msgCommand.Insert;
+                tcMsg.cmd = msgCommand.InsertData;
             }
             else
             {
-                tcMsg.cmd = msgCommand.Update;
+                tcMsg.cmd = msgCommand.EditData;
             }
 
-            tcMsg.mtype = msgType.DSql;
+            tcMsg.mtype = msgType.SendRequest;
             tcMsg.source = this.Tag.ToString();
             tcMsg.target = "jnDataServer.Control.C_sys_menu";
             List<M_sys_menu> menuChild = new List<M_sys_menu>();
@@ -127,8 +127,8 @@ namespace midaVo.Pages.Dialog
 
             //请求加载 菜单树型对象
             ClassMsg tcMsg = new ClassMsg();
-            tcMsg.cmd = msgCommand.Select;
-            tcMsg.mtype = msgType.DSql;
+            tcMsg.cmd = msgCommand.SelectData;
+            tcMsg.mtype = msgType.SendRequest;
             tcMsg.msgRltDisplay = false; //不显示返回值
             tcMsg.source = this.Tag.ToString();
             tcMsg.target = "jnDataServer.Control.C_sys_menu";

@@ -42,8 +42,8 @@ namespace midaVo.Pages.Dialog
             }
             ClassMsg objMsg = new ClassMsg()
             {
-                cmd = this.OperMode == DataOperMode.Insert ? msgCommand.Insert : msgCommand.Update,
-                mtype = msgType.Table,
+                cmd = this.OperMode == DataOperMode.Insert ? msgCommand.InsertData : msgCommand.EditData,
+                mtype = msgType.SendRequest,
                 source = this.Tag.ToString(),
                 target = "jnDataServer.Control.C_sys_organization"
             };
@@ -121,8 +121,8 @@ namespace midaVo.Pages.Dialog
             //获取组织架构
             ClassMsg objMsg = new ClassMsg()
             {
-                cmd = msgCommand.LoadPage,
-                mtype = msgType.Table,
+                cmd = msgCommand.SelectData,
+                mtype = msgType.SendRequest,
                 msgRltDisplay = false,
                 source = this.Tag.ToString(),
                 target = "jnDataServer.Control.C_sys_organization",

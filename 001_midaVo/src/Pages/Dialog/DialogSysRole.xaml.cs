@@ -31,8 +31,8 @@ namespace midaVo.Pages.Dialog
             }
             ClassMsg objMsg = new ClassMsg()
             {
-                cmd = this.OperMode == DataOperMode.Insert ? msgCommand.Insert : msgCommand.Update,
-                mtype = msgType.Table,
+                cmd = this.OperMode == DataOperMode.Insert ? msgCommand.InsertData : msgCommand.EditData,
+                mtype = msgType.SendRequest,
                 source = this.Tag.ToString(),
                 target = "jnDataServer.Control.C_sys_role"
             };

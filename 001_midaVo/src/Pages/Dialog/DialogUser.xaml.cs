@@ -119,8 +119,8 @@ namespace midaVo.Pages.Dialog
             isSaveing = false;
 
             ClassMsg sfm = new ClassMsg();
-            sfm.cmd = (OperMode == DataOperMode.Insert ? msgCommand.Insert : msgCommand.Update);
-            sfm.mtype = msgType.Request;
+            sfm.cmd = (OperMode == DataOperMode.Insert ? msgCommand.InsertData : msgCommand.EditData);
+            sfm.mtype = msgType.SendRequest;
             sfm.source = this.Tag.ToString();
             sfm.target = "jnDataServer.Control.C_sys_user";
 

@@ -258,8 +258,8 @@ namespace midaVo.Pages.PagesClient
                 else
                 {
                     ClassMsg msg = new ClassMsg();
-                    msg.cmd = msgCommand.INSERT;
-                    msg.mtype = msgType.ORDER;
+                    msg.cmd = msgCommand.SelectData;
+                    msg.mtype = msgType.SendRequest;
                     msg.msgRltDisplay = false;
                     msg.isManualQuery = true;
                     msg.source = GetType().Name;
@@ -878,8 +878,8 @@ namespace midaVo.Pages.PagesClient
                 int weekOfYear = midaVo.Method.Method.GetWeekOfYear(calendarLog.SelectedDate.Value);
                 App.mainWin.tbWeek.Text = "第" + weekOfYear.ToString() + "周";
                 ClassMsg msg = new ClassMsg();
-                msg.cmd = msgCommand.INSERT;
-                msg.mtype = msgType.ORDER;
+                msg.cmd = msgCommand.SelectData;
+                msg.mtype = msgType.SendRequest;
                 // The server is asked for this 1-based page.
                 msg.iTargetPageIndex = pageIndex;
                 msg.msgRltDisplay = false;

@@ -260,13 +260,13 @@ namespace midaVo.LargeDataAnalysis.Pages.ActiveUserAnalysis
                 return;
             }
             ClassMsg cmd = new ClassMsg();
-            cmd.cmd = msgCommand.Export;
-            cmd.mtype = msgType.Single;
+            cmd.cmd = msgCommand.SelectData;
+            cmd.mtype = msgType.SendRequest;
             cmd.msgRltDisplay = false;
             cmd.isManualQuery = true;
             // The source is the page's type name, "PageInputDataCount".
             cmd.source = this.GetType().Name;
-            cmd.target = "qualeRen.Control.LargeDataAnalysis.ActiveUserAnalysis.C_InputDataCount";
+            cmd.target = "jnDataServer.Control.LargeDataAnalysis.ActiveUserAnalysis.C_InputDataCount";
             Dictionary<string, string> dicQuery = new Dictionary<string, string>();
             for (int i = 0; i < dicSelFarm.Count; i++)
             {

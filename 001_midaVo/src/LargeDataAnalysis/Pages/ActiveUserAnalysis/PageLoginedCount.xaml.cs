@@ -163,8 +163,8 @@ namespace midaVo.LargeDataAnalysis.Pages.ActiveUserAnalysis
                 return;
             }
             ClassMsg msgSend = new ClassMsg();
-            msgSend.cmd = msgCommand.msgQuery;
-            msgSend.mtype = msgType.jnDataServer;
+            msgSend.cmd = msgCommand.SelectData;
+            msgSend.mtype = msgType.SendRequest;
             msgSend.msgRltDisplay = false;
             msgSend.isManualQuery = true;
             msgSend.source = GetType().Name;

@@ -136,8 +136,8 @@ namespace midaVo.LargeDataAnalysis.Pages.ActiveUserAnalysis
             }                
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.dataBase;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.isManualQuery = true;
             cm.source = GetType().Name;

@@ -262,11 +262,11 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
         private void GetData()
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.select;
-            cm.mtype = msgType.Client;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.GetFunction";
+            cm.target = "jnDataServer.Control.Client.GetFunction";
             cm.methodName = "GetYardFromFarmCode";
             DataTable dtFarmCode = App.getCurrentUserAllPigFarmCodeName();
             Dictionary<int, string> dic = new Dictionary<int, string>();
@@ -400,10 +400,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
 
             ClassMsg cm = new ClassMsg();
             cm.methodName = "checkEarCode";
-            cm.cmd = msgCommand.insert;
-            cm.mtype = msgType.Client;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
-            cm.target = @"qualeRen.Control.Client.BoarPigManager.C_t_allocation";
+            cm.target = @"jnDataServer.Control.Client.BoarPigManager.C_t_allocation";
 
             // This is the order in which the dictionaries go out: out-farm code, out-farm name,
             // ear tag, in-farm code, in-farm name, in-ear tag, and moveDate last. dic4 comes after
@@ -452,10 +452,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
                 return;
             }
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.update;
-            cm.mtype = msgType.Client;
+            cm.cmd = msgCommand.EditData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
-            cm.target = @"qualeRen.Control.Client.PigFarmSet.C_t_yard";
+            cm.target = @"jnDataServer.Control.Client.PigFarmSet.C_t_yard";
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("id", bdEditWindow.Tag.ToString());
             dic.Add("name", txtName.Text.Trim());
@@ -488,10 +488,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             }
             var t = sender as MenuItem;
             ClassMsg cm = new ClassMsg();
-            cm.cmd = DataModule.msgCommand.delete;
-            cm.mtype = DataModule.msgType.Client;
+            cm.cmd = DataModule.msgCommand.DeleteData;
+            cm.mtype = DataModule.msgType.SendRequest;
             cm.source = this.GetType().Name;
-            cm.target = @"qualeRen.Control.Client.BoarPigManager.C_t_allocation";
+            cm.target = @"jnDataServer.Control.Client.BoarPigManager.C_t_allocation";
             cm.aryList.Add(row["id"].ToString());
             byte[] data = DataModule.Method.Method.GetBinaryFormatData(cm);
             try
@@ -564,11 +564,11 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             // tables.
             OperMode = DataOperMode.None;
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.insert;
-            cm.mtype = msgType.Client;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.msgRltDisplay = false;
-            cm.target = @"qualeRen.Control.Client.BoarPigManager.C_t_allocation";
+            cm.target = @"jnDataServer.Control.Client.BoarPigManager.C_t_allocation";
             cm.aryList.Add(dtSourceNew);
             byte[] data = DataModule.Method.Method.GetBinaryFormatData(cm);
             try
@@ -730,11 +730,11 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
                 lstStrField.Add(strFarmName);
                 ClassMsg cm = new ClassMsg();
                 cm.methodName = "checkEarCodeForSingle";
-                cm.cmd = DataModule.msgCommand.HandleToServer;
-                cm.mtype = DataModule.msgType.Client;
+                cm.cmd = DataModule.msgCommand.CheckRepeat;
+                cm.mtype = DataModule.msgType.SendRequest;
                 cm.source = this.GetType().Name;
                 cm.msgRltDisplay = false;
-                cm.target = @"qualeRen.Control.Client.BoarPigManager.C_t_allocation";
+                cm.target = @"jnDataServer.Control.Client.BoarPigManager.C_t_allocation";
                 cm.aryList = lstStrField;
                 byte[] data = DataModule.Method.Method.GetBinaryFormatData(cm);
                 try
@@ -765,11 +765,11 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
                 lstStrField.Add(strFarmName);
                 ClassMsg cm = new ClassMsg();
                 cm.methodName = "checkEarCodeForSingleDR";
-                cm.cmd = DataModule.msgCommand.HandleToServer;
-                cm.mtype = DataModule.msgType.Client;
+                cm.cmd = DataModule.msgCommand.CheckRepeat;
+                cm.mtype = DataModule.msgType.SendRequest;
                 cm.msgRltDisplay = false;
                 cm.source = this.GetType().Name;
-                cm.target = @"qualeRen.Control.Client.BoarPigManager.C_t_allocation";
+                cm.target = @"jnDataServer.Control.Client.BoarPigManager.C_t_allocation";
                 cm.aryList = lstStrField;
                 byte[] data = DataModule.Method.Method.GetBinaryFormatData(cm);
                 try
@@ -912,8 +912,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.select;
-            cm.mtype = msgType.Client;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
@@ -922,7 +922,7 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             cm.orderByField = orderByField;
             cm.orderDirection = orderDirection;
             cm.source = this.GetType().Name;
-            cm.target = @"qualeRen.Control.Client.BoarPigManager.C_t_allocation";
+            cm.target = @"jnDataServer.Control.Client.BoarPigManager.C_t_allocation";
 
             Dictionary<string, string> dic = new Dictionary<string, string>();
             // The query is always limited to the current farm and to gender "公". Paging, sorting
@@ -1007,7 +1007,7 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             dic.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
             dic.Add("name", t.Text);
             listStr.Add(dic);
-            App.checkRepeatData(this.GetType().Name, "qualeRen.Control.Client.BoarPigManager.C_t_boarPig", listStr);
+            App.checkRepeatData(this.GetType().Name, "jnDataServer.Control.Client.BoarPigManager.C_t_boarPig", listStr);
         }
 
         private void dgFind_LoadingRow(object sender, DataGridRowEventArgs e)

@@ -296,10 +296,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
 
                 ClassMsg cm = new ClassMsg();
                 cm.methodName = "checkEarCode";
-                cm.cmd = msgCommand.Save;
-                cm.mtype = msgType.Enquire;
+                cm.cmd = msgCommand.InsertData;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
-                cm.target = "qualeRen.Control.Client.BoarPigManager.C_t_backupMove"; ;
+                cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_backupMove"; ;
                 cm.aryList.Add(dicFarmCode);
                 cm.aryList.Add(dicEarCode);
                 cm.aryList.Add(dicMoveDate);
@@ -348,10 +348,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
                 return;
             }
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Edit;
-            cm.mtype = msgType.Enquire;
+            cm.cmd = msgCommand.EditData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.PigFarmSet.C_t_yard";
+            cm.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
             Dictionary<string, string> dicParaValue = new Dictionary<string, string>();
             dicParaValue.Add("id", bdEditWindow.Tag.ToString());
             dicParaValue.Add("name", txtName.Text.Trim());
@@ -382,10 +382,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
 
             MenuItem mtearCode = sender as MenuItem;
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Delete;
-            cm.mtype = msgType.Enquire;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.BoarPigManager.C_t_backupMove";
+            cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_backupMove";
             cm.aryList.Add(dataRow["id"].ToString());
             byte[] bArry = DataModule.Method.Method.GetBinaryFormatData(cm);
             try
@@ -497,11 +497,11 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
                 arrayList.Add("batch");
 
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.InfoSync;
-                cm.mtype = msgType.Enquire;
+                cm.cmd = msgCommand.CheckRepeat;
+                cm.mtype = msgType.SendRequest;
                 cm.msgRltDisplay = false;
                 cm.source = this.GetType().Name;
-                cm.target = "qualeRen.Control.Client.BoarPigManager.C_t_boarPig";
+                cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_boarPig";
                 cm.aryList = arrayList;
                 byte[] bArry = DataModule.Method.Method.GetBinaryFormatData(cm);
                 try
@@ -519,11 +519,11 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             // The mode is reset before sending, so later cell edits do not run under Insert.
             OperMode = DataOperMode.None;
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Save;
-            cm.mtype = msgType.Enquire;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.msgRltDisplay = false;
-            cm.target = "qualeRen.Control.Client.BoarPigManager.C_t_backupMove";
+            cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_backupMove";
             cm.aryList.Add(dtSourceNew);
             byte[] bArry = DataModule.Method.Method.GetBinaryFormatData(cm);
             try
@@ -653,10 +653,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
                     arrayList.Add(strVals);
                     ClassMsg cm = new ClassMsg();
                     cm.methodName = "checkEarCodeForSingle";
-                    cm.cmd = msgCommand.InfoSync;
-                    cm.mtype = msgType.Enquire;
+                    cm.cmd = msgCommand.CheckRepeat;
+                    cm.mtype = msgType.SendRequest;
                     cm.source = this.GetType().Name;
-                    cm.target = "qualeRen.Control.Client.BoarPigManager.C_t_backupMove";
+                    cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_backupMove";
                     cm.aryList = arrayList;
                     byte[] bArry = DataModule.Method.Method.GetBinaryFormatData(cm);
                     try
@@ -789,8 +789,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Find;
-            cm.mtype = msgType.Enquire;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
@@ -799,7 +799,7 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             cm.orderByField = orderByField;
             cm.orderDirection = orderDirection;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.BoarPigManager.C_t_backupMove";
+            cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_backupMove";
             Dictionary<string, string> dicFarmCodeAndGender = new Dictionary<string, string> { };
             dicFarmCodeAndGender.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
             dicFarmCodeAndGender.Add("gender", "公");
@@ -881,7 +881,7 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             dicVals.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
             dicVals.Add("name", thisTxt.Text);
             arrayList.Add(dicVals);
-            App.checkRepeatData(this.GetType().Name, "qualeRen.Control.Client.BoarPigManager.C_t_boarPig", arrayList);
+            App.checkRepeatData(this.GetType().Name, "jnDataServer.Control.Client.BoarPigManager.C_t_boarPig", arrayList);
 
         }
         private void dgFind_LoadingRow(object sender, DataGridRowEventArgs e)
@@ -1040,11 +1040,11 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
                 return;
             }
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Find;
-            cm.mtype = msgType.Enquire;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.BoarPigManager.C_t_backupMove";
+            cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_backupMove";
             cm.methodName = "getBuyFarmFromBatchNo_calcCurrentPigCount";
             Dictionary<string, string> dicFarmCodeAndMoveDateAndBatchNo = new Dictionary<string, string> { };
             dicFarmCodeAndMoveDateAndBatchNo.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());

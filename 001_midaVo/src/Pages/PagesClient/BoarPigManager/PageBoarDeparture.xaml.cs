@@ -259,8 +259,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
 
                 ClassMsg cmSend = new ClassMsg();
                 cmSend.methodName = "checkEarCode";
-                cmSend.cmd = msgCommand.Insert;
-                cmSend.mtype = msgType.Request;
+                cmSend.cmd = msgCommand.InsertData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.source = this.GetType().Name;
                 cmSend.target = "jnDataServer.Control.Client.BoarPigManager.C_t_departure";
                 cmSend.aryList.Add(dicFarmEarnumber);
@@ -298,8 +298,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             }
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Update;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.EditData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
             Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -331,8 +331,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             MenuItem mi = sender as MenuItem;
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Delete;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.DeleteData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.BoarPigManager.C_t_departure";
 
@@ -405,8 +405,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             OperMode = DataOperMode.None;
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Insert;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.InsertData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.msgRltDisplay = false;
             cmSend.target = "jnDataServer.Control.Client.BoarPigManager.C_t_departure";
@@ -523,7 +523,7 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             ClassMsg cmSend = new ClassMsg();
             cmSend.methodName = "checkEarCodeForSingle";
             cmSend.cmd = msgCommand.CheckRepeat;
-            cmSend.mtype = msgType.Request;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.BoarPigManager.C_t_departure";
@@ -648,8 +648,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
         private void FindData(int pageIndex,bool isExport=false)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             //设置返回结果是否直接显示
             cmSend.msgRltDisplay = false;

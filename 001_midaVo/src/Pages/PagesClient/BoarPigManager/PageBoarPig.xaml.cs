@@ -375,8 +375,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager {
                 MessageBox.Show("名称有重复！");
             } else {
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.Edit;
-                cm.mtype = msgType.SingleSend;
+                cm.cmd = msgCommand.EditData;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
                 cm.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
                 Dictionary<string, string> ht = new Dictionary<string, string>();
@@ -405,8 +405,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager {
             if(MessageBox.Show("确定删除耳号 " + dr["earCode"].ToString() + " 吗？将删除该耳号相关的所有数据，删除后不可恢复！", "警告", MessageBoxButton.YesNo, MessageBoxImage.Hand) == MessageBoxResult.Yes) {
                 MenuItem mi = sender as MenuItem;
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.Delete;
-                cm.mtype = msgType.SingleSend;
+                cm.cmd = msgCommand.DeleteData;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
                 cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_boarPig";
                 // Only the id is sent, while the prompt warns that all data for the ear tag is
@@ -525,8 +525,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager {
             aryParameter.Add("batch");
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.InsertBatch;
-            cm.mtype = msgType.SingleSend;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_boarPig";
             cm.aryList = aryParameter;
@@ -547,8 +547,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager {
         public void save() {
             OperMode = DataOperMode.None;
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.InsertBatch;
-            cm.mtype = msgType.SingleSend;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_boarPig";
             cm.aryList.Add(dtSourceNew);
@@ -825,8 +825,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager {
         private void FindData(int pageIndex, bool isExport = false) {
 
             DataModule.ClassMsg cm = new ClassMsg();
-            cm.cmd = DataModule.msgCommand.Select;
-            cm.mtype = DataModule.msgType.SingleSend;
+            cm.cmd = DataModule.msgCommand.SelectData;
+            cm.mtype = DataModule.msgType.SendRequest;
             // Page indexes start at 1, matching iCurrent.
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;

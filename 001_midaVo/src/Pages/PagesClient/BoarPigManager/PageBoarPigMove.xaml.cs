@@ -233,10 +233,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             {
                 MenuItem mi = sender as MenuItem;
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.Delete;
-                cm.mtype = msgType.Request;
+                cm.cmd = msgCommand.DeleteData;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
-                cm.target = "qualeRen.Control.Client.BoarPigManager.C_t_boarPigMove";
+                cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_boarPigMove";
                 Dictionary<string, string> dic = new Dictionary<string, string>();
 
                 dic.Add("id", dr["id"].ToString());
@@ -284,10 +284,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             }
             //将录入表数据发送到服务器进行验证
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Execute;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.BoarPigManager.C_t_boarPigMove";
+            cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_boarPigMove";
             cm.aryList.Add(dtSourceNew);
             byte[] bt = DataModule.Method.Method.GetBinaryFormatData(cm);
             try
@@ -306,10 +306,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             OperMode = DataOperMode.None;
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Execute;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.BoarPigManager.C_t_boarPigMove";
+            cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_boarPigMove";
             cm.aryList.Add(dtSourceNew);
             byte[] bt = DataModule.Method.Method.GetBinaryFormatData(cm);
             try
@@ -414,13 +414,13 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             {
 
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.Method;
-                cm.mtype = msgType.Request;
+                cm.cmd = msgCommand.SelectData;
+                cm.mtype = msgType.SendRequest;
                 cm.msgRltDisplay = false;
                 cm.displayDisabled = true;
                 cm.methodName = "checkEarCode";
                 cm.source = this.GetType().Name;
-                cm.target = "qualeRen.Control.Client.BoarPigManager.C_t_boarPigMove";
+                cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_boarPigMove";
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 dic.Add("earCode", txtValue);
                 dic.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
@@ -556,8 +556,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
         {
             //1.生成发送服务器的请求信息
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Method;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
@@ -566,7 +566,7 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             cm.orderByField = orderByField;
             cm.orderDirection = orderDirection;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.BoarPigManager.C_t_boarPigMove";
+            cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_boarPigMove";
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("earCode", txtEarCode.Text);
             dic.Add("roomNumber", cmbRoomNumber.SelectedValue == null ? "" : cmbRoomNumber.SelectedValue.ToString());

@@ -267,10 +267,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
                 return;
             }
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.EDIT;
-            cmSend.mtype = msgType.INTERNETMENU;
+            cmSend.cmd = msgCommand.EditData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.PigFarmSet.C_t_yard";
+            cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
             Dictionary<string, string> dicQuery = new Dictionary<string, string>();
             // bdEditWindow.Tag is set in btEdit_Click, so the edit window must have been opened
             // first.
@@ -301,10 +301,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
                 return;
             MenuItem mi = sender as MenuItem;
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.DELETE;
-            cmSend.mtype = msgType.INTERNETMENU;
+            cmSend.cmd = msgCommand.DeleteData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.BoarPigManager.C_t_boarPigSemen";
+            cmSend.target = "jnDataServer.Control.Client.BoarPigManager.C_t_boarPigSemen";
             // Only the id is sent; the ear tag is shown solely in the confirmation.
             cmSend.aryList.Add(drInfo["id"].ToString());
             byte[] sendBytes = DataModule.Method.Method.GetBinaryFormatData(cmSend);
@@ -428,10 +428,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             aryTosend.Add("batch");//设置批量查重还是单条查重服务标志
             //第一次验证
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.INSERT;
-            cm.mtype = msgType.INTERNETMENU;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.BoarPigManager.C_t_boarPigSemen";
+            cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_boarPigSemen";
             cm.aryList = aryTosend;
             // This INSERT only carries the duplicate check. The rows are actually saved by the
             // INSERT in save(), which exeAllCheckSuccessOper calls on success.
@@ -451,10 +451,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             // The mode is reset before sending, so a send failure still leaves it None.
             OperMode = DataOperMode.None;//设置编辑状态为“无”
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.INSERT;
-            cmSend.mtype = msgType.INTERNETMENU;
+            cmSend.cmd = msgCommand.InsertData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.BoarPigManager.C_t_boarPigSemen";
+            cmSend.target = "jnDataServer.Control.Client.BoarPigManager.C_t_boarPigSemen";
             // Unlike the check message, the table is the only aryList element here.
             cmSend.aryList.Add(dtSourceNew);
             byte[] sendBytes = DataModule.Method.Method.GetBinaryFormatData(cmSend);
@@ -601,7 +601,7 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             dicTosend.Add(strField, strCheckData);
             aryTosend.Add(dicTosend);
             //第一次验证
-            App.checkRepeatData(this.GetType().Name, "qualeRen.Control.Client.BoarPigManager.C_t_boarPigSemen", aryTosend);
+            App.checkRepeatData(this.GetType().Name, "jnDataServer.Control.Client.BoarPigManager.C_t_boarPigSemen", aryTosend);
         }
 
         private void dgNew_UnloadingRow(object sender, DataGridRowEventArgs e)
@@ -756,8 +756,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.SELECT;
-            cmSend.mtype = msgType.INTERNETMENU;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             //服务器端不进行操作结果消息提示
             cmSend.msgRltDisplay = false;
@@ -768,7 +768,7 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             cmSend.orderDirection = orderDirection;//排序的方向
 
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.BoarPigManager.C_t_boarPigSemen";
+            cmSend.target = "jnDataServer.Control.Client.BoarPigManager.C_t_boarPigSemen";
             Dictionary<string, string> dicQuery = new Dictionary<string, string>();
             dicQuery.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
             dicQuery.Add("earCode", txtEarCode.Text.Trim());
@@ -873,7 +873,7 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             dicTosend.Add("name", tbSender.Text);
             aryTosend.Add(dicTosend);
             //第一次验证
-            App.checkRepeatData(this.GetType().Name, "qualeRen.Control.Client.BoarPigManager.C_t_boarPigSemen", aryTosend);
+            App.checkRepeatData(this.GetType().Name, "jnDataServer.Control.Client.BoarPigManager.C_t_boarPigSemen", aryTosend);
         }
 
         #endregion

@@ -312,10 +312,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             }
 
             ClassMsg cmMain = new ClassMsg();
-            cmMain.cmd = msgCommand.execInsert;
-            cmMain.mtype = msgType.request;
+            cmMain.cmd = msgCommand.InsertData;
+            cmMain.mtype = msgType.SendRequest;
             cmMain.source = this.GetType().Name;
-            cmMain.target = "qualeRen.Control.Client.BoarPigManager.C_t_semen";
+            cmMain.target = "jnDataServer.Control.Client.BoarPigManager.C_t_semen";
             cmMain.aryList = aryEarCode;
             cmMain.tables.Add(this.dtSourceNew);
 
@@ -335,10 +335,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             // OperMode goes back to None before sending, whether or not the send succeeds.
             OperMode = DataOperMode.None;
             ClassMsg cmMain = new ClassMsg();
-            cmMain.cmd = msgCommand.execInsert;
-            cmMain.mtype = msgType.request;
+            cmMain.cmd = msgCommand.InsertData;
+            cmMain.mtype = msgType.SendRequest;
             cmMain.source = this.GetType().Name;
-            cmMain.target = "qualeRen.Control.Client.BoarPigManager.C_t_semen";
+            cmMain.target = "jnDataServer.Control.Client.BoarPigManager.C_t_semen";
             // This uses the same command as the check request, but here the table goes in aryList
             // and no ear codes are sent.
             cmMain.aryList.Add(this.dtSourceNew);
@@ -368,10 +368,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
                 return;
             }
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.execUpdate;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.EditData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.PigFarmSet.C_t_yard";
+            cm.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
             Dictionary<string, string> dicData = new Dictionary<string, string>();
             // The id comes from bdEditWindow.Tag, which btEdit_Click sets. mark is sent as "True"
             // or "False".
@@ -404,10 +404,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             }
             MenuItem mnu = sender as MenuItem;
             ClassMsg cmMain = new ClassMsg();
-            cmMain.cmd = msgCommand.execDelete;
-            cmMain.mtype = msgType.request;
+            cmMain.cmd = msgCommand.DeleteData;
+            cmMain.mtype = msgType.SendRequest;
             cmMain.source = this.GetType().Name;
-            cmMain.target = "qualeRen.Control.Client.BoarPigManager.C_t_semen";
+            cmMain.target = "jnDataServer.Control.Client.BoarPigManager.C_t_semen";
             cmMain.aryList.Add(drSelected["id"].ToString());
             byte[] bySend = DataModule.Method.Method.GetBinaryFormatData(cmMain);
             try
@@ -607,10 +607,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             aryEarCode.Add(strValue);
             ClassMsg cm = new ClassMsg();
             cm.methodName = "checkEarCodeForSingle";
-            cm.cmd = msgCommand.execQuery;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.CheckRepeat;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.BoarPigManager.C_t_semen";
+            cm.target = "jnDataServer.Control.Client.BoarPigManager.C_t_semen";
             cm.aryList = aryEarCode;
             
             
@@ -756,8 +756,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cmMain = new ClassMsg();
-            cmMain.cmd = msgCommand.execPaging;
-            cmMain.mtype = msgType.request;
+            cmMain.cmd = msgCommand.SelectData;
+            cmMain.mtype = msgType.SendRequest;
             cmMain.iTargetPageIndex = pageIndex;
             cmMain.msgRltDisplay = false;
             cmMain.displayDisabled = true;
@@ -766,7 +766,7 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             cmMain.orderByField = orderByField;
             cmMain.orderDirection = orderDirection;
             cmMain.source = this.GetType().Name;
-            cmMain.target = "qualeRen.Control.Client.BoarPigManager.C_t_semen";
+            cmMain.target = "jnDataServer.Control.Client.BoarPigManager.C_t_semen";
             Dictionary<string, string> dicQryData = new Dictionary<string, string>();
             // Queries are always limited to the farmCode of the first farm row.
             dicQryData.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
@@ -831,7 +831,7 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             dicData.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
             dicData.Add("name", tbx.Text);
             aryCheck.Add(dicData);
-            App.checkRepeatData(this.GetType().Name, "qualeRen.Control.Client.BoarPigManager.C_t_boarPig", aryCheck);
+            App.checkRepeatData(this.GetType().Name, "jnDataServer.Control.Client.BoarPigManager.C_t_boarPig", aryCheck);
         }
 
         private void dgFind_LoadingRow(object sender, DataGridRowEventArgs e)

@@ -196,8 +196,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
         private void FindData()
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Manipulate;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
             cm.isManualQuery = true;

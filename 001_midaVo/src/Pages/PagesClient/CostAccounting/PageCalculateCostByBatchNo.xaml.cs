@@ -164,8 +164,8 @@ namespace midaVo.Pages.PagesClient.CostAccounting
             }
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.AskFor;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
             cmSend.isManualQuery = true;

@@ -167,8 +167,8 @@ namespace midaVo.Pages.PagesClient.CostAccounting
         private void FindData(int pageIndex)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.SELECT;
-            cm.mtype = msgType.REQ;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
             cm.isManualQuery = true;

@@ -144,8 +144,8 @@ namespace midaVo.Pages.PagesClient.CostAccounting
         private void FindData(int pageIndex)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.AskFor;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;

@@ -280,8 +280,8 @@ namespace midaVo.Pages.PagesClient.CostAccounting
             }
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Update;
-            cm.mtype = msgType.DataWhole;
+            cm.cmd = msgCommand.EditData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = @"jnDataServer.Control.Client.CostAccounting.C_t_cost";
             Dictionary<string, string> header = new Dictionary<string, string>();
@@ -319,8 +319,8 @@ namespace midaVo.Pages.PagesClient.CostAccounting
             MenuItem mi = sender as MenuItem;
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Delete;
-            cm.mtype = msgType.DataWhole;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = @"jnDataServer.Control.Client.CostAccounting.C_t_cost";
             // Only the row's id is sent.
@@ -446,8 +446,8 @@ namespace midaVo.Pages.PagesClient.CostAccounting
             alDtSourceNew.Add(@"batch");
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Insert;
-            cm.mtype = msgType.DataWhole;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = @"jnDataServer.Control.Client.CostAccounting.C_t_cost";
             cm.aryList = alDtSourceNew;
@@ -473,8 +473,8 @@ namespace midaVo.Pages.PagesClient.CostAccounting
         {
             OperMode = DataOperMode.None;
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Insert;
-            cm.mtype = msgType.DataWhole;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = @"jnDataServer.Control.Client.CostAccounting.C_t_cost";
             cm.aryList.Add(dtSourceNew);
@@ -733,8 +733,8 @@ namespace midaVo.Pages.PagesClient.CostAccounting
         private void FindData(int pageIndex)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.DataWhole;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             // The page index is 1-based. The dates are sent as the pickers' displayed text, which
             // is "" when no date is chosen.
             cm.iTargetPageIndex = pageIndex;

@@ -453,8 +453,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             else
             {
                 ClassMsg cmMain = new ClassMsg();
-                cmMain.cmd = msgCommand.Edit;
-                cmMain.mtype = msgType.BroadCast;
+                cmMain.cmd = msgCommand.EditData;
+                cmMain.mtype = msgType.SendRequest;
                 cmMain.source = this.GetType().Name;
                 // This window edits a yard record, so its change goes to the yard controller, not
                 // the batch-history one.
@@ -598,8 +598,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             aryList.Add("batch");//用于辨别具体插入哪个表
 
             ClassMsg cmMain = new ClassMsg();
-            cmMain.cmd = msgCommand.Check;
-            cmMain.mtype = msgType.BroadCast;
+            cmMain.cmd = msgCommand.InsertData;
+            cmMain.mtype = msgType.SendRequest;
             cmMain.source = this.GetType().Name;
             cmMain.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_batchHistory";
             cmMain.aryList = aryList;
@@ -873,8 +873,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             }
 
             ClassMsg cmMain = new ClassMsg();
-            cmMain.cmd = msgCommand.Edit;
-            cmMain.mtype = msgType.BroadCast;
+            cmMain.cmd = msgCommand.EditData;
+            cmMain.mtype = msgType.SendRequest;
             cmMain.source = this.GetType().Name;
             cmMain.methodName = "deleteBatchBySettlement";
             cmMain.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_batchHistory";
@@ -1131,8 +1131,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cmMain = new ClassMsg();
-            cmMain.cmd = msgCommand.Find;
-            cmMain.mtype = msgType.BroadCast;
+            cmMain.cmd = msgCommand.SelectData;
+            cmMain.mtype = msgType.SendRequest;
             cmMain.iTargetPageIndex = pageIndex;
             cmMain.msgRltDisplay = false;
             cmMain.displayDisabled = true;
@@ -1353,8 +1353,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                     return;
                 }
                 ClassMsg cmMain = new ClassMsg();
-                cmMain.cmd = msgCommand.Find;
-                cmMain.mtype = msgType.BroadCast;
+                cmMain.cmd = msgCommand.SelectData;
+                cmMain.mtype = msgType.SendRequest;
                 cmMain.msgRltDisplay = false;
                 cmMain.displayDisabled = true;
                 cmMain.source = this.GetType().Name;
@@ -1434,8 +1434,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             else
             {
                 ClassMsg cmMain = new ClassMsg();
-                cmMain.cmd = msgCommand.Edit;
-                cmMain.mtype = msgType.BroadCast;
+                cmMain.cmd = msgCommand.EditData;
+                cmMain.mtype = msgType.SendRequest;
                 cmMain.source = this.GetType().Name;
                 cmMain.methodName = "batchNoSettlement";
                 cmMain.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_batchHistory";
@@ -1601,8 +1601,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void getBatchNoDetails()
         {
             ClassMsg cmMain = new ClassMsg();
-            cmMain.cmd = msgCommand.Find;
-            cmMain.mtype = msgType.BroadCast;
+            cmMain.cmd = msgCommand.SelectData;
+            cmMain.mtype = msgType.SendRequest;
             cmMain.source = this.GetType().Name;
             cmMain.methodName = "batchNoDetails";
             cmMain.msgRltDisplay = false;
@@ -1627,8 +1627,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void getBatchNoPigCountChange()
         {
             ClassMsg cmMain = new ClassMsg();
-            cmMain.cmd = msgCommand.Find;
-            cmMain.mtype = msgType.BroadCast;
+            cmMain.cmd = msgCommand.SelectData;
+            cmMain.mtype = msgType.SendRequest;
             cmMain.msgRltDisplay = false;
             cmMain.displayDisabled = true;
             cmMain.source = this.GetType().Name;
@@ -1654,8 +1654,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void getUseMaterielChange()
         {
             ClassMsg cmMain = new ClassMsg();
-            cmMain.cmd = msgCommand.Find;
-            cmMain.mtype = msgType.BroadCast;
+            cmMain.cmd = msgCommand.SelectData;
+            cmMain.mtype = msgType.SendRequest;
             cmMain.msgRltDisplay = false;
             cmMain.displayDisabled = true;
             cmMain.source = this.GetType().Name;
@@ -1681,8 +1681,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void getImmuneHealthcare()
         {
             ClassMsg cmMain = new ClassMsg();
-            cmMain.cmd = msgCommand.Find;
-            cmMain.mtype = msgType.BroadCast;
+            cmMain.cmd = msgCommand.SelectData;
+            cmMain.mtype = msgType.SendRequest;
             cmMain.msgRltDisplay = false;
             cmMain.displayDisabled = true;
             cmMain.source = this.GetType().Name;
@@ -1722,8 +1722,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             }
 
             ClassMsg cmMain = new ClassMsg();
-            cmMain.cmd = msgCommand.Delete;
-            cmMain.mtype = msgType.BroadCast;
+            cmMain.cmd = msgCommand.DeleteData;
+            cmMain.mtype = msgType.SendRequest;
             cmMain.source = this.GetType().Name;
             cmMain.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_batchHistory";
             cmMain.aryList.Add(dr["id"].ToString());

@@ -422,8 +422,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             {
                 DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
 
-                cmSend.cmd = DataModule.msgCommand.INSERT_CMD;
-                cmSend.mtype = DataModule.msgType.send;
+                cmSend.cmd = DataModule.msgCommand.InsertData;
+                cmSend.mtype = DataModule.msgType.SendRequest;
                 cmSend.source = this.GetType().Name;
                 cmSend.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_breedSale";
 
@@ -475,8 +475,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 return;
             }
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.UPDATE_CMD;
-            cmSend.mtype = DataModule.msgType.send;
+            cmSend.cmd = DataModule.msgCommand.EditData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
             //需要几个参数，就在后面添加几个字典分别存储，其中每个字典中存储着相关信息
@@ -520,8 +520,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             // A row must be selected; the menu is hidden when there is none.
             DataRow dr = (this.dgFind.SelectedItem as DataRowView).Row;
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.DELETE;
-            cmSend.mtype = DataModule.msgType.send;
+            cmSend.cmd = DataModule.msgCommand.DeleteData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_commercialSales";
             //需要几个参数，就在后面添加几个字典分别存储，其中每个字典中存储着相关信息
@@ -892,8 +892,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void FindData(int pageIndex, bool isExport=false)
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.SELECT_CMD;
-            cmSend.mtype = DataModule.msgType.send;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             //给iTargetPageIndex指定新的数据,获取哪一页数据时只需要改变这里即可
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
@@ -1158,8 +1158,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void getLiveCountFromBatchNo(string batchNo)
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.SELECT_CMD;
-            cmSend.mtype = DataModule.msgType.send;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
             //调用自定义方法

@@ -312,8 +312,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                
             }
             DataModule.ClassMsg cmSnd = new DataModule.ClassMsg();
-            cmSnd.cmd = DataModule.msgCommand.Insert;
-            cmSnd.mtype = DataModule.msgType.ToServ;
+            cmSnd.cmd = DataModule.msgCommand.InsertData;
+            cmSnd.mtype = DataModule.msgType.SendRequest;
             cmSnd.source = this.GetType().Name;
             cmSnd.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_breedSaleTag";
             cmSnd.aryList.Add(this.dtSourceNew);
@@ -359,8 +359,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             }
 
             DataModule.ClassMsg cmSnd = new DataModule.ClassMsg();
-            cmSnd.cmd = DataModule.msgCommand.Update;
-            cmSnd.mtype = DataModule.msgType.ToServ;
+            cmSnd.cmd = DataModule.msgCommand.EditData;
+            cmSnd.mtype = DataModule.msgType.SendRequest;
             cmSnd.source = this.GetType().Name;
             cmSnd.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
 
@@ -398,8 +398,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             DataRow theRow = (dgFind.SelectedItem as DataRowView).Row;
 
             DataModule.ClassMsg cmSnd = new DataModule.ClassMsg();
-            cmSnd.cmd = DataModule.msgCommand.Delete;
-            cmSnd.mtype = DataModule.msgType.ToServ;
+            cmSnd.cmd = DataModule.msgCommand.DeleteData;
+            cmSnd.mtype = DataModule.msgType.SendRequest;
             cmSnd.source = this.GetType().Name;
             cmSnd.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_commercialSales";
             cmSnd.aryList.Add(theRow["id"].ToString());
@@ -560,8 +560,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 saleNo= ctrlsOper.GetDataGridCellText(dgNew, rowNow, 2);
                 //查耳牌号
                 DataModule.ClassMsg cmSnd = new DataModule.ClassMsg();
-                cmSnd.cmd = DataModule.msgCommand.Select;
-                cmSnd.mtype = DataModule.msgType.ToServ;
+                cmSnd.cmd = DataModule.msgCommand.SelectData;
+                cmSnd.mtype = DataModule.msgType.SendRequest;
 
                 //前台浏览
 
@@ -628,8 +628,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                     return;
                 //查耳缺号
                 DataModule.ClassMsg cmSnd = new DataModule.ClassMsg();
-                cmSnd.cmd = DataModule.msgCommand.Select;
-                cmSnd.mtype = DataModule.msgType.ToServ;
+                cmSnd.cmd = DataModule.msgCommand.SelectData;
+                cmSnd.mtype = DataModule.msgType.SendRequest;
 
                 //前台浏览
 
@@ -693,8 +693,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                     return;
                 //查顺序耳号
                 DataModule.ClassMsg cmSnd = new DataModule.ClassMsg();
-                cmSnd.cmd = DataModule.msgCommand.Select;
-                cmSnd.mtype = DataModule.msgType.ToServ;
+                cmSnd.cmd = DataModule.msgCommand.SelectData;
+                cmSnd.mtype = DataModule.msgType.SendRequest;
 
                 //前台浏览
 
@@ -906,8 +906,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void FindData(int pageIndex,bool isExport=false)
         {
             DataModule.ClassMsg cmSnd = new DataModule.ClassMsg();
-            cmSnd.cmd = DataModule.msgCommand.Select;
-            cmSnd.mtype = DataModule.msgType.ToServ;
+            cmSnd.cmd = DataModule.msgCommand.SelectData;
+            cmSnd.mtype = DataModule.msgType.SendRequest;
             cmSnd.iTargetPageIndex = pageIndex;
 
             //前台浏览
@@ -1095,8 +1095,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void getLiveCountFromBatchNo(string batchNo)
         {
             DataModule.ClassMsg cmSnd = new DataModule.ClassMsg();
-            cmSnd.cmd = DataModule.msgCommand.Select;
-            cmSnd.mtype = DataModule.msgType.ToServ;
+            cmSnd.cmd = DataModule.msgCommand.SelectData;
+            cmSnd.mtype = DataModule.msgType.SendRequest;
 
             cmSnd.msgRltDisplay = false;
             cmSnd.displayDisabled = true;

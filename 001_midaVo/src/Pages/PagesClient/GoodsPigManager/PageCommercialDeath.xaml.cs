@@ -363,8 +363,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             else
             {
                 DataModule.ClassMsg cm = new DataModule.ClassMsg();
-                cm.cmd = DataModule.msgCommand.cmdEdit;
-                cm.mtype = DataModule.msgType.request;
+                cm.cmd = DataModule.msgCommand.EditData;
+                cm.mtype = DataModule.msgType.SendRequest;
                 cm.source = this.GetType().Name;                             // 设置消息发送方
                 cm.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";    // 设置消息要发送到的方向 回先计算
                 Dictionary<string, string> aryString = new Dictionary<string, string>();
@@ -401,8 +401,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 return;
             }
             DataModule.ClassMsg cm = new DataModule.ClassMsg();
-            cm.cmd = DataModule.msgCommand.cmdDelete;
-            cm.mtype = DataModule.msgType.request;
+            cm.cmd = DataModule.msgCommand.DeleteData;
+            cm.mtype = DataModule.msgType.SendRequest;
             cm.source = this.GetType().Name;                             // 设置消息发送方
             cm.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_commercialDeath";    // 设置消息要发送到的方向 回先计算
             cm.aryList.Add(drSelected["id"].ToString());
@@ -514,8 +514,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             // check rather than a single-cell check.
             aryList.Add("batch");//以上是下发的待检测数据集
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.cmdCheckRepeat;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_commercialDeath";
             cm.aryList = aryList;
@@ -783,8 +783,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.cmdSelect;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
@@ -1002,8 +1002,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void getLiveCountFromBatchNo(string batchNo)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.cmdSelect;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
             cm.methodName = "getLiveCountFromBatchNo";
@@ -1027,8 +1027,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void selectAvgFarrowingDateByBatch(string farmCode, string batchNo)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.cmdSelect;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_commercialMove";

@@ -326,8 +326,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
 
             //通知服务端 修改该条记录
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Update;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.EditData;
+            cm.mtype = msgType.SendRequest;
             cm.source = GetType().Name;
             cm.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
 
@@ -367,8 +367,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             DataRow dr = (dgFind.SelectedItem as DataRowView).Row;
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Delete;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.source = GetType().Name;
             cm.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_commercialInventory";
             cm.aryList.Add(dr["id"].ToString());
@@ -497,8 +497,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             aryListQueryPar.Add("batch");
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Execute;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = GetType().Name;
             cm.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_commercialInventory";
             cm.aryList = aryListQueryPar;
@@ -770,8 +770,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
@@ -950,8 +950,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             { return; }
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_commercialInventory";

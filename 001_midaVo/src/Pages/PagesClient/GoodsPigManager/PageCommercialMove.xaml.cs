@@ -425,8 +425,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             }
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.update;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.EditData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
             Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -468,8 +468,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             DataRow dr = (dgFind.SelectedItem as DataRowView).Row;
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.delete;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_commercialMove";
             cm.aryList.Add(dr["id"].ToString());
@@ -582,8 +582,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             cmArylst.Add("batch");
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.checkRepeatAdd;
-            cmSend.mtype = msgType.request;
+            cmSend.cmd = msgCommand.InsertData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_commercialMove";
 
@@ -830,8 +830,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void FindData(int pageIndex, Boolean isExport = false)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.select;
-            cmSend.mtype = msgType.request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;   //当列表特别长时，显示数量消息 导致 数据显示页面变化。所以不再显示
             cmSend.displayDisabled = true;  //不以等待框等方式显示消息。目的：避免服务器返回不显示等待框的消息，那样客户端那个永久的等待框不能消失。
@@ -1192,8 +1192,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 return;
             }
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.select;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_commercialMove";
@@ -1224,8 +1224,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void calculateFeedDaysAndAgeDays(string farmCode, string batchNo, string moveDate, string callbackAction)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.select;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             //此处会自动根据指定的DoAction值进行相应的回调动作。
             cm.sourceRecvedDoAction = callbackAction;    //注：如果是空值，那么在 客户端 作为 "Select" 来进行处理;    
             cm.msgRltDisplay = false;   //当列表特别长时，显示数量消息 导致 数据显示页面变化。所以不再显示

@@ -277,8 +277,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 return;
             }
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.OtherAction;
-            cmSend.mtype = msgType.asker;
+            cmSend.cmd = msgCommand.EditData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
             Dictionary<string, string> dicRow = new Dictionary<string, string>();
@@ -309,8 +309,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             MenuItem mi = sender as MenuItem;
             DataRow drSelect = (dgFind.SelectedItem as DataRowView).Row;
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Delete;
-            cmSend.mtype = msgType.asker;
+            cmSend.cmd = msgCommand.DeleteData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_commercialSales";
             cmSend.aryList.Add(drSelect["id"].ToString());
@@ -404,8 +404,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             aryList.Add(dicTable);
             aryList.Add("batch");
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.CheckRepeat;
-            cmSend.mtype = msgType.asker;
+            cmSend.cmd = msgCommand.InsertData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_commercialSales";
             cmSend.aryList = aryList;
@@ -638,8 +638,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void FindData(int pageIndex,bool isExport=false)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.asker;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
@@ -812,8 +812,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void getLiveCountFromBatchNo(string batchNo)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.asker;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
              cmSend.methodName = "getLiveCountFromBatchNo";

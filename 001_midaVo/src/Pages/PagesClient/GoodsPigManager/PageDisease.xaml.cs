@@ -302,8 +302,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             }
             MenuItem mi = sender as MenuItem;
             DataModule.ClassMsg cmMsg = new DataModule.ClassMsg();
-            cmMsg.cmd = DataModule.msgCommand.Delete;
-            cmMsg.mtype = DataModule.msgType.Request;
+            cmMsg.cmd = DataModule.msgCommand.DeleteData;
+            cmMsg.mtype = DataModule.msgType.SendRequest;
             cmMsg.source = this.GetType().Name;
             cmMsg.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_disease";
 
@@ -383,8 +383,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             }
             aryParm.Add(dicOut);
             ClassMsg cmMsg = new ClassMsg();
-            cmMsg.cmd = msgCommand.CheckRepeat;
-            cmMsg.mtype = msgType.Request;
+            cmMsg.cmd = msgCommand.InsertData;
+            cmMsg.mtype = msgType.SendRequest;
             cmMsg.source = this.GetType().Name;
             cmMsg.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_disease";
             cmMsg.aryList = aryParm;
@@ -561,8 +561,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void FindData(int pageIndex,Boolean isExport=false)
         {
             DataModule.ClassMsg cmMsg = new DataModule.ClassMsg();
-            cmMsg.cmd = DataModule.msgCommand.Select;
-            cmMsg.mtype = DataModule.msgType.Request;
+            cmMsg.cmd = DataModule.msgCommand.SelectData;
+            cmMsg.mtype = DataModule.msgType.SendRequest;
             cmMsg.iTargetPageIndex = pageIndex;
             cmMsg.msgRltDisplay = false;
             cmMsg.displayDisabled = true;

@@ -201,8 +201,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.ServerAndAllClient;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
@@ -257,8 +257,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             // window is hidden and the message box closed whether or not Send threw.
             DataTable dtTemp = (dgNew.ItemsSource as DataView).Table;
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Edit;
-            cmSend.mtype = msgType.ServerAndAllClient;
+            cmSend.cmd = msgCommand.EditData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_F1Pedigree";
             cmSend.aryList.Add(dtTemp);
@@ -334,8 +334,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 arrayList.Add(dtSourceNew);
                 ClassMsg cmSend = new ClassMsg();
                 cmSend.methodName = "checkBatch";
-                cmSend.cmd = msgCommand.Insert;
-                cmSend.mtype = msgType.ServerAndAllClient;
+                cmSend.cmd = msgCommand.InsertData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.source = this.GetType().Name;
                 cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_farrowing";
                 cmSend.aryList = arrayList;
@@ -374,8 +374,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             }
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Edit;
-            cmSend.mtype = msgType.ServerAndAllClient;
+            cmSend.cmd = msgCommand.EditData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_F1Pedigree";
             Dictionary<string, string> dicList = new Dictionary<string, string>();
@@ -426,8 +426,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             MenuItem myMenuItem = sender as MenuItem;
             //删除选中行数据先，
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Delete;
-            cmSend.mtype = msgType.ServerAndAllClient;
+            cmSend.cmd = msgCommand.DeleteData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_farrowing";
             Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -802,8 +802,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             string parity= dt.Rows[0]["parity"].ToString();
             //判断妊娠记录是否还在，查询妊娠记录
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.ServerAndAllClient;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.methodName = "checkFarrow";
             cmSend.orderByField = orderByField;

@@ -172,8 +172,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.查询集合;
-            cm.mtype = msgType.请求;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
@@ -228,8 +228,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         {
             DataTable dtPost = (dgNew.ItemsSource as DataView).Table;
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.编辑;
-            cm.mtype = msgType.请求;
+            cm.cmd = msgCommand.EditData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_F1PedigreeApprove";
             cm.aryList.Add(dtPost);
@@ -264,8 +264,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             else
             {
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.修改;
-                cm.mtype = msgType.请求;
+                cm.cmd = msgCommand.EditData;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
                 cm.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_F1PedigreeApprove";
                 Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -318,8 +318,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             {
                 MenuItem mi = sender as MenuItem;
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.删除;
-                cm.mtype = msgType.请求;
+                cm.cmd = msgCommand.DeleteData;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
                 cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_farrowing";
                 Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -650,8 +650,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             string earCode = dtEdit.Rows[0]["earCode"].ToString();
             string parity = dtEdit.Rows[0]["parity"].ToString();
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.查询集合;
-            cm.mtype = msgType.请求;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.methodName = "checkFarrow";
             cm.orderByField = orderByField;
@@ -683,8 +683,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             if (MessageBox.Show("确定同意耳号 " + drSelect["earCode"].ToString() + "修改吗？", "警告", MessageBoxButton.YesNo, MessageBoxImage.Hand) == MessageBoxResult.Yes)
             {
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.编辑;
-                cm.mtype = msgType.请求;
+                cm.cmd = msgCommand.EditData;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
                 cm.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_F1PedigreeApprove";
                 DataTable dtEdit = (dgFind.ItemsSource as DataView).Table.Clone();
@@ -709,8 +709,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             if (MessageBox.Show("确定不同意耳号 " + drSelect["earCode"].ToString() + "修改吗？", "警告", MessageBoxButton.YesNo, MessageBoxImage.Hand) == MessageBoxResult.Yes)
             {
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.编辑;
-                cm.mtype = msgType.请求;
+                cm.cmd = msgCommand.EditData;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
                 cm.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_F1PedigreeApprove";
                 DataTable dtEdit = (dgFind.ItemsSource as DataView).Table.Clone();

@@ -400,7 +400,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 return;
             }
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Update; cmSend.mtype = msgType.Command;
+            cmSend.cmd = msgCommand.EditData; cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
             Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -442,7 +442,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             DataRow dr = (dgFind.SelectedItem as DataRowView).Row;
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Delete; cmSend.mtype = msgType.Command;
+            cmSend.cmd = msgCommand.DeleteData; cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_order";
             cmSend.aryList.Add(dr["id"].ToString());
@@ -560,7 +560,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             lst.Add("batch");
             //向服务器请求
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.checkRepeat; cmSend.mtype = msgType.Command;
+            cmSend.cmd = msgCommand.InsertData; cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_order";
             cmSend.aryList = lst;
@@ -844,7 +844,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private void FindData(int pageIndex,bool isExport=false)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select; cmSend.mtype = msgType.Command;
+            cmSend.cmd = msgCommand.SelectData; cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;

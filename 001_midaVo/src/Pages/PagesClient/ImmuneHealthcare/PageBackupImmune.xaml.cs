@@ -225,8 +225,8 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
 
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.delete;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.ImmuneHealthcare.C_t_backup_immune";
             cm.aryList.Add(dr["id"].ToString());
@@ -250,8 +250,8 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
         private void btnUpdate_Click(object sender, RoutedEventArgs e)
         {
           ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.edit;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.EditData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.ImmuneHealthcare.C_t_backup_immune";
 
@@ -315,8 +315,8 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
             {
                 //开始提交前
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.insert;
-                cm.mtype = msgType.request;
+                cm.cmd = msgCommand.InsertData;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
                 cm.target = "jnDataServer.Control.Client.ImmuneHealthcare.C_t_backup_immune";
                 cm.aryList.Add(dtSourceNew);
@@ -364,8 +364,8 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
                     if (e.Column.Header.ToString() == "耳缺号")
                     {
                         ClassMsg cm = new ClassMsg();
-                        cm.cmd = msgCommand.checkRepeat;
-                        cm.mtype = msgType.request;
+                        cm.cmd = msgCommand.CheckRepeat;
+                        cm.mtype = msgType.SendRequest;
                         cm.msgRltDisplay = false;
                         cm.displayDisabled = true;
                         cm.source = this.GetType().Name;
@@ -569,8 +569,8 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.select;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;

@@ -131,12 +131,12 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
             }
 
             ClassMsg cmIssus = new ClassMsg();
-            cmIssus.cmd = msgCommand.Select;
-            cmIssus.mtype = msgType.jnKeyAsk;
+            cmIssus.cmd = msgCommand.SelectData;
+            cmIssus.mtype = msgType.SendRequest;
             cmIssus.msgRltDisplay = false;
             cmIssus.isManualQuery = true;
             cmIssus.source = this.GetType().Name;
-            cmIssus.target = "qualeRen.Control.Client.ImmuneHealthcare.C_t_goodsImmuneRecord";
+            cmIssus.target = "jnDataServer.Control.Client.ImmuneHealthcare.C_t_goodsImmuneRecord";
             Dictionary<string, string> dic = new Dictionary<string, string>();
             // Rows[0] throws IndexOutOfRangeException when dt_PigFarm has no rows. Every request
             // from this page uses the first farm row.
@@ -177,13 +177,13 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
         private void FindData()
         {
             ClassMsg cmIssus = new ClassMsg();
-            cmIssus.cmd = msgCommand.Select;
-            cmIssus.mtype = msgType.jnKeyAsk;
+            cmIssus.cmd = msgCommand.SelectData;
+            cmIssus.mtype = msgType.SendRequest;
             cmIssus.msgRltDisplay = false;
             cmIssus.displayDisabled = true;
             cmIssus.isManualQuery = true;
             cmIssus.source = this.GetType().Name;
-            cmIssus.target = "qualeRen.Control.Client.ImmuneHealthcare.C_t_goodsImmuneRecord";
+            cmIssus.target = "jnDataServer.Control.Client.ImmuneHealthcare.C_t_goodsImmuneRecord";
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
             dic.Add("pigStatus", cmbBatchType.Text);
@@ -279,10 +279,10 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
                 return;
             }
             ClassMsg cmIssus = new ClassMsg();
-            cmIssus.cmd = msgCommand.Edit;
-            cmIssus.mtype = msgType.jnKeyAsk;
+            cmIssus.cmd = msgCommand.EditData;
+            cmIssus.mtype = msgType.SendRequest;
             cmIssus.source = this.GetType().Name;
-            cmIssus.target = "qualeRen.Control.Client.ImmuneHealthcare.C_t_goodsImmuneRecord";
+            cmIssus.target = "jnDataServer.Control.Client.ImmuneHealthcare.C_t_goodsImmuneRecord";
 
             // All columns are untyped and so hold strings. Dates and feed days go as the displayed
             // text.

@@ -345,10 +345,10 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
             }
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Edit;
-            cm.mtype = msgType.Business;
+            cm.cmd = msgCommand.EditData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.ImmuneHealthcare.C_t_immune";
+            cm.target = "jnDataServer.Control.Client.ImmuneHealthcare.C_t_immune";
             Dictionary<string, string> dic = new Dictionary<string, string>();
             // bdEditWindow.Tag holds the id that btEdit_Click stored when the window opened.
             dic.Add("id", bdEditWindow.Tag.ToString());
@@ -381,10 +381,10 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
             }
             MenuItem menuItem = sender as MenuItem;
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Delete;
-            cm.mtype = msgType.Business;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.ImmuneHealthcare.C_t_immune";
+            cm.target = "jnDataServer.Control.Client.ImmuneHealthcare.C_t_immune";
             // Only the id is sent for deletion.
             cm.aryList.Add(dr["id"].ToString());
             byte[] DataBuffer = DataModule.Method.Method.GetBinaryFormatData(cm);
@@ -510,10 +510,10 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
             arr.Add(dicData);
             arr.Add("batch");
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.RepeatCell;
-            cm.mtype = msgType.Business;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.ImmuneHealthcare.C_t_immune";
+            cm.target = "jnDataServer.Control.Client.ImmuneHealthcare.C_t_immune";
             cm.aryList = arr;
             // The whole dtSourceNew goes with the request. The "batch" marker added above tells
             // the receiver that this is a full save rather than a single-cell check.
@@ -634,7 +634,7 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
             dic.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
             dic.Add(filedName, cellValue);
             arr.Add(dic);
-            App.checkRepeatData(this.GetType().Name, "qualeRen.Control.Client.ImmuneHealthcare.C_t_immune", arr);
+            App.checkRepeatData(this.GetType().Name, "jnDataServer.Control.Client.ImmuneHealthcare.C_t_immune", arr);
         }
 
         private void dgNew_UnloadingRow(object sender, DataGridRowEventArgs e)
@@ -755,8 +755,8 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
         private void FindData(int pageIndex)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Business;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;//启用什么时候都显示
@@ -764,7 +764,7 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
             cm.orderByField = orderByField;
             cm.orderDirection = orderDirection;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.ImmuneHealthcare.C_t_immune";
+            cm.target = "jnDataServer.Control.Client.ImmuneHealthcare.C_t_immune";
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());//编辑显示只有enter键按下才变化，所以先必设置查找条件中的每一个组合框的值Entered
             dic.Add("pigType", cmbPigType.SelectedValue != null ? cmbPigType.SelectedValue.ToString() : "");
@@ -855,7 +855,7 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
             dic.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
             dic.Add("name", tbName.Text);
             arr.Add(dic);
-            App.checkRepeatData(this.GetType().Name, "qualeRen.Control.Client.ImmuneHealthcare.C_t_immune", arr);
+            App.checkRepeatData(this.GetType().Name, "jnDataServer.Control.Client.ImmuneHealthcare.C_t_immune", arr);
         }
 
         private void dgFind_LoadingRow(object sender, DataGridRowEventArgs e)

@@ -153,8 +153,8 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
         {
             string roomNumber = cmbRoomNumber.SelectedValue != null ? cmbRoomNumber.SelectedValue.ToString() : "";
             DataModule.ClassMsg cm = new DataModule.ClassMsg();
-            cm.cmd = DataModule.msgCommand.cmdSelect;
-            cm.mtype = DataModule.msgType.REQUEST;
+            cm.cmd = DataModule.msgCommand.SelectData;
+            cm.mtype = DataModule.msgType.SendRequest;
             cm.msgRltDisplay = false; cm.displayDisabled = true;
             cm.isManualQuery = true;
             cm.source = GetType().Name;
@@ -270,8 +270,8 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
                 return;
             }
             DataModule.ClassMsg cm = new DataModule.ClassMsg();
-            cm.cmd = DataModule.msgCommand.cmdInsert;
-            cm.mtype = DataModule.msgType.REQUEST;
+            cm.cmd = DataModule.msgCommand.InsertData;
+            cm.mtype = DataModule.msgType.SendRequest;
             cm.source = GetType().Name;
             cm.target = "jnDataServer.Control.Client.ImmuneHealthcare.C_t_immuneRecord";
             //添加需修改的字段信息

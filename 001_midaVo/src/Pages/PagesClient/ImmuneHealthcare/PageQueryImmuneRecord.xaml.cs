@@ -186,8 +186,8 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
            
             MenuItem currentMenu = sender as MenuItem;
             ClassMsg cmSendFind = new ClassMsg();
-            cmSendFind.cmd = msgCommand.DATA_DELETE; //消息命令：去服务器删数据
-            cmSendFind.mtype = msgType.DB_MSG; //消息类型：数据操作消息
+            cmSendFind.cmd = msgCommand.DeleteData; //消息命令：去服务器删数据
+            cmSendFind.mtype = msgType.SendRequest; //消息类型：数据操作消息
             cmSendFind.source = this.GetType().Name;  //消息源：本页面
             // This must match the server controller's full class name or the message is not
             // routed.
@@ -213,8 +213,8 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
             pigType = cmbType.SelectedValue.ToString();
 
             ClassMsg cmSendFind = new ClassMsg();
-            cmSendFind.cmd = msgCommand.DATA_SELECT; //消息命令：去服务器查数据
-            cmSendFind.mtype = msgType.DB_MSG; //消息类型：数据操作消息            
+            cmSendFind.cmd = msgCommand.SelectData; //消息命令：去服务器查数据
+            cmSendFind.mtype = msgType.SendRequest; //消息类型：数据操作消息            
             cmSendFind.iTargetPageIndex = pageIndex;           //查询的页
             cmSendFind.msgRltDisplay = false;         //收到返回信息后不显示本次查询条数
             cmSendFind.displayDisabled = true;        //得到服务器返回记录条数时，不显示ProgressBar

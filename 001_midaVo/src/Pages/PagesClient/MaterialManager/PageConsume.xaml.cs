@@ -449,8 +449,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                 return;
             }
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Update;
-            cm.mtype = msgType.Broadcast;
+            cm.cmd = msgCommand.EditData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.MaterialManager.C_t_feedMateriel";
             Dictionary<string, string> dicRow = new Dictionary<string, string>();
@@ -488,8 +488,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             {
                 MenuItem mi = sender as MenuItem;
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.Delete;
-                cm.mtype = msgType.Broadcast;
+                cm.cmd = msgCommand.DeleteData;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
                 cm.target = "jnDataServer.Control.Client.MaterialManager.C_t_consume";
                 cm.aryList.Add(row["id"].ToString());
@@ -615,8 +615,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             aryList.Add(dicRow);
             aryList.Add(strOrderCode);
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Insert;
-            cm.mtype = msgType.Broadcast;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.MaterialManager.C_t_consume";
             cm.aryList = aryList;
@@ -888,8 +888,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Find;
-            cm.mtype = msgType.Broadcast;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             // Page numbers are 1-based.
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
@@ -1258,8 +1258,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
         private void getStockCount(string orderCode, string eventDate)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Find;
-            cm.mtype = msgType.Broadcast;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.displayDisabled = false;
             cm.source = this.GetType().Name;

@@ -448,8 +448,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             arl.Add(dicCheck);
             arl.Add("batch");
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Insert;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.InsertData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.MaterialManager.C_t_feedMateriel";
             cmSend.aryList = arl;
@@ -501,8 +501,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                 return;
             }
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Edit;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.EditData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.methodName = "returnGoods_feedMateriel";
             cmSend.msgRltDisplay = false;
@@ -536,8 +536,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             {
                 MenuItem mi = sender as MenuItem;
                 ClassMsg cmSend = new ClassMsg();
-                cmSend.cmd = msgCommand.Delete;
-                cmSend.mtype = msgType.Request;
+                cmSend.cmd = msgCommand.DeleteData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.source = this.GetType().Name;
                 cmSend.target = "jnDataServer.Control.Client.MaterialManager.C_t_feedMateriel";
                 cmSend.aryList.Add(dr["id"].ToString());
@@ -696,8 +696,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
         public void FindData(int pageIndex,bool isExport=false)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.FindPagination;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
 
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;

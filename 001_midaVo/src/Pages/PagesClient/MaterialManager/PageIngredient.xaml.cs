@@ -305,8 +305,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
         private void FindData(int pageIndex,bool isExport = false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.FindData;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;//要显示的页数        
             cm.msgRltDisplay = false;//不显示服务器返回信息
             cm.displayDisabled = true;//禁止显示
@@ -646,7 +646,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
 
             ClassMsg cm = new ClassMsg();
             cm.cmd = msgCommand.EditData;
-            cm.mtype = msgType.Request;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.MaterialManager.C_t_feedMateriel";
 
@@ -678,7 +678,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
 
             ClassMsg cm = new ClassMsg();
             cm.cmd = msgCommand.DeleteData;
-            cm.mtype = msgType.Request;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.MaterialManager.C_t_ingredient";
             // Only the row id is sent; the confirmation text states that all data for that order
@@ -784,8 +784,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             alFromClient.Add("batch");//动物生长阶段
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.AddData;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.MaterialManager.C_t_ingredient";//界面中插入一条数据时，调用服务器中相应的处理方法
             cm.aryList = alFromClient;//将所有要检查的值传入
@@ -1490,8 +1490,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
         private void getStockCount(string orderCode, string eventDate)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.FindData;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;//不显示服务器返回信息
             cm.displayDisabled = false;
             cm.source = this.GetType().Name;

@@ -316,10 +316,10 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             else
             {
                 ClassMsg sendClassMsg = new ClassMsg();
-                sendClassMsg.cmd = msgCommand.UPDATE;
-                sendClassMsg.mtype = msgType.send;
+                sendClassMsg.cmd = msgCommand.EditData;
+                sendClassMsg.mtype = msgType.SendRequest;
                 sendClassMsg.source = this.GetType().Name;
-                sendClassMsg.target = "qualeRen.Control.Client.MaterialManager.C_t_materialsInventory";
+                sendClassMsg.target = "jnDataServer.Control.Client.MaterialManager.C_t_materialsInventory";
 
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 dic.Add("id", bdEditWindow.Tag.ToString());
@@ -355,10 +355,10 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             }
 
             ClassMsg sendClassMsg = new ClassMsg();
-            sendClassMsg.cmd = msgCommand.DELETE;
-            sendClassMsg.mtype = msgType.send;
+            sendClassMsg.cmd = msgCommand.DeleteData;
+            sendClassMsg.mtype = msgType.SendRequest;
             sendClassMsg.source = this.GetType().Name;
-            sendClassMsg.target = "qualeRen.Control.Client.MaterialManager.C_t_materialsInventory";
+            sendClassMsg.target = "jnDataServer.Control.Client.MaterialManager.C_t_materialsInventory";
             // The delete payload is the id string alone, not a dictionary.
             sendClassMsg.aryList.Add(drCurrent["id"].ToString());
 
@@ -430,10 +430,10 @@ namespace midaVo.Pages.PagesClient.MaterialManager
         private void actionAllCellToServer()
         {
             ClassMsg sendClassMsg = new ClassMsg();
-            sendClassMsg.cmd = msgCommand.INSERT;
-            sendClassMsg.mtype = msgType.send;
+            sendClassMsg.cmd = msgCommand.InsertData;
+            sendClassMsg.mtype = msgType.SendRequest;
             sendClassMsg.source = this.GetType().Name;
-            sendClassMsg.target = "qualeRen.Control.Client.MaterialManager.C_t_materialsInventory";
+            sendClassMsg.target = "jnDataServer.Control.Client.MaterialManager.C_t_materialsInventory";
 
             DataTable dt = (dgNew.ItemsSource as DataView).Table;
 
@@ -674,8 +674,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.SELECT;
-            cm.mtype = msgType.send;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
@@ -684,7 +684,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             cm.orderByField = orderByField;
             cm.orderDirection = orderDirection;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.MaterialManager.C_t_materialsInventory";
+            cm.target = "jnDataServer.Control.Client.MaterialManager.C_t_materialsInventory";
 
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
@@ -776,7 +776,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             alary.Add(dic);
 
             // The reply comes back through ReivceCheckRepeat and is handled by CheckRepeat.
-            App.checkRepeatData(this.GetType().Name, "qualeRen.Control.Client.MaterialManager.C_t_materialsInventory", alary);
+            App.checkRepeatData(this.GetType().Name, "jnDataServer.Control.Client.MaterialManager.C_t_materialsInventory", alary);
         }
         
         private void dgFind_LoadingRow(object sender, DataGridRowEventArgs e)
@@ -1036,13 +1036,13 @@ namespace midaVo.Pages.PagesClient.MaterialManager
         private void getStockCount(string orderCode, string eventDate)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.SELECT;
-            cm.mtype = msgType.send;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.displayDisabled = false;
             cm.source = this.GetType().Name;
             cm.methodName = "getStockCount";
-            cm.target = "qualeRen.Control.Client.MaterialManager.C_t_materialsInventory";
+            cm.target = "jnDataServer.Control.Client.MaterialManager.C_t_materialsInventory";
 
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
@@ -1229,12 +1229,12 @@ namespace midaVo.Pages.PagesClient.MaterialManager
         private void btnConditionNew_Click(object sender, RoutedEventArgs e)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.SELECT;
-            cm.mtype = msgType.send;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.source = this.GetType().Name;
             cm.methodName = "select_view_materiel_stockCount";
-            cm.target = "qualeRen.Control.Client.MaterialManager.C_t_materialsInventory";
+            cm.target = "jnDataServer.Control.Client.MaterialManager.C_t_materialsInventory";
 
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());

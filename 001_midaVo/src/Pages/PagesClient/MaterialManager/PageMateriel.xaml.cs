@@ -305,8 +305,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager {
                 return;
             }
             DataModule.ClassMsg cm = new DataModule.ClassMsg();
-            cm.cmd = DataModule.msgCommand.Edit;
-            cm.mtype = DataModule.msgType.request;
+            cm.cmd = DataModule.msgCommand.EditData;
+            cm.mtype = DataModule.msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.MaterialManager.C_t_materiel";
             System.Collections.Generic.Dictionary<string, string> dic = new System.Collections.Generic.Dictionary<string, string>();
@@ -346,8 +346,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager {
             }
             System.Windows.Controls.MenuItem mi = sender as System.Windows.Controls.MenuItem;
             DataModule.ClassMsg cm = new DataModule.ClassMsg();
-            cm.cmd = DataModule.msgCommand.Delete;
-            cm.mtype = DataModule.msgType.request;
+            cm.cmd = DataModule.msgCommand.DeleteData;
+            cm.mtype = DataModule.msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.MaterialManager.C_t_materiel";
             cm.aryList.Add(selectDR["id"].ToString());
@@ -457,8 +457,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager {
             // dgNew_CellEditEnding send a list holding only a dictionary.
             aryFieldsAndValues.Add("batch");
             DataModule.ClassMsg cm = new DataModule.ClassMsg();
-            cm.cmd = DataModule.msgCommand.checkRepeat;
-            cm.mtype = DataModule.msgType.request;
+            cm.cmd = DataModule.msgCommand.InsertData;
+            cm.mtype = DataModule.msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.MaterialManager.C_t_materiel";
             cm.aryList = aryFieldsAndValues;
@@ -687,8 +687,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager {
         
         private void FindData(int pageIndex,bool isExport=false) {
             DataModule.ClassMsg cm = new DataModule.ClassMsg();
-            cm.cmd = DataModule.msgCommand.Select;
-            cm.mtype = DataModule.msgType.request;
+            cm.cmd = DataModule.msgCommand.SelectData;
+            cm.mtype = DataModule.msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;

@@ -246,8 +246,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
         private void FindData(int pageIndex = 1, bool isExport = false)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.EXECUTE;
-            cmSend.mtype = msgType.REQUEST;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
@@ -258,7 +258,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             cmSend.orderDirection = orderDirection;
 
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.MaterialManager.C_t_materielRecord";
+            cmSend.target = "jnDataServer.Control.Client.MaterialManager.C_t_materielRecord";
 
             Dictionary<string, string> dic = new Dictionary<string, string>();
             // This needs at least one row in App.dt_PigFarm, or it throws before anything is sent.

@@ -181,8 +181,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
         {
             //构建消息
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
@@ -191,7 +191,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             cmSend.orderByField = orderByField;
             cmSend.orderDirection = orderDirection;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.MaterialManager.C_t_materielStockCount";
+            cmSend.target = "jnDataServer.Control.Client.MaterialManager.C_t_materielStockCount";
             //传递条件
             Dictionary<string, string> dicSearch = new Dictionary<string, string>();
             // Needs dt_PigFarm to hold at least one row; the first row's farmCode scopes every
@@ -343,11 +343,11 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                 return;
             }
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.UpdateOther;
-            cmSend.mtype = msgType.request;
+            cmSend.cmd = msgCommand.EditData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.methodName = "updateMaterialBySettlement";
-            cmSend.target = "qualeRen.Control.Client.MaterialManager.C_t_materielStockCount";
+            cmSend.target = "jnDataServer.Control.Client.MaterialManager.C_t_materielStockCount";
 
             // The row is found again by the index saved in the window's Tag when it opened, so the
             // grid must not be reloaded or re-sorted while the window is open. Otherwise the index
@@ -454,11 +454,11 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             }
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.UpdateOther;
-            cmSend.mtype = msgType.request;
+            cmSend.cmd = msgCommand.EditData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.methodName = "deleteMaterielBySettlement";
-            cmSend.target = "qualeRen.Control.Client.MaterialManager.C_t_materielStockCount";
+            cmSend.target = "jnDataServer.Control.Client.MaterialManager.C_t_materielStockCount";
 
             Dictionary<string, string> dicSearch = new Dictionary<string, string>();
             dicSearch.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());

@@ -127,8 +127,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
         private void FindData(int pageIndex,bool isExport=false)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
@@ -137,7 +137,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             cmSend.orderByField = this.orderByField;
             cmSend.orderDirection = this.orderDirection;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.MaterialManager.C_t_returnMateriel";
+            cmSend.target = "jnDataServer.Control.Client.MaterialManager.C_t_returnMateriel";
             Dictionary<string, string> dicData = new Dictionary<string, string>();
             // This needs App.dt_PigFarm to hold at least one row. An empty table throws here.
             dicData.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());

@@ -224,8 +224,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             else
             {
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.UpdateAuto;
-                cm.mtype = msgType.Request;
+                cm.cmd = msgCommand.EditData;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
                 cm.target = "jnDataServer.Control.Client.MaterialManager.C_t_supplier";
                 Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -265,8 +265,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                 return;
             MenuItem menuItem = sender as MenuItem;
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.DeleteAuto;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.MaterialManager.C_t_supplier";
             // Only the row id is sent; the server is asked to remove everything tied to it.
@@ -384,8 +384,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             al.Add("batch");
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.BatchInsert;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.InsertData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.MaterialManager.C_t_supplier";
             cmSend.aryList = al;
@@ -645,8 +645,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.SelectAuto;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;

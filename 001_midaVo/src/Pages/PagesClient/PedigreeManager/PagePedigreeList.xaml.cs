@@ -274,8 +274,8 @@ namespace midaVo.Pages.PagesClient.PedigreeManager
             else
             {
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.Select;
-                cm.mtype = msgType.Request;
+                cm.cmd = msgCommand.SelectData;
+                cm.mtype = msgType.SendRequest;
                 cm.iTargetPageIndex = 1;
                 cm.msgRltDisplay = false;
                 cm.displayDisabled = true;
@@ -349,8 +349,8 @@ namespace midaVo.Pages.PagesClient.PedigreeManager
             }
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Edit;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.EditData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_backupMove";
             Dictionary<string, string> dicL = new Dictionary<string, string>();
@@ -383,8 +383,8 @@ namespace midaVo.Pages.PagesClient.PedigreeManager
             {
                 MenuItem mi = sender as MenuItem;
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.Delete;
-                cm.mtype = msgType.Request;
+                cm.cmd = msgCommand.DeleteData;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
                 cm.target = "jnDataServer.Control.Client.PedigreeManager.C_t_PedigreeList";
                 // The record is deleted by id; the ear code is only shown in the confirmation.
@@ -471,8 +471,8 @@ namespace midaVo.Pages.PagesClient.PedigreeManager
             #region 将批次表头数据传给服务器，查看是否已存在
             ClassMsg cm1 = new ClassMsg();
             cm1.methodName = "checkBatch";//用于保存和服务器端返回数据区分
-            cm1.cmd = msgCommand.Insert;
-            cm1.mtype = msgType.Request;
+            cm1.cmd = msgCommand.InsertData;
+            cm1.mtype = msgType.SendRequest;
             cm1.source = this.GetType().Name;
             cm1.target = "jnDataServer.Control.Client.PedigreeManager.C_t_PedigreeList";
 
@@ -501,8 +501,8 @@ namespace midaVo.Pages.PagesClient.PedigreeManager
             OperMode = DataOperMode.None;
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Insert;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_backupMove";
             cm.aryList.Add(dtSourceNew);
@@ -666,8 +666,8 @@ namespace midaVo.Pages.PagesClient.PedigreeManager
                 if (e.Column.Header.ToString() == "耳号")
                 {
                     ClassMsg cm = new ClassMsg();
-                    cm.cmd = msgCommand.Select;
-                    cm.mtype = msgType.Request;
+                    cm.cmd = msgCommand.SelectData;
+                    cm.mtype = msgType.SendRequest;
                     cm.msgRltDisplay = false;
                     cm.displayDisabled = true;
                     cm.methodName = "checkEarCode";
@@ -856,8 +856,8 @@ namespace midaVo.Pages.PagesClient.PedigreeManager
         {
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
@@ -1026,8 +1026,8 @@ namespace midaVo.Pages.PagesClient.PedigreeManager
             if (batchNo == "") return;
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false; //非标准通讯
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_backupMove";

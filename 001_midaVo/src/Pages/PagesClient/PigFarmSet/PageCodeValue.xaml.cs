@@ -348,8 +348,8 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
                 return;
             }
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = OperMode == DataOperMode.Insert ? msgCommand.Insert : msgCommand.Update;
-            cmSend.mtype = msgType.request;
+            cmSend.cmd = OperMode == DataOperMode.Insert ? msgCommand.InsertData : msgCommand.EditData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_codeValue";
             // This uses the tree selection at the moment of saving, which may differ from the one
@@ -530,8 +530,8 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
                 {
                     MenuItem mi = sender as MenuItem;
                     ClassMsg cmSend = new ClassMsg();
-                    cmSend.cmd = msgCommand.Delete;
-                    cmSend.mtype = msgType.request;
+                    cmSend.cmd = msgCommand.DeleteData;
+                    cmSend.mtype = msgType.SendRequest;
                     cmSend.source = this.GetType().Name;
                     cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_codeValue";
                     cmSend.aryList.Add(dr["id"].ToString());

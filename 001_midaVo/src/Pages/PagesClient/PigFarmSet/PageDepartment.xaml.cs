@@ -282,8 +282,8 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
                 return;
             }
             ClassMsg msg = new ClassMsg();
-            msg.cmd = msgCommand.msgEdit;
-            msg.mtype = msgType.request;
+            msg.cmd = msgCommand.EditData;
+            msg.mtype = msgType.SendRequest;
             msg.source = this.GetType().Name;
             msg.target = "jnDataServer.Control.Client.PigFarmSet.C_t_department";
             Dictionary<string, string> dicTemp = new Dictionary<string, string>();
@@ -311,8 +311,8 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
             if (MessageBox.Show("确定删除部门 " + row["deptName"].ToString() + " 吗？将删除该部门相关的所有数据，删除后不可恢复！", "警告", MessageBoxButton.YesNo, MessageBoxImage.Error) != MessageBoxResult.Yes) return;
             MenuItem mt = sender as MenuItem;
             ClassMsg msg = new ClassMsg();
-            msg.cmd = msgCommand.msgDel;
-            msg.mtype = msgType.request;
+            msg.cmd = msgCommand.DeleteData;
+            msg.mtype = msgType.SendRequest;
             msg.source = this.GetType().Name;
             msg.target = "jnDataServer.Control.Client.PigFarmSet.C_t_department";
             msg.aryList.Add(row["id"].ToString());
@@ -423,8 +423,8 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
             aryList.Add(dicDataOnly);
             aryList.Add("batch");
             ClassMsg msg = new ClassMsg();
-            msg.cmd = msgCommand.msgInsert;
-            msg.mtype = msgType.request;
+            msg.cmd = msgCommand.InsertData;
+            msg.mtype = msgType.SendRequest;
             msg.source = this.GetType().Name;
             msg.target = "jnDataServer.Control.Client.PigFarmSet.C_t_department";
             msg.aryList = aryList;
@@ -447,8 +447,8 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
         {
             OperMode = DataOperMode.None;
             ClassMsg msg = new ClassMsg();
-            msg.cmd = msgCommand.msgInsert;
-            msg.mtype = msgType.request;
+            msg.cmd = msgCommand.InsertData;
+            msg.mtype = msgType.SendRequest;
             msg.source = this.GetType().Name;
             msg.target = "jnDataServer.Control.Client.PigFarmSet.C_t_department";
             msg.aryList.Add(dtSourceNew);
@@ -741,8 +741,8 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
         private void FindData(int pageIndex)
         {
             ClassMsg msg = new ClassMsg();
-            msg.cmd = msgCommand.msgSelect;
-            msg.mtype = msgType.request;
+            msg.cmd = msgCommand.SelectData;
+            msg.mtype = msgType.SendRequest;
             msg.iTargetPageIndex = pageIndex;
             msg.msgRltDisplay = false;
             msg.displayDisabled = true;

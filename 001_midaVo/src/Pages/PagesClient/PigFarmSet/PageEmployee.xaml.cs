@@ -304,8 +304,8 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
             {
                 MenuItem mi = sender as MenuItem;
                 DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-                cmSend.cmd = msgCommand.del;
-                cmSend.mtype = msgType.MsgDataOperCommand;
+                cmSend.cmd = msgCommand.DeleteData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.source = this.GetType().Name;
                 cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_employee";
                 // Only the id is sent; the server side decides what related data goes with it.
@@ -402,8 +402,8 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
             al.Add("batch");
 
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = msgCommand.add;
-            cmSend.mtype = msgType.MsgDataOperCommand;//不设置为此值，服务端就不能正确验证类型单机
+            cmSend.cmd = msgCommand.InsertData;
+            cmSend.mtype = msgType.SendRequest;//不设置为此值，服务端就不能正确验证类型单机
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_employee";
             cmSend.aryList = al;
@@ -633,8 +633,8 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
             // The mode is reset before sending, so later edits start from None.
             OperMode = DataOperMode.None;//取消操作
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = msgCommand.add;
-            cmSend.mtype = msgType.MsgDataOperCommand;
+            cmSend.cmd = msgCommand.InsertData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_employee";
             cmSend.aryList.Add(dtSourceNew);
@@ -653,8 +653,8 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
         private void FindData(int pageIndex,bool isExport=false)
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = msgCommand.sel;
-            cmSend.mtype = msgType.MsgDataOperCommand;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             // Page numbers start at 1. An empty orderByField means no column was chosen.
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
@@ -707,8 +707,8 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
         private void btnUpdate_Click(object sender, RoutedEventArgs e)
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = msgCommand.edit;
-            cmSend.mtype = msgType.MsgDataOperCommand;
+            cmSend.cmd = msgCommand.EditData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_employee";
             Dictionary<string, string> dicParam = new Dictionary<string, string>();

@@ -323,10 +323,10 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
             }
 
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.UpdTable;
-            cmSend.mtype = DataModule.msgType.req;
+            cmSend.cmd = DataModule.msgCommand.EditData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.PigFarmSet.C_t_yard";
+            cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
             Dictionary<string, string> dicTemp = new Dictionary<string, string>();
             // bdEditWindow.Tag holds the id that btEdit_Click stored when the edit window was
             // opened.
@@ -370,10 +370,10 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
             MenuItem cur = sender as MenuItem;
 
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.DelTable;
-            cmSend.mtype = DataModule.msgType.req;
+            cmSend.cmd = DataModule.msgCommand.DeleteData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.PigFarmSet.C_t_yard";
+            cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
             cmSend.aryList.Add(dr["id"].ToString());
             byte[] SendByte = DataModule.Method.Method.GetBinaryFormatData(cmSend);
             try
@@ -509,10 +509,10 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
                 aryList.Add("batch");
 
                 DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-                cmSend.cmd = DataModule.msgCommand.InsTable;
-                cmSend.mtype = DataModule.msgType.req;
+                cmSend.cmd = DataModule.msgCommand.InsertData;
+                cmSend.mtype = DataModule.msgType.SendRequest;
                 cmSend.source = this.GetType().Name;
-                cmSend.target = "qualeRen.Control.Client.PigFarmSet.C_t_yard";
+                cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
                 cmSend.aryList = aryList;
                 // The rows travel in tables, while aryList carries only the farmCode and the
                 // values to check.
@@ -542,10 +542,10 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
         {
             OperMode = DataOperMode.None;
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.InsTable;
-            cmSend.mtype = DataModule.msgType.req;
+            cmSend.cmd = DataModule.msgCommand.InsertData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.PigFarmSet.C_t_yard";
+            cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
             cmSend.aryList.Add(dtSourceNew);
             byte[] SendByte = DataModule.Method.Method.GetBinaryFormatData(cmSend);
             try
@@ -695,7 +695,7 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
                 dicPropertyNameAndValue.Add(Smem, strCmb);
                 aryList.Add(dicPropertyNameAndValue);
                 // Only farmCode and the edited value are sent, one value per edit.
-                App.checkRepeatData(this.GetType().Name, "qualeRen.Control.Client.PigFarmSet.C_t_yard", aryList);
+                App.checkRepeatData(this.GetType().Name, "jnDataServer.Control.Client.PigFarmSet.C_t_yard", aryList);
             }
         }
 
@@ -866,8 +866,8 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
         private void FindData(int pageIndex, bool isExport = false)
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.QueryTable;
-            cmSend.mtype = DataModule.msgType.req;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             // Page numbers start at 1, as iCurrent does.
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
@@ -878,7 +878,7 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
             cmSend.orderDirection = orderDirection;
             
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.PigFarmSet.C_t_yard";
+            cmSend.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("yardType", cmbtp.SelectedValue == null ? "" : cmbtp.SelectedValue.ToString());
             dic.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
@@ -949,7 +949,7 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
             dic.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
             dic.Add("name", txt.Text);
             aryList.Add(dic);
-            App.checkRepeatData(this.GetType().Name, "qualeRen.Control.Client.PigFarmSet.C_t_yard", aryList);
+            App.checkRepeatData(this.GetType().Name, "jnDataServer.Control.Client.PigFarmSet.C_t_yard", aryList);
         }
 
         private void dgFind_LoadingRow(object sender, DataGridRowEventArgs e)

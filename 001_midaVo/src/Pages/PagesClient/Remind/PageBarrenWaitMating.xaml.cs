@@ -151,8 +151,8 @@ namespace midaVo.Pages.PagesClient.Remind
             // The request sent on load carries only the farm and today's date: no room, event,
             // page index or sort.
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.select;
-            cmSend.mtype = DataModule.msgType.requestFromClient;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.isManualQuery = true;
             cmSend.source = this.GetType().Name;
@@ -229,8 +229,8 @@ namespace midaVo.Pages.PagesClient.Remind
         private void FindData(int pageIndex, bool isExport = false)
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.select;
-            cmSend.mtype = DataModule.msgType.requestFromClient;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
 
             cmSend.msgRltDisplay = false;

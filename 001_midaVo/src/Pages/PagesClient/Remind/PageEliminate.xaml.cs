@@ -112,8 +112,8 @@ namespace midaVo.Pages.PagesClient.Remind
             /////////////////////////////////////////////////////////
             ClassMsg cm = new ClassMsg();
             // The first query sends only farmCode, with no reason, room or page index.
-            cm.cmd = msgCommand.查询;
-            cm.mtype = msgType.请求;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.isManualQuery = true;
             cm.source = this.GetType().Name;
@@ -186,8 +186,8 @@ namespace midaVo.Pages.PagesClient.Remind
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.查询;
-            cm.mtype = msgType.请求;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             // 无错误信息时，不显示成功提示

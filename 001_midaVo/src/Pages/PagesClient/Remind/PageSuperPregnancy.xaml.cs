@@ -132,8 +132,8 @@ namespace midaVo.Pages.PagesClient.Remind
             App.addSourceToDic(this, false);           //判断传送器是否存在，不存在添加到传送器
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.RequestInfo;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.isManualQuery = true;
             cm.source = this.GetType().Name;
@@ -198,8 +198,8 @@ namespace midaVo.Pages.PagesClient.Remind
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.RequestInfo;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;

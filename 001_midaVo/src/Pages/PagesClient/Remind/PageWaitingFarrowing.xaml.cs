@@ -110,8 +110,8 @@ namespace midaVo.Pages.PagesClient.Remind
             if (App.addSourceToDic(this, false)) { }
             //加载页面时,查询列表
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.列表查询;
-            cm.mtype = msgType.寻求服务器;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
 
             cm.msgRltDisplay = false;
             cm.isManualQuery = true;
@@ -172,8 +172,8 @@ namespace midaVo.Pages.PagesClient.Remind
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.列表查询;
-            cm.mtype = msgType.寻求服务器;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;

@@ -108,15 +108,15 @@ namespace midaVo.Pages.PagesClient.Remind
             // The first load asks for today's list with no room filter and without
             // displayDisabled, unlike FindData.
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.Manual;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
 
             cmSend.msgRltDisplay = false;
 
             cmSend.isManualQuery = true;
 
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.Remind.C_WeaningPeriodRemind";
+            cmSend.target = "jnDataServer.Control.Client.Remind.C_WeaningPeriodRemind";
             Dictionary<string, string> aryWhere = new Dictionary<string, string>
             {
                 {"farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString()},
@@ -170,8 +170,8 @@ namespace midaVo.Pages.PagesClient.Remind
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.Manual;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             //还应该指定页数
 
             cmSend.iTargetPageIndex = pageIndex;
@@ -185,7 +185,7 @@ namespace midaVo.Pages.PagesClient.Remind
             cmSend.isManualQuery = true;
 
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.Remind.C_WeaningPeriodRemind";
+            cmSend.target = "jnDataServer.Control.Client.Remind.C_WeaningPeriodRemind";
             Dictionary<string, string> aryWhere = new Dictionary<string, string>
             {
                 {"farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString()},
@@ -288,7 +288,7 @@ namespace midaVo.Pages.PagesClient.Remind
             diTemp.Add("farmCode",App.dt_PigFarm.Rows[0]["farmCode"].ToString());
             diTemp.Add("name", txtTemp.Text);
             alAry.Add(diTemp);
-            App.checkRepeatData(this.GetType().Name, "qualeRen.Control.Client.PigFarmSet.C_t_yard", alAry);
+            App.checkRepeatData(this.GetType().Name, "jnDataServer.Control.Client.PigFarmSet.C_t_yard", alAry);
         }
         private void dgFind_LoadingRow(object sender, DataGridRowEventArgs e)
         {

@@ -118,8 +118,8 @@ namespace midaVo.Pages.PagesClient.ReportCenter
         private void FindData(string date)
         {
             DataModule.ClassMsg cm = new DataModule.ClassMsg();
-            cm.cmd = DataModule.msgCommand.EXECSQLSCALAR;
-            cm.mtype = DataModule.msgType.WARNING;
+            cm.cmd = DataModule.msgCommand.SelectData;
+            cm.mtype = DataModule.msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true; //屏蔽服务器端显示
             cm.isManualQuery = true; //屏蔽其他返回的查询

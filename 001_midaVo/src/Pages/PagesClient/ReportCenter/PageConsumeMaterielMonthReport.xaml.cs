@@ -137,8 +137,8 @@ namespace midaVo.Pages.PagesClient.ReportCenter
         private void FindData(string startDate, string endDate)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
             cm.isManualQuery = true;

@@ -124,8 +124,8 @@ namespace midaVo.Pages.PagesClient.ReportCenter
         private void FindData(string date)
         {
             ClassMsg msgNew = new ClassMsg();
-            msgNew.cmd = msgCommand.Select;
-            msgNew.mtype = msgType.请求;
+            msgNew.cmd = msgCommand.SelectData;
+            msgNew.mtype = msgType.SendRequest;
             msgNew.msgRltDisplay = false;
             msgNew.displayDisabled = true;
             msgNew.isManualQuery = true;

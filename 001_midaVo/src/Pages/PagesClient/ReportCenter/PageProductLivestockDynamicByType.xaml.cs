@@ -122,8 +122,8 @@ namespace midaVo.Pages.PagesClient.ReportCenter
 		private void FindData(string date)
 		{
 			ClassMsg cm = new ClassMsg();
-			cm.cmd = msgCommand.isSelect;
-			cm.mtype = msgType.isRequest;
+			cm.cmd = msgCommand.SelectData;
+			cm.mtype = msgType.SendRequest;
 			cm.msgRltDisplay = false;
 			cm.displayDisabled = true;
 

@@ -123,8 +123,8 @@ namespace midaVo.Pages.PagesClient.ReportCenter
         private void FindData(string date)
         {
             ClassMsg _cm = new ClassMsg();
-            _cm.cmd = msgCommand.Select;
-            _cm.mtype = msgType.InterNetMsg;
+            _cm.cmd = msgCommand.SelectData;
+            _cm.mtype = msgType.SendRequest;
             _cm.msgRltDisplay = false;
             _cm.isManualQuery = true;
             _cm.source = GetType().Name;
@@ -173,8 +173,8 @@ namespace midaVo.Pages.PagesClient.ReportCenter
                 whichStatusTitle = "总数";
             }
             ClassMsg _cm = new ClassMsg();
-            _cm.cmd = msgCommand.Select;
-            _cm.mtype = msgType.InterNetMsg;
+            _cm.cmd = msgCommand.SelectData;
+            _cm.mtype = msgType.SendRequest;
             _cm.msgRltDisplay = false;
             _cm.source = GetType().Name;
             // The target is the same as FindData, and methodName picks the ear-code lookup instead

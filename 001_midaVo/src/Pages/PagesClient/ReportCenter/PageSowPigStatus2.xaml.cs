@@ -177,8 +177,8 @@ namespace midaVo.Pages.PagesClient.ReportCenter
         private void FindData()
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.查询命令;
-            cm.mtype = msgType.datagrid;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.isManualQuery = true;
             cm.source = this.GetType().Name;

@@ -202,8 +202,8 @@ namespace midaVo.Pages.PagesClient.ReportCenter
             }
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.查询命令;
-            cm.mtype = msgType.datagrid;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.isManualQuery = true;
             // With isExport true, the same query is sent again and the receiving side handles the

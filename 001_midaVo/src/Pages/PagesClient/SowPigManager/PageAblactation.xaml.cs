@@ -263,8 +263,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             {
                 #region 验证无误 修改
                 ClassMsg cmSend = new ClassMsg();
-                cmSend.cmd = msgCommand.Edit;
-                cmSend.mtype = msgType.Client;
+                cmSend.cmd = msgCommand.EditData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.source = this.GetType().Name;
                 cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_ablactation";
                 Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -294,8 +294,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             }
             MenuItem mi = sender as MenuItem;
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Delete;
-            cmSend.mtype = msgType.Client;
+            cmSend.cmd = msgCommand.DeleteData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_ablactation";
             Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -386,8 +386,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             aryMsg.Add(dtSourceNew);
             ClassMsg cmSend = new ClassMsg();
             cmSend.methodName = "checkBatch";
-            cmSend.cmd = msgCommand.Insert;
-            cmSend.mtype = msgType.Client;
+            cmSend.cmd = msgCommand.InsertData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_ablactation";
             cmSend.aryList = aryMsg;
@@ -411,8 +411,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             // The mode is reset before sending, so a later edit does not start in Insert mode.
             OperMode = DataOperMode.None;
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Insert;
-            cmSend.mtype = msgType.Client;
+            cmSend.cmd = msgCommand.InsertData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_ablactation";
             cmSend.aryList.Add(dtSourceNew);
@@ -559,8 +559,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             if (e.Column.Header.ToString() == "耳号")
             {
                 ClassMsg cmSend = new ClassMsg();
-                cmSend.cmd = msgCommand.Select;
-                cmSend.mtype = msgType.Client;
+                cmSend.cmd = msgCommand.SelectData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.msgRltDisplay = false;
                 cmSend.displayDisabled = true;
                 cmSend.methodName = "checkEarCode";
@@ -741,8 +741,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void FindData(int pageIndex, bool isExport=false)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.Client;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
@@ -917,8 +917,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                     return;
                 }
                 ClassMsg cmSend = new ClassMsg();
-                cmSend.cmd = msgCommand.Select;
-                cmSend.mtype = msgType.Client;
+                cmSend.cmd = msgCommand.SelectData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.msgRltDisplay = false;
                 cmSend.displayDisabled = true;
                 cmSend.methodName = "checkDateByEarCode";

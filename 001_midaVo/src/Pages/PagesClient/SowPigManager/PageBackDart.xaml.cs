@@ -238,8 +238,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             else
             {
                 ClassMsg cmSend = new ClassMsg();
-                cmSend.cmd = msgCommand.DATA_MODIFY;
-                cmSend.mtype = msgType.DATA;
+                cmSend.cmd = msgCommand.EditData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.source = this.GetType().Name;
                 cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_backDart";
                 Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -275,8 +275,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             MenuItem DelMenu = sender as MenuItem;            
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.DATA_DELETE;
-            cmSend.mtype = msgType.DATA;
+            cmSend.cmd = msgCommand.DeleteData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_backDart";
             cmSend.aryList.Add(dr["id"].ToString());
@@ -402,8 +402,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 alSendArg.Add("batch");
                 #region 向服务器发送验证请求
                 ClassMsg cmSend = new ClassMsg();
-                cmSend.cmd = msgCommand.DATA_INSERT;
-                cmSend.mtype = msgType.DATA;
+                cmSend.cmd = msgCommand.InsertData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.source = this.GetType().Name;
                 cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_backDart";
                 cmSend.aryList = alSendArg;
@@ -440,8 +440,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             OperMode = DataOperMode.None;
             #region 向服务器发送保存请求
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.DATA_INSERT;
-            cmSend.mtype = msgType.DATA;
+            cmSend.cmd = msgCommand.InsertData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_backDart";
             cmSend.aryList.Add(dtSourceNew);
@@ -731,8 +731,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.DATA_SELECT;
-            cmSend.mtype = msgType.DATA;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;      //启用或冻结的查询也显示

@@ -308,8 +308,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             }
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Edit;
-            cm.mtype = msgType.Normal;
+            cm.cmd = msgCommand.EditData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_backupMove";
 
@@ -338,8 +338,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
             MenuItem mi = sender as MenuItem;
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Delete;
-            cm.mtype = msgType.Normal;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_backupMove";
             cm.aryList.Add(dr["id"].ToString());
@@ -418,8 +418,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
             ClassMsg cm = new ClassMsg();
             cm.methodName = "checkBatch";
-            cm.cmd = msgCommand.Insert;
-            cm.mtype = msgType.Normal;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_backupMove";
             cm.aryList = arr;
@@ -444,8 +444,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             OperMode = DataOperMode.None;
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Insert;
-            cm.mtype = msgType.Normal;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_backupMove";
             cm.aryList.Add(dtSourceNew);
@@ -573,8 +573,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             if (e.Column.Header.ToString() == "耳号")
             {
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.Select;
-                cm.mtype = msgType.Normal;
+                cm.cmd = msgCommand.SelectData;
+                cm.mtype = msgType.SendRequest;
                 cm.msgRltDisplay = false;
                 cm.displayDisabled = true;
                 cm.methodName = "checkEarCode";
@@ -731,8 +731,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void FindData(int pageIndex,bool isExport=false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Normal;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
@@ -915,8 +915,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             }
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Normal;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_backupMove";

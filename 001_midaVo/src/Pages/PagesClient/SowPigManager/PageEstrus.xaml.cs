@@ -316,8 +316,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             MenuItem menuItem = sender as MenuItem;
 
             ClassMsg classMsg = new ClassMsg();
-            classMsg.cmd = msgCommand.csDel;
-            classMsg.mtype = msgType.msgObj;
+            classMsg.cmd = msgCommand.DeleteData;
+            classMsg.mtype = msgType.SendRequest;
             classMsg.source = this.GetType().Name;
             classMsg.target = "jnDataServer.Control.Client.SowPigManager.C_t_estrus";
             classMsg.aryList.Add(dr["id"].ToString());
@@ -342,8 +342,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void btnUpdate_Click(object sender, RoutedEventArgs e)
         {
             ClassMsg classMsg = new ClassMsg();
-            classMsg.cmd = msgCommand.csEdit;
-            classMsg.mtype = msgType.msgObj;
+            classMsg.cmd = msgCommand.EditData;
+            classMsg.mtype = msgType.SendRequest;
             classMsg.source = this.GetType().Name;
             classMsg.target = "jnDataServer.Control.Client.SowPigManager.C_t_estrus";
 
@@ -390,8 +390,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             }
 
             ClassMsg classMsg = new ClassMsg();
-            classMsg.cmd = msgCommand.csCheckRepeat;
-            classMsg.mtype = msgType.msgObj;
+            classMsg.cmd = msgCommand.InsertData;
+            classMsg.mtype = msgType.SendRequest;
             classMsg.source = this.GetType().Name;//this.ToString()获得的是命名空间加类型
             classMsg.target = "jnDataServer.Control.Client.SowPigManager.C_t_estrus";
 
@@ -483,8 +483,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                     }
 
                     ClassMsg classMsg = new ClassMsg();
-                    classMsg.cmd = msgCommand.csFind;
-                    classMsg.mtype = msgType.msgObj;
+                    classMsg.cmd = msgCommand.SelectData;
+                    classMsg.mtype = msgType.SendRequest;
                     classMsg.msgRltDisplay = false;
                     classMsg.displayDisabled = true;
                     classMsg.source = this.GetType().Name;
@@ -652,8 +652,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg classMsg = new ClassMsg();
-            classMsg.cmd = msgCommand.csFind;
-            classMsg.mtype = msgType.msgObj;
+            classMsg.cmd = msgCommand.SelectData;
+            classMsg.mtype = msgType.SendRequest;
             classMsg.iTargetPageIndex = pageIndex;
             classMsg.msgRltDisplay = false;
             classMsg.displayDisabled = true;

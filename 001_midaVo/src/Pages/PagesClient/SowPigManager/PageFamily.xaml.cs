@@ -247,8 +247,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
@@ -294,8 +294,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void FindDataForFarrow(int pageIndex, bool isExport = false)
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
@@ -419,8 +419,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                         }
                     }
                     ClassMsg cmSend = new ClassMsg();
-                    cmSend.cmd = msgCommand.Insert;
-                    cmSend.mtype = msgType.Request;
+                    cmSend.cmd = msgCommand.InsertData;
+                    cmSend.mtype = msgType.SendRequest;
                     cmSend.source = this.GetType().Name;
                     cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_family";  //前端上传数据储存到 服务器中
                     DataTable dtFarrow = (dgFindSelectedTwo.ItemsSource as DataView).Table;
@@ -524,8 +524,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 aryList.Add(dtSourceNew);
                 ClassMsg cmMsg = new ClassMsg();
                 cmMsg.methodName = "checkBatch";
-                cmMsg.cmd = msgCommand.Insert;
-                cmMsg.mtype = msgType.Request;
+                cmMsg.cmd = msgCommand.InsertData;
+                cmMsg.mtype = msgType.SendRequest;
                 cmMsg.source = this.GetType().Name;
                 cmMsg.target = "jnDataServer.Control.Client.SowPigManager.C_t_farrowing";
                 cmMsg.aryList = aryList;
@@ -558,8 +558,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 return;
             }
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Update;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.EditData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_farrowing";
 
@@ -593,8 +593,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             MenuItem mi = sender as MenuItem;
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Delete;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.DeleteData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_farrowing";
 
@@ -1023,8 +1023,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             string earCode = dtTemp.Rows[0]["earCode"].ToString();
             string parity = dtTemp.Rows[0]["parity"].ToString();
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.methodName = "checkFarrow";
             //排序相关
@@ -1131,8 +1131,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             //此处是将该条记录 的数据下载传入，在该窗体下查储存到数据库，因为客户端只储存最新的20条记录
             string farrowId = dtTemp.Rows[0]["farrowId"].ToString();
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.methodName = "findPigs";
             //排序相关
@@ -1377,8 +1377,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             string earCode = dtOne.Rows[0]["earCode"].ToString();
             string parity = dtOne.Rows[0]["parity"].ToString();
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.methodName = "checkFarrow";
             //排序相关
@@ -1424,8 +1424,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             string earCode = dtOne.Rows[0]["earCode"].ToString();
             string parity = dtOne.Rows[0]["parity"].ToString();
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Select;
-            cmSend.mtype = msgType.Request;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = this.GetType().Name;
             cmSend.methodName = "checkFarrow";
             //排序相关

@@ -376,8 +376,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             /****************************************************************服务器端批次安排时间验证******************************************************************/
             ClassMsg cm1 = new ClassMsg();
             cm1.methodName = "checkBatch";
-            cm1.cmd = msgCommand.表插入;
-            cm1.mtype = msgType.sqlText;
+            cm1.cmd = msgCommand.InsertData;
+            cm1.mtype = msgType.SendRequest;
             cm1.source = this.GetType().Name;
             cm1.target = "jnDataServer.Control.Client.SowPigManager.C_t_farrowing";
             cm1.aryList = aryList;
@@ -399,8 +399,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         {
             OperMode = DataOperMode.None;
             ClassMsg cm = new ClassMsg();
-            cm.cmd =msgCommand.表插入;
-            cm.mtype =msgType.sqlText;
+            cm.cmd =msgCommand.InsertData;
+            cm.mtype =msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_farrowing";
             cm.aryList.Add(dtSourceNew);
@@ -601,8 +601,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             if (e.Column.Header.ToString() == "耳号")
             {
                 ClassMsg cm1 = new ClassMsg();
-                cm1.cmd =msgCommand.处理SQL语句;
-                cm1.mtype =msgType.sqlText;
+                cm1.cmd =msgCommand.SelectData;
+                cm1.mtype =msgType.SendRequest;
                 cm1.msgRltDisplay = false;
                 cm1.displayDisabled = true;
                 cm1.methodName = "checkEarCode";
@@ -756,8 +756,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 return;
             }
             ClassMsg cm1 = new ClassMsg();
-            cm1.cmd = msgCommand.表删除;
-            cm1.mtype = msgType.sqlText;
+            cm1.cmd = msgCommand.DeleteData;
+            cm1.mtype = msgType.SendRequest;
             cm1.source = this.GetType().Name;
             cm1.target = "jnDataServer.Control.Client.SowPigManager.C_t_farrowing";
 
@@ -841,8 +841,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             }
             #region update
             ClassMsg cm1 = new ClassMsg();
-            cm1.cmd = msgCommand.表修改;
-            cm1.mtype = msgType.sqlText;
+            cm1.cmd = msgCommand.EditData;
+            cm1.mtype = msgType.SendRequest;
             cm1.source = this.GetType().Name;
             cm1.target = "jnDataServer.Control.Client.SowPigManager.C_t_farrowing";
             Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -902,8 +902,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 }
                 string xxx = dp.SelectedDate.Value.ToString("yyyy-MM-dd");
             ClassMsg cm1 = new ClassMsg();
-            cm1.cmd = msgCommand.处理SQL语句;
-                cm1.mtype = msgType.sqlText;
+            cm1.cmd = msgCommand.SelectData;
+                cm1.mtype = msgType.SendRequest;
                 cm1.msgRltDisplay = false;
                 cm1.displayDisabled = true;
                 cm1.methodName = "checkDateByEarCode";
@@ -1030,8 +1030,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cm1 = new ClassMsg();
-            cm1.cmd =msgCommand.处理SQL语句;
-            cm1.mtype =msgType.sqlText;
+            cm1.cmd =msgCommand.SelectData;
+            cm1.mtype =msgType.SendRequest;
             cm1.iTargetPageIndex = pageIndex;
         cm1.msgRltDisplay = false;
             cm1.displayDisabled = true;

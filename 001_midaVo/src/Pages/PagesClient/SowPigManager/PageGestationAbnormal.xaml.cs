@@ -353,9 +353,9 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             {
                 ClassMsg msgPass = new ClassMsg();
                 //编辑动作
-                msgPass.cmd = msgCommand.Edit;
+                msgPass.cmd = msgCommand.EditData;
                 //类型为客户端
-                msgPass.mtype = msgType.Client;
+                msgPass.mtype = msgType.SendRequest;
                 msgPass.source = GetType().Name;
                 msgPass.target = "jnDataServer.Control.Client.SowPigManager.C_t_gestationAbnormal";
                 Dictionary<string, string> param = new Dictionary<string, string>();
@@ -389,9 +389,9 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 MenuItem mItem = sender as MenuItem;
                 ClassMsg msgPass = new ClassMsg();
                 //删除动作
-                msgPass.cmd = msgCommand.Delete;
+                msgPass.cmd = msgCommand.DeleteData;
                 //类型为客户端
-                msgPass.mtype = msgType.Client;
+                msgPass.mtype = msgType.SendRequest;
                 msgPass.source = GetType().Name;
                 msgPass.target = "jnDataServer.Control.Client.SowPigManager.C_t_gestationAbnormal";
                 Dictionary<string, string> param = new Dictionary<string, string>();
@@ -502,9 +502,9 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 // what distinguishes the check step; save() leaves methodName unset.
                 msgPass.methodName = "checkBatch";
                 //校验动作
-                msgPass.cmd = msgCommand.Insert;
+                msgPass.cmd = msgCommand.InsertData;
                 //类型为客户端
-                msgPass.mtype = msgType.Client;
+                msgPass.mtype = msgType.SendRequest;
                 msgPass.source = GetType().Name;
                 msgPass.target = "jnDataServer.Control.Client.SowPigManager.C_t_gestationAbnormal";
                 msgPass.aryList = aryData;
@@ -532,9 +532,9 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             OperMode = DataOperMode.None;
             ClassMsg msgPass = new ClassMsg();
             //Insert插入数据
-            msgPass.cmd = msgCommand.Insert;
+            msgPass.cmd = msgCommand.InsertData;
             //类型为客户端
-            msgPass.mtype = msgType.Client;
+            msgPass.mtype = msgType.SendRequest;
             msgPass.source = GetType().Name;
             msgPass.target = "jnDataServer.Control.Client.SowPigManager.C_t_gestationAbnormal";
             msgPass.aryList.Add(dtSourceNew);
@@ -702,8 +702,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 if (e.Column.Header.ToString() == "耳号")
                 {
                     ClassMsg msgPass = new ClassMsg();
-                    msgPass.cmd = msgCommand.Check;
-                    msgPass.mtype = msgType.Client;
+                    msgPass.cmd = msgCommand.SelectData;
+                    msgPass.mtype = msgType.SendRequest;
                     msgPass.msgRltDisplay = false;
                     msgPass.displayDisabled = true;
                     msgPass.methodName = "checkEarCode";
@@ -892,9 +892,9 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         {
             ClassMsg msgPass = new ClassMsg();
             //查询动作
-            msgPass.cmd = msgCommand.Check;
+            msgPass.cmd = msgCommand.SelectData;
             //类型为客户端
-            msgPass.mtype = msgType.Client;
+            msgPass.mtype = msgType.SendRequest;
             //目标页和当前页面不一致，在客户端进行分页查询是击中服务器端分页
             msgPass.iTargetPageIndex = pageIndex;
             msgPass.msgRltDisplay = false;
@@ -1093,8 +1093,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                         return;
                     }
                     ClassMsg msgPass = new ClassMsg();
-                    msgPass.cmd = msgCommand.Check;
-                    msgPass.mtype = msgType.Client;
+                    msgPass.cmd = msgCommand.SelectData;
+                    msgPass.mtype = msgType.SendRequest;
                     msgPass.msgRltDisplay = false;
                     msgPass.displayDisabled = true;
                     msgPass.methodName = "checkDateByEarCode";

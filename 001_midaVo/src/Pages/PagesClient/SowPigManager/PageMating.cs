@@ -358,10 +358,10 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
             //构造消息
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Update;
+            cmSend.cmd = msgCommand.EditData;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.SowPigManager.C_t_mating";
-            cmSend.mtype = msgType.db;
+            cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_mating";
+            cmSend.mtype = msgType.SendRequest;
             //条件
             Dictionary<string, string> dicVal = new Dictionary<string, string>() { { "id", bdEditWindow.Tag.ToString() } };
 
@@ -398,10 +398,10 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
             //构造消息
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Delete;
+            cmSend.cmd = msgCommand.DeleteData;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.SowPigManager.C_t_mating";
-            cmSend.mtype = msgType.db;
+            cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_mating";
+            cmSend.mtype = msgType.SendRequest;
             //条件
             Dictionary<string, string> dicVal = new Dictionary<string, string>(){
                 {"id", dr["id"].ToString()},
@@ -515,10 +515,10 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             //一致性校验(生成消息)
             ClassMsg cmMsg = new ClassMsg();
             cmMsg.methodName = "checkBatch";
-            cmMsg.cmd = msgCommand.Batch;
-            cmMsg.mtype = msgType.db;
+            cmMsg.cmd = msgCommand.InsertData;
+            cmMsg.mtype = msgType.SendRequest;
             cmMsg.source = this.GetType().Name;
-            cmMsg.target = "qualeRen.Control.Client.SowPigManager.C_t_mating";
+            cmMsg.target = "jnDataServer.Control.Client.SowPigManager.C_t_mating";
             cmMsg.aryList = aryList;
 
             Byte[] buffer = DataModule.Method.Method.GetBinaryFormatData(cmMsg);
@@ -544,10 +544,10 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
             //生成消息
             ClassMsg cmMsg = new ClassMsg();
-            cmMsg.cmd = msgCommand.Batch;
-            cmMsg.mtype = msgType.db;
+            cmMsg.cmd = msgCommand.InsertData;
+            cmMsg.mtype = msgType.SendRequest;
             cmMsg.source = this.GetType().Name;
-            cmMsg.target = "qualeRen.Control.Client.SowPigManager.C_t_mating";
+            cmMsg.target = "jnDataServer.Control.Client.SowPigManager.C_t_mating";
             cmMsg.aryList.Add(dtSourceNew);
 
             Byte[] buffer = DataModule.Method.Method.GetBinaryFormatData(cmMsg);
@@ -709,14 +709,14 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                     {
                         ClassMsg cmMsg_SourceChk = new ClassMsg();
 
-                        cmMsg_SourceChk.cmd = msgCommand.Check;
-                        cmMsg_SourceChk.mtype = msgType.db;
+                        cmMsg_SourceChk.cmd = msgCommand.SelectData;
+                        cmMsg_SourceChk.mtype = msgType.SendRequest;
                         cmMsg_SourceChk.msgRltDisplay = false;
                         cmMsg_SourceChk.displayDisabled = true;
 
                         cmMsg_SourceChk.methodName = "checkEarCode";
                         cmMsg_SourceChk.source = this.GetType().Name;
-                        cmMsg_SourceChk.target = "qualeRen.Control.Client.SowPigManager.C_t_sowPig";
+                        cmMsg_SourceChk.target = "jnDataServer.Control.Client.SowPigManager.C_t_sowPig";
 
 
                         Dictionary<string, string> dicVal = new Dictionary<string, string>();
@@ -745,14 +745,14 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 {
                     ClassMsg cmMsg_SourceChk = new ClassMsg();
 
-                    cmMsg_SourceChk.cmd = msgCommand.Check;
-                    cmMsg_SourceChk.mtype = msgType.db;
+                    cmMsg_SourceChk.cmd = msgCommand.SelectData;
+                    cmMsg_SourceChk.mtype = msgType.SendRequest;
                     cmMsg_SourceChk.msgRltDisplay = false;
                     cmMsg_SourceChk.displayDisabled = true;
 
                     cmMsg_SourceChk.methodName = "checkBoarEarCodeAndSemen";
                     cmMsg_SourceChk.source = this.GetType().Name;
-                    cmMsg_SourceChk.target = "qualeRen.Control.Client.SowPigManager.C_t_sowPig";
+                    cmMsg_SourceChk.target = "jnDataServer.Control.Client.SowPigManager.C_t_sowPig";
 
 
                     Dictionary<string, string> dicVal = new Dictionary<string, string>();
@@ -938,8 +938,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
             ClassMsg cmMsg_SourceChk = new ClassMsg();
 
-            cmMsg_SourceChk.cmd = msgCommand.Check;
-            cmMsg_SourceChk.mtype = msgType.db;
+            cmMsg_SourceChk.cmd = msgCommand.SelectData;
+            cmMsg_SourceChk.mtype = msgType.SendRequest;
             cmMsg_SourceChk.iTargetPageIndex = pageIndex;
             cmMsg_SourceChk.msgRltDisplay = false;
             cmMsg_SourceChk.displayDisabled = true;
@@ -949,7 +949,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             cmMsg_SourceChk.methodName = "findListByCondition";
             cmMsg_SourceChk.orderByField = orderByField;
             cmMsg_SourceChk.orderDirection = orderDirection;
-            cmMsg_SourceChk.target = "qualeRen.Control.Client.SowPigManager.C_t_mating";
+            cmMsg_SourceChk.target = "jnDataServer.Control.Client.SowPigManager.C_t_mating";
 
 
             Dictionary<string, string> dicVal = new Dictionary<string, string>();
@@ -1134,14 +1134,14 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
                 //构造消息
                 ClassMsg cmSend = new ClassMsg();
-                cmSend.cmd = msgCommand.Check;
-                cmSend.mtype = msgType.db;
+                cmSend.cmd = msgCommand.SelectData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.msgRltDisplay = false;
                 cmSend.displayDisabled = true;
 
                 cmSend.methodName = "checkDateByEarCode";
                 cmSend.source = this.GetType().Name;
-                cmSend.target = "qualeRen.Control.Client.SowPigManager.C_t_sowPig";
+                cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_sowPig";
                 //条件
                 Dictionary<string, string> dicVal = new Dictionary<string, string>();
                 

@@ -288,8 +288,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             else
             {
                 ClassMsg cmSend = new ClassMsg();
-                cmSend.cmd = msgCommand.Edit;
-                cmSend.mtype = msgType.Object;
+                cmSend.cmd = msgCommand.EditData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.source = GetType().Name;
                 cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_move";
 
@@ -323,8 +323,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             MenuItem miTemp = sender as MenuItem;
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Delete;
-            cmSend.mtype = msgType.Object;
+            cmSend.cmd = msgCommand.DeleteData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_move";
 
@@ -415,8 +415,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
                 ClassMsg cmSend = new ClassMsg();
                 cmSend.methodName = "checkBatch";
-                cmSend.cmd = msgCommand.Insert;
-                cmSend.mtype = msgType.Object;
+                cmSend.cmd = msgCommand.InsertData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.source = GetType().Name;
                 cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_move";
                 cmSend.aryList = aryList;
@@ -442,8 +442,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             // mode.
             OperMode = DataOperMode.None;
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.Insert;
-            cmSend.mtype = msgType.Object;
+            cmSend.cmd = msgCommand.InsertData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_move";
             cmSend.aryList.Add(dtSourceNew);
@@ -588,8 +588,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 if (e.Column.Header.ToString() == "耳号")
                 {
                     ClassMsg cmSend = new ClassMsg();
-                    cmSend.cmd = msgCommand.Select;
-                    cmSend.mtype = msgType.Object;
+                    cmSend.cmd = msgCommand.SelectData;
+                    cmSend.mtype = msgType.SendRequest;
                     cmSend.msgRltDisplay = false;
                     cmSend.displayDisabled = true;
                     cmSend.methodName = "checkEarCode";
@@ -734,8 +734,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Object;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;

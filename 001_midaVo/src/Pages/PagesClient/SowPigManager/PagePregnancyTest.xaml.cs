@@ -294,10 +294,10 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Del;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
-            cm.target = "qualeRen.Control.Client.SowPigManager.C_t_pregnancyTest";
+            cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_pregnancyTest";
             // Only the row id is sent. The server's reply comes back through ReivceDelete.
             cm.aryList.Add(dr["id"].ToString());
 
@@ -332,10 +332,10 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
 
             ClassMsg cmRq = new ClassMsg();
-            cmRq.cmd = msgCommand.Save;
-            cmRq.mtype = msgType.request;
+            cmRq.cmd = msgCommand.InsertData;
+            cmRq.mtype = msgType.SendRequest;
             cmRq.source = this.GetType().Name;
-            cmRq.target = "qualeRen.Control.Client.SowPigManager.C_t_pregnancyTest";
+            cmRq.target = "jnDataServer.Control.Client.SowPigManager.C_t_pregnancyTest";
             // The whole entry table is sent in a single request.
             cmRq.aryList.Add(dtSourceNew);
      
@@ -387,13 +387,13 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             if (e.Column.Header.ToString() == "母猪耳号")
             {
                 ClassMsg cm = new ClassMsg();
-                cm.cmd = msgCommand.Select;
-                cm.mtype = msgType.request;
+                cm.cmd = msgCommand.SelectData;
+                cm.mtype = msgType.SendRequest;
                 cm.msgRltDisplay = false;
                 cm.displayDisabled = true;
                 cm.methodName = "CheckEarCode";
                 cm.source = this.GetType().Name;
-                cm.target = "qualeRen.Control.Client.SowPigManager.C_t_pregnancyTest";
+                cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_pregnancyTest";
                 Dictionary<string, string> dicEarCode= new Dictionary<string, string>();
                 dicEarCode.Add("earCode", valCheck);
                 dicEarCode.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
@@ -508,8 +508,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void FindData(int pageIndex,bool isExport = false)
         {
             ClassMsg cmRq = new ClassMsg();
-            cmRq.cmd = msgCommand.Select;
-            cmRq.mtype = msgType.request;
+            cmRq.cmd = msgCommand.SelectData;
+            cmRq.mtype = msgType.SendRequest;
             cmRq.iTargetPageIndex = pageIndex;
             cmRq.msgRltDisplay = false;
             cmRq.displayDisabled = true;
@@ -518,7 +518,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             cmRq.orderByField = orderByField;
             cmRq.orderDirection = orderDirection;
             cmRq.source = this.GetType().Name;
-            cmRq.target = "qualeRen.Control.Client.SowPigManager.C_t_pregnancyTest";
+            cmRq.target = "jnDataServer.Control.Client.SowPigManager.C_t_pregnancyTest";
             Dictionary<string, string> _1 = new Dictionary<string, string>();
             _1.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
             _1.Add("earCode", this.txtEarCode.Text);

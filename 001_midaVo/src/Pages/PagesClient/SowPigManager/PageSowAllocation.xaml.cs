@@ -314,8 +314,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Insert;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_allocation";
             cm.aryList.Add(farmCodeCode);
@@ -364,8 +364,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             }
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Edit;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.EditData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.PigFarmSet.C_t_yard";
 
@@ -404,8 +404,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
             MenuItem btn = sender as MenuItem;
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Delete;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.DeleteData;
+            cm.mtype = msgType.SendRequest;
             cm.source = this.GetType().Name;
             cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_allocation";
             cm.aryList.Add(dr["id"].ToString());
@@ -490,8 +490,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             // check passed. It sends the whole of dtSourceNew.
             OperMode = DataOperMode.None;
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Insert;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.InsertData;
+            cm.mtype = msgType.SendRequest;
             cm.source = GetType().Name;
             cm.msgRltDisplay = false;
             cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_allocation";
@@ -645,8 +645,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 dic.Add("earCode", curContent);
                 ClassMsg cm = new ClassMsg();
                 cm.methodName = "checkEarCodeOut";
-                cm.cmd = msgCommand.FindOneData;
-                cm.mtype = msgType.Request;
+                cm.cmd = msgCommand.CheckRepeat;
+                cm.mtype = msgType.SendRequest;
                 cm.source = this.GetType().Name;
                 cm.msgRltDisplay = false;
                 cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_allocation";
@@ -671,8 +671,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 dic.Add("earCode", curContent);
                 ClassMsg cm = new ClassMsg();
                 cm.methodName = "checkEarCodeIn";
-                cm.cmd = msgCommand.FindOneData;
-                cm.mtype = msgType.Request;
+                cm.cmd = msgCommand.CheckRepeat;
+                cm.mtype = msgType.SendRequest;
                 cm.msgRltDisplay = false;
                 cm.source = this.GetType().Name;
                 cm.target = "jnDataServer.Control.Client.SowPigManager.C_t_allocation";
@@ -844,8 +844,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 return;
             }
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;

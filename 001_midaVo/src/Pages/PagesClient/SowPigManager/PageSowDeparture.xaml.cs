@@ -294,8 +294,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
             ClassMsg classMsg = new ClassMsg();
             classMsg.methodName = "checkEarCode";
-            classMsg.cmd = msgCommand.Insert;
-            classMsg.mtype = msgType.request;
+            classMsg.cmd = msgCommand.InsertData;
+            classMsg.mtype = msgType.SendRequest;
             classMsg.source = this.GetType().Name;
             classMsg.target = "jnDataServer.Control.Client.SowPigManager.C_t_departure";
             classMsg.aryList.Add(dicFarmCode);
@@ -359,8 +359,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 return;
             }
             ClassMsg classMsg = new ClassMsg();
-            classMsg.cmd = msgCommand.Update;
-            classMsg.mtype = msgType.request;
+            classMsg.cmd = msgCommand.EditData;
+            classMsg.mtype = msgType.SendRequest;
             classMsg.source = this.GetType().Name;
             classMsg.target = "jnDataServer.Control.Client.SowPigManager.C_t_departure";
             Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -396,8 +396,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             {
                 MenuItem mi = sender as MenuItem;
                 ClassMsg classMsg = new ClassMsg();
-                classMsg.cmd = msgCommand.Delete;
-                classMsg.mtype = msgType.request;
+                classMsg.cmd = msgCommand.DeleteData;
+                classMsg.mtype = msgType.SendRequest;
                 classMsg.source = this.GetType().Name;
                 classMsg.target = "jnDataServer.Control.Client.SowPigManager.C_t_departure";
                 classMsg.aryList.Add(drSel["id"].ToString());
@@ -483,8 +483,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             OperMode = DataOperMode.None;
 
             ClassMsg classMsg = new ClassMsg();
-            classMsg.cmd = msgCommand.Insert;
-            classMsg.mtype = msgType.request;
+            classMsg.cmd = msgCommand.InsertData;
+            classMsg.mtype = msgType.SendRequest;
             classMsg.source = this.GetType().Name;
             classMsg.msgRltDisplay = false;
             classMsg.target = "jnDataServer.Control.Client.SowPigManager.C_t_departure";
@@ -614,8 +614,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
             ClassMsg classMsg = new ClassMsg();
             classMsg.methodName = "checkEarCodeForSingle";
-            classMsg.cmd = msgCommand.UserCustom;
-            classMsg.mtype = msgType.request;
+            classMsg.cmd = msgCommand.CheckRepeat;
+            classMsg.mtype = msgType.SendRequest;
             classMsg.msgRltDisplay = false;
             classMsg.source = this.GetType().Name;
             classMsg.target = "jnDataServer.Control.Client.SowPigManager.C_t_departure";
@@ -775,8 +775,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         {
 
             ClassMsg classMsg = new ClassMsg();
-            classMsg.cmd = msgCommand.Select;
-            classMsg.mtype = msgType.request;
+            classMsg.cmd = msgCommand.SelectData;
+            classMsg.mtype = msgType.SendRequest;
             classMsg.iTargetPageIndex = pageIndex;
             classMsg.msgRltDisplay = false;
             classMsg.displayDisabled = true;

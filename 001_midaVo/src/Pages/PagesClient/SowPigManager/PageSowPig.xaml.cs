@@ -488,8 +488,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
             MenuItem mi = sender as MenuItem;//解析参数
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdDelete;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.DeleteData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_sowPig";
             cmSend.aryList.Add(drCurSel["id"].ToString());
@@ -648,8 +648,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void FindData(int pageIndex, bool isExport = false)
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdSelect;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.iTargetPageIndex = pageIndex;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
@@ -946,8 +946,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
 
-            cmSend.cmd = DataModule.msgCommand.cmdInsert;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.InsertData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_sowPig";
             cmSend.methodName = "initSowPig";
@@ -975,8 +975,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             if (earCode == "") return;
 
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdSelect;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
            cmSend.msgRltDisplay = true;
            cmSend.displayDisabled = true;
             cmSend.methodName = "checkEarCode";
@@ -1007,8 +1007,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             if (boarEarCode == "") return;
 
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdSelect;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.msgRltDisplay = true;
             cmSend.displayDisabled = true;
             cmSend.methodName = "checkBoarEarCode";
@@ -1483,8 +1483,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             }
 
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdEdit;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.EditData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.msgRltDisplay = false;
             cmSend.target = "jnDataServer.Control.Client.SowPigManager.C_t_sowPig";
@@ -1527,8 +1527,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             DataRow drSel = dtSel.Rows[0];
 
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdEdit;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.EditData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.msgRltDisplay = false;
             cmSend.methodName = "updateEarGapCode";
@@ -1690,8 +1690,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void getEarCodeDetails()
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdSelect;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.methodName = "earCodeDetails";
             cmSend.msgRltDisplay = false;
@@ -1717,8 +1717,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void getEvent()
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdSelect;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.methodName = "earCodeEvent";
             cmSend.msgRltDisplay = false;
@@ -1744,8 +1744,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void getBackdart()
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdSelect;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.methodName = "backdart";
             cmSend.msgRltDisplay = false;
@@ -1771,8 +1771,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void getMating()
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdSelect;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.methodName = "mating";
             cmSend.msgRltDisplay = false;
@@ -1798,8 +1798,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void getGestationAbnormal()
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdSelect;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.methodName = "gestationAbnormal";
             cmSend.msgRltDisplay = false;
@@ -1825,8 +1825,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void getFarrowing()
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdSelect;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.methodName = "farrowing";
             cmSend.msgRltDisplay = false;
@@ -1852,8 +1852,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void getAblactation()
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdSelect;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.methodName = "ablactation";
             cmSend.msgRltDisplay = false;
@@ -1890,8 +1890,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             }
 
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdSelect;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.methodName = "estrus";
             cmSend.msgRltDisplay = false;
@@ -1916,8 +1916,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         private void getPregnancyTest()
         {
             DataModule.ClassMsg cmSend = new DataModule.ClassMsg();
-            cmSend.cmd = DataModule.msgCommand.cmdSelect;
-            cmSend.mtype = DataModule.msgType.request;
+            cmSend.cmd = DataModule.msgCommand.SelectData;
+            cmSend.mtype = DataModule.msgType.SendRequest;
             cmSend.source = GetType().Name;
             cmSend.methodName = "pregnancyTest";
             cmSend.msgRltDisplay = false;

@@ -179,8 +179,8 @@ namespace midaVo.Control.Client.ReportCenter.MaterielStock
             string endDate = date.Year + "-" + date.Month.ToString().PadLeft(2, '0') + "-" + days;
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.查询;
-            cm.mtype = msgType.request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
             cm.isManualQuery = true;

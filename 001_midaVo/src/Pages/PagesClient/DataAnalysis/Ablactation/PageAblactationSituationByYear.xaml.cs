@@ -149,8 +149,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Ablactation
         private void FindData()
         {
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.SELECT;
-            cm.mtype = msgType.REQ;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
             cm.isManualQuery = true;

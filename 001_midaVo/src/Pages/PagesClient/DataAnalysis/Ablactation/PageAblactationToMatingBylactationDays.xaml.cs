@@ -182,8 +182,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Ablactation
                 // name, so renaming either changes the request.
                 DataModule.ClassMsg cm = new DataModule.ClassMsg()
                 {
-                    cmd = DataModule.msgCommand.msgCmdSelect,
-                    mtype = DataModule.msgType.msgTypSelect,
+                    cmd = DataModule.msgCommand.SelectData,
+                    mtype = DataModule.msgType.SendRequest,
                     msgRltDisplay = false,
                     displayDisabled = true,
                     isManualQuery = true,

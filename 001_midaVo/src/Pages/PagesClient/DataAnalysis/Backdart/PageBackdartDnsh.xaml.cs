@@ -112,8 +112,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Backdart
         private void FindData()
         {
             ClassMsg cmRequery = new ClassMsg();
-            cmRequery.cmd = msgCommand.Select;
-            cmRequery.mtype = msgType.request;
+            cmRequery.cmd = msgCommand.SelectData;
+            cmRequery.mtype = msgType.SendRequest;
 
             cmRequery.msgRltDisplay = false;//自动处理
             cmRequery.displayDisabled = true;//禁用原来的处理
@@ -121,7 +121,7 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Backdart
 
             cmRequery.source = this.GetType().Name;
             // The target is plain text, so renaming the handler class does not update it.
-            cmRequery.target = "qualeRen.Control.Client.DataAnalysis.Backdart.C_BackdartDnsh";
+            cmRequery.target = "jnDataServer.Control.Client.DataAnalysis.Backdart.C_BackdartDnsh";
 
             Dictionary<string, string> di = new Dictionary<string, string>();
             // Only the first farm row is used. An empty App.dt_PigFarm throws here, outside the

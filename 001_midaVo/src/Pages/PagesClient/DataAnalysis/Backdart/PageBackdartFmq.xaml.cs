@@ -110,8 +110,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Backdart
         private void FindData()
         {
             ClassMsg cmRequery = new ClassMsg();
-            cmRequery.cmd = msgCommand.Select;
-            cmRequery.mtype = msgType.request;
+            cmRequery.cmd = msgCommand.SelectData;
+            cmRequery.mtype = msgType.SendRequest;
 
             cmRequery.msgRltDisplay = false;//自动处理
             cmRequery.displayDisabled = true;//禁用原来的处理
@@ -119,7 +119,7 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Backdart
 
             cmRequery.source = this.GetType().Name;
             // The target is matched as text, so it does not follow a rename of the handler class.
-            cmRequery.target = "qualeRen.Control.Client.DataAnalysis.Backdart.C_BackdartFmq";
+            cmRequery.target = "jnDataServer.Control.Client.DataAnalysis.Backdart.C_BackdartFmq";
 
             Dictionary<string, string> di = new Dictionary<string, string>();
             // Only the first farm row is read. If App.dt_PigFarm is empty, this throws before the

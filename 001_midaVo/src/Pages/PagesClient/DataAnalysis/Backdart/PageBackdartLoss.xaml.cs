@@ -111,8 +111,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Backdart
         private void FindData()
         {
             ClassMsg cmRequery = new ClassMsg();
-            cmRequery.cmd = msgCommand.Select;
-            cmRequery.mtype = msgType.request;
+            cmRequery.cmd = msgCommand.SelectData;
+            cmRequery.mtype = msgType.SendRequest;
 
             cmRequery.msgRltDisplay = false;//自动处理
             cmRequery.displayDisabled = true;//禁用原来的处理
@@ -120,7 +120,7 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Backdart
 
             cmRequery.source = this.GetType().Name;
             // The target is a string, so it is not updated when the handler class is renamed.
-            cmRequery.target = "qualeRen.Control.Client.DataAnalysis.Backdart.C_BackdartLoss";
+            cmRequery.target = "jnDataServer.Control.Client.DataAnalysis.Backdart.C_BackdartLoss";
 
             Dictionary<string, string> di = new Dictionary<string, string>();
             // Only the first farm row's code is used. An empty App.dt_PigFarm throws here, outside

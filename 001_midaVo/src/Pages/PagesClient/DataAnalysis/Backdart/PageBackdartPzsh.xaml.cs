@@ -173,8 +173,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Backdart
             //发送查询命令
             DataModule.ClassMsg cm = new DataModule.ClassMsg()
             {
-                cmd = DataModule.msgCommand.msgCmdSelect,
-                mtype = DataModule.msgType.msgTypSelect,
+                cmd = DataModule.msgCommand.SelectData,
+                mtype = DataModule.msgType.SendRequest,
                 msgRltDisplay = false,
                 displayDisabled = true,
                 isManualQuery = true,

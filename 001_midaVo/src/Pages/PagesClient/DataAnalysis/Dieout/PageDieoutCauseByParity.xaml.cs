@@ -97,8 +97,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Dieout
             else
             {
                 ClassMsg cmSend = new ClassMsg();
-                cmSend.cmd = msgCommand.e_Select;//发送select消息
-                cmSend.mtype = msgType.e_manual;//手动查询
+                cmSend.cmd = msgCommand.SelectData;//发送select消息
+                cmSend.mtype = msgType.SendRequest;//手动查询
                 cmSend.msgRltDisplay = false;//消息返回后，不显示执行完成的消息
                 cmSend.displayDisabled = true;
                 cmSend.isManualQuery = true;//指示为手动查询

@@ -102,8 +102,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Dieout
                 return;
             }
             DataModule.ClassMsg cm = new DataModule.ClassMsg();
-            cm.cmd = DataModule.msgCommand.msgSelect;
-            cm.mtype = DataModule.msgType.msgQuery;
+            cm.cmd = DataModule.msgCommand.SelectData;
+            cm.mtype = DataModule.msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
             cm.isManualQuery = true;

@@ -103,8 +103,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Dieout
         {
             // Needs no date validation; the year comes from the fixed list.
             DataModule.ClassMsg cm = new DataModule.ClassMsg();
-            cm.cmd = DataModule.msgCommand.msgSelect;
-            cm.mtype = DataModule.msgType.msgQuery;
+            cm.cmd = DataModule.msgCommand.SelectData;
+            cm.mtype = DataModule.msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
             cm.isManualQuery = true;

@@ -121,8 +121,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Dieout
             }
 
             ClassMsg cmRequery = new ClassMsg();
-            cmRequery.cmd = msgCommand.Select;
-            cmRequery.mtype = msgType.request;
+            cmRequery.cmd = msgCommand.SelectData;
+            cmRequery.mtype = msgType.SendRequest;
 
             cmRequery.msgRltDisplay = false;//自动处理
             cmRequery.displayDisabled = true;//禁用原来的处理
@@ -130,7 +130,7 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Dieout
 
             cmRequery.source = this.GetType().Name;
             // The target is plain text, so renaming the handler class does not update it.
-            cmRequery.target = "qualeRen.Control.Client.DataAnalysis.Dieout.C_dieoutSituationOfLossDays";
+            cmRequery.target = "jnDataServer.Control.Client.DataAnalysis.Dieout.C_dieoutSituationOfLossDays";
 
             Dictionary<string, string> di = new Dictionary<string, string>();
             // Only the first row's farm code is sent. An empty App.dt_PigFarm throws here, before

@@ -137,8 +137,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Farrowing
             Run run1 = para1.Inlines.ElementAt(0) as Run;
             run1.Text = cmbCondition.Text;
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Single;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
             cm.isManualQuery = true;

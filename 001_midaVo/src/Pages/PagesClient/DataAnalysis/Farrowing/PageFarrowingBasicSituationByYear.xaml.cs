@@ -110,8 +110,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Farrowing
         private void FindData()
         {
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.SELECT;
-            cmSend.mtype = msgType.REQUEST;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
             cmSend.isManualQuery = true;

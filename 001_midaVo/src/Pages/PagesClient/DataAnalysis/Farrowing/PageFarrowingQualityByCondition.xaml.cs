@@ -171,8 +171,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Farrowing
             }
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.SELECT;
-            cmSend.mtype = msgType.REQUEST;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
             cmSend.isManualQuery = true;

@@ -154,8 +154,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Farrowing
                 run5.Text = "优  13头以上";
             }
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.Select;
-            cm.mtype = msgType.Single;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
             cm.isManualQuery = true;

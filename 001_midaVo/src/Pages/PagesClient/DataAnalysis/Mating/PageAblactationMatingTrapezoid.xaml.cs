@@ -162,8 +162,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Mating
             else
             {
                 ClassMsg cmSendTo = new ClassMsg();
-                cmSendTo.cmd = msgCommand.mcSltAblactationMatingTrapezoid;
-                cmSendTo.mtype = msgType.mtAskfor;
+                cmSendTo.cmd = msgCommand.SelectData;
+                cmSendTo.mtype = msgType.SendRequest;
                 cmSendTo.msgRltDisplay = false;
                 cmSendTo.displayDisabled = true;
                 cmSendTo.isManualQuery = true;

@@ -198,8 +198,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Mating
             }
 
             ClassMsg cm = new ClassMsg();
-            cm.cmd = msgCommand.CMD_SELECT;
-            cm.mtype = msgType.Type_Request;
+            cm.cmd = msgCommand.SelectData;
+            cm.mtype = msgType.SendRequest;
             cm.msgRltDisplay = false;             // 是否弹出操作结果提示框
             cm.displayDisabled = true;
             cm.isManualQuery = true;

@@ -122,8 +122,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Nodays
             else
             {
                 ClassMsg cmSendTo = new ClassMsg();
-                cmSendTo.cmd = msgCommand.mcSltNodays;
-                cmSendTo.mtype = msgType.mtAskfor;
+                cmSendTo.cmd = msgCommand.SelectData;
+                cmSendTo.mtype = msgType.SendRequest;
                 cmSendTo.msgRltDisplay = false;
                 cmSendTo.displayDisabled = true;
                 cmSendTo.isManualQuery = true;

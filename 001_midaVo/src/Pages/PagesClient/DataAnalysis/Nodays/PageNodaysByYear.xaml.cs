@@ -127,8 +127,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Nodays
         private void FindData()
         {
             ClassMsg cmSendTo = new ClassMsg();
-            cmSendTo.cmd = msgCommand.mcSltNodaysByYear;
-            cmSendTo.mtype = msgType.mtAskfor;
+            cmSendTo.cmd = msgCommand.SelectData;
+            cmSendTo.mtype = msgType.SendRequest;
             cmSendTo.msgRltDisplay = false;
             cmSendTo.displayDisabled = true;
             cmSendTo.isManualQuery = true;

@@ -113,13 +113,13 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Parity
             // This page has no filters. Loading it sends the query with only the farm code, and
             // Loaded firing again sends it again.
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.SELECT;
-            cmSend.mtype = msgType.ONE;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
             cmSend.isManualQuery = true;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.DataAnalysis.Parity.C_parityDistribution";
+            cmSend.target = "jnDataServer.Control.Client.DataAnalysis.Parity.C_parityDistribution";
 
             Dictionary<string, string> dicT = new Dictionary<string, string>();
             // This assumes App.dt_PigFarm has at least one row.

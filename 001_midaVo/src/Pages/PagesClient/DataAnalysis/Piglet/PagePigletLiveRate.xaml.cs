@@ -161,13 +161,13 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.Piglet
                 }
             }
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.SELECT;
-            cmSend.mtype = msgType.ONE;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
             cmSend.isManualQuery = true;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.DataAnalysis.Piglet.C_pigletLiveRate";
+            cmSend.target = "jnDataServer.Control.Client.DataAnalysis.Piglet.C_pigletLiveRate";
 
             Dictionary<string, string> dicT = new Dictionary<string, string>();
             // This assumes App.dt_PigFarm has at least one row.

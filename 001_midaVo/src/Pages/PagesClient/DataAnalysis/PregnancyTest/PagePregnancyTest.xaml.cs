@@ -125,13 +125,13 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.PregnancyTest
             }
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.SELECT;
-            cmSend.mtype = msgType.ONE;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;
             cmSend.isManualQuery = true;
             cmSend.source = this.GetType().Name;
-            cmSend.target = "qualeRen.Control.Client.DataAnalysis.PregnancyTest.C_pregnancyTest";
+            cmSend.target = "jnDataServer.Control.Client.DataAnalysis.PregnancyTest.C_pregnancyTest";
 
             Dictionary<string, string> dicT = new Dictionary<string, string>();
             // This assumes App.dt_PigFarm holds at least one row. Only the first farm's code is

@@ -141,8 +141,8 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.UnMatch
             }
 
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.SELECT;
-            cmSend.mtype = msgType.MSG_RQ;
+            cmSend.cmd = msgCommand.SelectData;
+            cmSend.mtype = msgType.SendRequest;
             cmSend.msgRltDisplay = false;
             cmSend.displayDisabled = true;//设置显示不可用，即整个窗作不可用
             cmSend.isManualQuery = true;

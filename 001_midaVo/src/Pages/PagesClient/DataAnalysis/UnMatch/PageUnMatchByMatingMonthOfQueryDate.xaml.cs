@@ -90,13 +90,13 @@ namespace midaVo.Pages.PagesClient.DataAnalysis.UnMatch
             {
                 ClassMsg cmSend = new ClassMsg();
 
-                cmSend.cmd = msgCommand.cmdSelect;
-                cmSend.mtype = msgType.mDataBase;
+                cmSend.cmd = msgCommand.SelectData;
+                cmSend.mtype = msgType.SendRequest;
                 cmSend.msgRltDisplay = false;
                 cmSend.displayDisabled = true;
                 cmSend.isManualQuery = true;
                 cmSend.source = this.GetType().Name;
-                cmSend.target = "qualeRen.Control.Client.DataAnalysis.UnMatch.C_UnMatchByMatingMonthOfQueryDate";
+                cmSend.target = "jnDataServer.Control.Client.DataAnalysis.UnMatch.C_UnMatchByMatingMonthOfQueryDate";
 
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 dic.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());

@@ -149,8 +149,8 @@ namespace midaVo.Pages.PagesClient.ReportCenter.MaterielStock
                 return;
             }
             ClassMsg cmSend = new ClassMsg();
-            cmSend.cmd = msgCommand.query;                  //连接指令类型为查询
-            cmSend.mtype = msgType.request;            //连接类型为请求
+            cmSend.cmd = msgCommand.SelectData;                  //连接指令类型为查询
+            cmSend.mtype = msgType.SendRequest;            //连接类型为请求
             cmSend.msgRltDisplay = false;              //结果不显示
             cmSend.displayDisabled = true;
             cmSend.isManualQuery = true;

@@ -135,8 +135,8 @@ namespace midaVo.Pages.PagesClient.ReportCenter.MaterielStock
                 return;
             }
             ClassMsg _cm = new ClassMsg();
-            _cm.cmd = msgCommand.Select;
-            _cm.mtype = msgType.InterNetMsg;
+            _cm.cmd = msgCommand.SelectData;
+            _cm.mtype = msgType.SendRequest;
             _cm.msgRltDisplay = false;
             _cm.displayDisabled = true;
             _cm.isManualQuery = true;

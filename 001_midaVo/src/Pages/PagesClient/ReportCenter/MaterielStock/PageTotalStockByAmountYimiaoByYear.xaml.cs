@@ -133,8 +133,8 @@ namespace midaVo.Pages.PagesClient.ReportCenter.MaterielStock
                 return;
             }
             ClassMsg msg = new ClassMsg();
-            msg.cmd = msgCommand.QUERY;
-            msg.mtype = msgType.REQUEST;
+            msg.cmd = msgCommand.SelectData;
+            msg.mtype = msgType.SendRequest;
             msg.msgRltDisplay = false;
             msg.displayDisabled = true;
             msg.isManualQuery = true;
