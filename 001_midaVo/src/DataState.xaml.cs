@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using DataModule.Logic;
 using System.Windows.Threading;
 
 namespace midaVo

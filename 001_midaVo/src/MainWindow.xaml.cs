@@ -1,6 +1,5 @@
 using DataModule;
 using DataModule.Model;
-using DataModule.Util;
 using System;
 using System.Collections.Generic;
 using System.Data;

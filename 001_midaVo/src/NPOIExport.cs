@@ -15,7 +15,6 @@ using NPOI.POIFS.Properties;
 using NPOI.POIFS.FileSystem;
 using NPOI.Util;
 using System.Windows.Documents;
-using DataModule.Logic;
 using System.Windows;
 using NPOI.XSSF.UserModel;
 using System.Windows.Media;

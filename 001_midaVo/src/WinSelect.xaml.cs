@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using DataModule.Sys;
 using System.Windows.Input;
 using System.Data;
 using DataModule.Method;

@@ -8,7 +8,6 @@ using System.Data;
 using midaVo.Pages;
 using midaVo.Method;
 using DataModule;
-using DataModule.inf;
 using DataModule.Model;
 
 namespace midaVo.Control{

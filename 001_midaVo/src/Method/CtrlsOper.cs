@@ -13,8 +13,6 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Media.Media3D;
-using Util.AppCode;
-using Util.ComConvt;
 
 namespace midaVo.Method
 {

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using DataModule.Control;
 using System.Windows.Media;
 using midaVo.Method;
 using System.Windows.Media.Animation;

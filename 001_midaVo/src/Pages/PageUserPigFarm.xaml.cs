@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using midaVo.Method;
-using midaVo.Model;
 using DataModule;
 using DataModule.Method;
 using DataModule.Model;

@@ -1,8 +1,6 @@
 using DataModule;
-using midaVo.Data;
 using midaVo.LargeDataAnalysis.Pages;
 using System.Windows.Controls;
-using Visifire.Charts;
 
 using System.Windows;
 using System.Data;

@@ -1,10 +1,8 @@
 using DataModule;
-using midaVo.Data;
 using midaVo.LargeDataAnalysis.Pages;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
-using Visifire.Charts;
 
 using System.Windows;
 using System.Data;

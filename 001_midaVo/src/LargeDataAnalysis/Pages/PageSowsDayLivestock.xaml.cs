@@ -10,13 +10,11 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using midaVo.Controls;
 using DataModule;
 using DataModule.Method;
 using midaVo.LargeDataAnalysis.Control;
 using midaVo.Method;
 using midaVo.Pages;
-using midaVo.Method.Method;
 
 namespace midaVo.LargeDataAnalysis.Pages
 {

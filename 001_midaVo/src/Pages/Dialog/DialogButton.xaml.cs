@@ -5,7 +5,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Collections;
-using midaVo.Control.Client.UserManager;
 using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Data;

@@ -1,6 +1,5 @@
 using DataModule;
 using DataModule.Model;
-using DataModule.Util;
 using midaVo.Method;
 using System;
 using System.Data;

@@ -2,7 +2,6 @@ using DataModule;
 using DataModule.Method;
 using midaVo.Control.Client;
 using midaVo.Method;
-using midaVo.Pages.ParametersReq;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using DataModule;
 using System.Windows.Controls;
 using midaVo.Method;
 using NPOI.SS.UserModel;
-using midaVo.Window;
 
 namespace midaVo.Control.Client.BoarPigManager
 {

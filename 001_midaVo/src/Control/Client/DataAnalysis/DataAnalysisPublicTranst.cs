@@ -1,5 +1,3 @@
-using ServiceStack.Redis;
-using ServiceStack.Redis.Generic;
 
 using System.Windows.Controls;
 using System.Linq;

@@ -1,7 +1,6 @@
 namespace midaVo.Control.Client.GoodsPigManager {
     using System.Windows;
     using System.Windows.Controls;
-    using DataAccess;
     using DataModule;
     using midaVo;
     using midaVo.Method;

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Data;
 using System.Windows.Controls;
 
-using ServiceStack.Redis;
-using ServiceStack.Redis.Generic;
 
 using DataModule;
 using midaVo.Pages;

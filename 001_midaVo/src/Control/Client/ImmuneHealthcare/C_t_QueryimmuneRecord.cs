@@ -4,12 +4,10 @@ namespace midaVo.Control.Client.ImmuneHealthcare {
     using System.Net.Sockets;
     using System.Windows;
     using System.Windows.Controls;
-    using DataAccess;
     using DataModule;
     using midaVo;
     using midaVo.Method;
     using midaVo.Pages.PagesClient.ImmuneHealthcare;
-    using Util.Controls;
     
     
     public class C_t_QueryImmuneRecord {

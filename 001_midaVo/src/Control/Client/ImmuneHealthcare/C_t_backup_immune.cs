@@ -2,9 +2,7 @@ using System;
 using System.Windows.Controls;
 using System.Data;
 using System.Windows;
-using midaVo.Pages.PagesClient.BreedingService;
 using midaVo.Pages.PagesClient.ImmuneHealthcare;
-using midaVo.Pages.PagesClient.PigflowManage;
 using DataModule;
 
 namespace midaVo.Control.Client.ImmuneHealthcare

@@ -7,13 +7,11 @@ namespace midaVo.Control.Client.ImmuneHealthcare {
     using System.Windows.Controls;
     using System.Windows.Documents;
     using System.Windows.Media;
-    using DataAccess;
     using DataModule;
     using midaVo;
     using midaVo.Method;
     using midaVo.Pages.PagesClient;
     using midaVo.Pages.PagesClient.ImmuneHealthcare;
-    using Util.Controls;
     
     
     /// <summary>

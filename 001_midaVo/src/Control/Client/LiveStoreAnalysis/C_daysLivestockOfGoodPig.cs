@@ -1,15 +1,12 @@
 using System;
 using DataModule;
-using DataModule.Common;
 using System.Data;
 using System.Windows;
 using midaVo.Method;
-using midaVo.ControlPages;
 using midaVo.Pages.PagesClient.LiveStoreAnalysis;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Media;
-using Util.Controls;
 using Point = System.Windows.Point;
 using System.Collections.Generic;
 using System.Windows.Markup;

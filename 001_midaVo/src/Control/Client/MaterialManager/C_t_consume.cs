@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Windows.Controls;
 using midaVo.Method;
-using midaVo.Pages.Base;
 using System.Data;
 using midaVo.Pages.PagesClient.MaterialManager;
 using midaVo.Pages.PagesClient.PigFarmSet;

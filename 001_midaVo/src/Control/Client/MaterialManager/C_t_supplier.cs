@@ -1,9 +1,7 @@
 using DataModule;
-using DataModule.Common;
 using System.Data;
 using System.Windows;
 using midaVo.Method;
-using midaVo.ControlPages;
 using midaVo.Pages.PagesClient.MaterialManager;
 using System.Collections.Generic;
 using System.Windows.Controls.Primitives;

@@ -6,10 +6,8 @@ using System.Windows.Media;
 using midaVo.Pages.PagesClient.PedigreeManager;
 using midaVo.Method;
 using DataModule;
-using midaVo.Method.ComboBoxManager;
 using SuperSocket.ClientEngine;
 using System;
-using midaVo.Pages.PagesClient.SchemeManaer;
 
 namespace midaVo.Control.Client.PedigreeManager
 {

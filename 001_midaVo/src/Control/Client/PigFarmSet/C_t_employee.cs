@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Windows.Controls;
 using midaVo.Method;
-using midaVo.Pages.Base;
 using System.Data;
 using midaVo.Pages.PagesClient.PigFarmSet;
 using System.Windows;

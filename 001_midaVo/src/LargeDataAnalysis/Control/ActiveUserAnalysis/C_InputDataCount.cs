@@ -1,5 +1,4 @@
 using DataModule;
-using midaVo.Data;
 using midaVo.LargeDataAnalysis;
 using midaVo.LargeDataAnalysis.Pages.ActiveUserAnalysis;
 using System;

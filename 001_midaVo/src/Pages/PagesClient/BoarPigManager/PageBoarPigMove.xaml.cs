@@ -3,8 +3,6 @@ using DataModule.Method;
 using DataModule.Model;
 using DataModule.Model.Client;
 using DataModule.Model.Client.BoarPigManager;
-using DataModule.Model.Client.CommondityManager;
-using DataModule.Model.Client.MacroQuery;
 using midaVo.Control.Client.BoarPigManager;
 using midaVo.Method;
 using midaVo.CustomControl;

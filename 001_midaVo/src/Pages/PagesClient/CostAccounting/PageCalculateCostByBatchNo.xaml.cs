@@ -1,7 +1,5 @@
 using DataModule;
-using DataModule.Core;
 using DataModule.Method;
-using DataModule.SocketPackBase;
 using midaVo.Control.Client.CostAccounting;
 using midaVo.Method;
 using System;

@@ -8,7 +8,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
-using jnDataServer.Control.Comm;
 using DataModule;
 using midaVo.Control.Client.CostAccounting;
 using midaVo.Method;

@@ -10,12 +10,9 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using midaVo.Method;
-using midaVo.ViewModel;
 using DataModule;
 using midaVo.CustomControl;
-using Visifire.Charts;
 using midaVo.Control.Client.CostAccounting;
-using ServiceStack.Common.Extensions;
 using NPOI.HSSF.UserModel;
 
 namespace midaVo.Pages.PagesClient.CostAccounting

@@ -13,7 +13,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using DataModule;
 using System.Data;
-using Util.Controls;
 using System.ComponentModel;
 using System.Windows.Threading;
 using midaVo.Method;

@@ -20,10 +20,6 @@ using System.Windows.Media.Imaging;
 using System.ComponentModel;
 using SuperSocket.ClientEngine;
 using System.Windows.Data;
-using midaVo.Method.DataVerification;
-using midaVo.Method.DataVerification.DataColumnContainer;
-using midaVo.Method.DataVerification.DataColumnValueVerification;
-using midaVo.Method.DataVerification.DataTableVerification;
 
 namespace midaVo.Pages.PagesClient.GoodsPigManager
 {

@@ -14,7 +14,6 @@ using System.Net.Sockets;
 
 using DataModule;
 using DataModule.Method;
-using DataModule.Models;
 using midaVo.Control.Client.ImmuneHealthcare;
 
 using midaVo.Method;

@@ -10,9 +10,6 @@ using DataModule;
 using DataModule.Method;
 using System.Windows.Threading;
 using midaVo.Method;
-using midaVo.Models;
-using midaVo.Auto;
-using Visifire.Charts;
 namespace midaVo.Pages.PagesClient.LiveStoreAnalysis
 {
     public partial class PageDaysLiveStock : Page, InterNetMessage

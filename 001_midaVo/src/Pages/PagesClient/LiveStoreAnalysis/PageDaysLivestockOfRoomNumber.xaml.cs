@@ -11,8 +11,6 @@ using DataModule;
 using DataModule.Method;
 using System.Windows.Threading;
 using midaVo.Method;
-using midaVo.Models;
-using midaVo.Auto;
 
 namespace midaVo.Pages.PagesClient.LiveStoreAnalysis
 {

@@ -11,7 +11,6 @@ using System.Windows.Shapes;
 using System.Collections.Generic;
 using DataModule;
 using System.Windows.Media.Imaging;
-using dataconvert;
 using System.Windows.Controls.Primitives;
 using midaVo.Method;
 using midaVo.CustomControl;

@@ -8,9 +8,6 @@ using DataModule.Method;
 using DataModule.Model;
 using DataModule.Model.Client;
 using DataModule.Model.Client.MaterialManager;
-using DataModule.Model.Client.WeighManager;
-using DataModule.Model.Payment.GroupManagerSub;
-using DataModule.Model.Supervise;
 using midaVo.Control;
 using midaVo.Control.Client;
 using midaVo.Control.Client.MaterialManager;
@@ -18,7 +15,6 @@ using midaVo.Method;
 using Microsoft.Win32;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
-using Util.Controls.Report;
 
 using System.Collections;
 using System.Collections.Generic;

@@ -11,8 +11,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using DataModule;
 using midaVo.Method;
-using qualeRen.Model.MaterialManager;
-using qualeRen.Model.StaticData;
 using System.Data;
 using System.IO;
 

@@ -14,7 +14,6 @@ using midaVo.Method;
 using midaVo.Control.Client.MaterialManager;
 using DataModule;
 using System.Data;
-using midaVo.Model.Client.MaterialManager;
 using System.IO;
 
 namespace midaVo.Pages.PagesClient.MaterialManager

@@ -15,7 +15,6 @@ using DataModule;
 using DataModule.Method;
 using DataModule.Model.Client.PedigreeManager;
 using midaVo.Method;
-using Util.Controls;
 using midaVo;
 using midaVo.CustomControl;
 using midaVo.Control.Client.PedigreeManager;

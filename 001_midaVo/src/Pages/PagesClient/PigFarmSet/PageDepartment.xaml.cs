@@ -18,7 +18,6 @@ using midaVo.Control.Client.PigFarmSet;
 using DataModule.Method;
 using DataModule;
 using DataModule.Model.Client.PigFarmSet;
-using midaVo.Control.CommonControl;
 using System.IO;
 using System.Windows.Media.Imaging;
 

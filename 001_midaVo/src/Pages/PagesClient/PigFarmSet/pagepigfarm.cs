@@ -9,7 +9,6 @@ using System.Windows.Interop;
 using System.Data.SqlClient;
 using System.Management;
 using System.Timers;
-using Util.Controls;
 using Microsoft.Win32;
 
 

@@ -18,7 +18,6 @@ using System.Data.Common;
 using DataModule;
 
 using midaVo.Method;
-using midaVo.Control.CompantMess;
 using midaVo.Control.Client.Remind;
 
 namespace midaVo.Pages.PagesClient.Remind

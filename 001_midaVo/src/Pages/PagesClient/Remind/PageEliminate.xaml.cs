@@ -14,9 +14,7 @@ using System.Windows.Media;
 using DataModule;
 using DataModule.Method;
 using midaVo.Control;
-using midaVo.Control.Client.ItemLibrary;
 using midaVo.Control.Client.Remind;
-using midaVo.Control.Client.LivestockLibrary;
 
 namespace midaVo.Pages.PagesClient.Remind
 {

@@ -12,7 +12,6 @@ using System.Windows.Media;
 using DataModule;
 using DataModule.Method;
 using midaVo.Control.Client.Remind;
-using midaVo.CtrlMethod;
 using midaVo.Method;
 
 namespace midaVo.Pages.PagesClient.Remind

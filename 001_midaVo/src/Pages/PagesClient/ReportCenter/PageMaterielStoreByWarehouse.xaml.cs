@@ -1,6 +1,5 @@
 using DataModule;
 using DataModule.Method;
-using midaVo.Control.Client.PersonnelCenter;
 using Microsoft.Win32;
 using NPOI.HSSF.UserModel;
 using System;

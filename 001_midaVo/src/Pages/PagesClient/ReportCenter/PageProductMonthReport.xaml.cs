@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using DataModule;
 using DataModule.Method;
 using midaVo.Method;
-using Visifire.Charts;
 using midaVo.Control.Client.ReportCenter;
 
 namespace midaVo.Pages.PagesClient.ReportCenter

@@ -1,6 +1,5 @@
 using DataModule;
 using DataModule.Method;
-using midaVo.Control.Client.PersonnelCenter;
 using NPOI.HSSF.UserModel;
 using System;
 using System.Collections.Generic;

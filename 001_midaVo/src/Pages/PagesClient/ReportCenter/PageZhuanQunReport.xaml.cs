@@ -7,16 +7,11 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Data;
-using jnDataServer;
 using DataModule;
-using DataModule.NetCommunicate;
-using midaVo.Pages.PagesClient.Windows;
 using System.Drawing;
 using midaVo.Control.Client;
-using midaVo.WCFService;
 using midaVo.Method;
 using DataModule.Method;
-using jnDataServer.Control.Client.ReportCenter;
 using midaVo.Control.Client.ReportCenter;
 
 namespace midaVo.Pages.PagesClient.ReportCenter

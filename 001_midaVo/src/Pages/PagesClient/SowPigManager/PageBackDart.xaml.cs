@@ -2,7 +2,6 @@ using midaVo.Control.Client.SowPigManager;
 using midaVo.CustomControl;
 using DataModule;
 using DataModule.Method;
-using DataModule.Model.Client.BoarManager;
 using DataModule.Model.Client.SowPigManager;
 using midaVo.Method;
 using System;

@@ -1,8 +1,5 @@
 using midaVo.CustomControl;
-using midaVo.DataBase;
 using midaVo.Method;
-using midaVo.PageTemplate;
-using midaVo.Window;
 using DataModule;
 using DataModule.Method;
 using DataModule.Model.Client;

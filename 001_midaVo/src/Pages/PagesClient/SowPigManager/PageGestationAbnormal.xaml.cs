@@ -13,7 +13,6 @@ using midaVo.Method;
 using System.Data;
 using System.Windows.Media.Imaging;
 using midaVo.Control.Client.SowPigManager;
-using Util.Controls;
 using midaVo.Control.Client;
 
 namespace midaVo.Pages.PagesClient.SowPigManager

@@ -24,8 +24,6 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Windows.Media.Effects;
 using System.Windows.Controls.Primitives;
-using midaVo.WindowControl;
-using midaVo.ValidationRule;
 using System.Net.Sockets;
 using midaVo.CustomControl;
 

@@ -14,7 +14,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using DataModule;
 using midaVo;
-using DataModule.VModel;
 using midaVo.Control.Client.SowPigManager;
 using System.Data;
 

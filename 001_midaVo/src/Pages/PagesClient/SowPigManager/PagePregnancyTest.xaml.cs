@@ -17,9 +17,6 @@ using midaVo.CustomControl;
 using midaVo.Control.Client.SowPigManager;
 using midaVo.Method;
 using System.Windows.Media.Imaging;
-using midaVo.Pages.PageGetData.PageBasicData.PageSowPig;
-using midaVo.Method.CustomMsgBox;
-using midaVo.CustomCalss;
 namespace midaVo.Pages.PagesClient.SowPigManager
 {
     /// <summary>

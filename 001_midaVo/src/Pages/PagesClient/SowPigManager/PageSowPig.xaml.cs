@@ -18,7 +18,6 @@ using midaVo.Method;
 using NPOI.XSSF.UserModel;
 using midaVo.CustomControl;
 using midaVo.Control.Client.SowPigManager;
-using midaVo.Control.Base;
 using System.Windows.Controls.Primitives;
 
 namespace midaVo.Pages.PagesClient.SowPigManager

@@ -1,7 +1,4 @@
 using DataModule;
-using midaVo.Dialog.InputDialog;
-using midaVo.Control.Client.Base;
-using midaVo.Pages.PagesClient.Base;
 using midaVo.Method;
 using System;
 using System.Windows;

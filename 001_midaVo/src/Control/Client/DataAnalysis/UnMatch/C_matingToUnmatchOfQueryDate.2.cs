@@ -1,5 +1,3 @@
-using ServiceStack.Redis;
-using ServiceStack.Redis.Generic;
 
 
 using DataModule;

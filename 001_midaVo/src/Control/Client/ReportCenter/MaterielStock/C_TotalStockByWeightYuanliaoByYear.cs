@@ -1,11 +1,5 @@
 using System.Data;
 using System.Windows.Documents;
-using midaVo.Pages.PagesClient.CalfIfno;
-using midaVo.Pages.PagesClient.ReportCenter.OutputDaily;
-using midaVo.Pages.PagesClient.ReportCenter.OutputWeekly;
-using midaVo.Pages.PagesClient.ReportCenter.WeightManage;
-using midaVo.Pages.PagesClient.Revision;
-using midaVo.Pages.PagesClient.StaffManager;
 using DataModule;
 using midaVo.Pages.PagesClient.ReportCenter.MaterielStock;
 

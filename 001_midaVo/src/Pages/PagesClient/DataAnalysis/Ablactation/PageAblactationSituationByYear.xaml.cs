@@ -11,7 +11,6 @@ using DataModule;
 using midaVo.Control.Client;
 using midaVo.Control.Client.DataAnalysis;
 using midaVo.Control.Client.DataAnalysis.Ablactation;
-using jnDataServer.Control.Comm;
 using midaVo.Method;
 
 namespace midaVo.Pages.PagesClient.DataAnalysis.Ablactation

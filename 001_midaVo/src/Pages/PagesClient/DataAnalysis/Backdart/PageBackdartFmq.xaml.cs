@@ -1,7 +1,6 @@
 using midaVo.Control.Client.DataAnalysis;
 using midaVo.Control.Client.DataAnalysis.Backdart;
 using midaVo.Method;
-using midaVo.Pages.PagesClient.SystemSet;
 using DataModule;
 using DataModule.Method;
 using System.Collections.Generic;

@@ -1,10 +1,8 @@
 using midaVo.Control.Client.DataAnalysis;
 using midaVo.Control.Client.DataAnalysis.Mating;
 using DataModule;
-using DataModule.Entity;
 using DataModule.Method;
 using midaVo.Method;
-using midaVo.Model;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -12,10 +10,8 @@ using System.Data.OleDb;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Visifire.Charts;
 using System.Windows.Forms;
 
-using midaVo.Control.Client.BaseInformation;
 
 namespace midaVo.Pages.PagesClient.DataAnalysis.Mating
 {

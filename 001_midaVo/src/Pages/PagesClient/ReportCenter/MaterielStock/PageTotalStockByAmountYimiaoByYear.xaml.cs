@@ -10,8 +10,6 @@ using DataModule;
 using System.Data;
 using midaVo.Method;
 using DataModule.Method;
-using midaVo.Control.Client.Utils;
-using midaVo.Control.Client.NewHerd;
 using midaVo.Control.Client.ReportCenter;
 using midaVo.Control.Client.ReportCenter.MaterielStock;
 
