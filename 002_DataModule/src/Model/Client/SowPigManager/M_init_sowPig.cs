@@ -1,3 +1,5 @@
+using System;
+
 namespace DataModule.Model.Client.SowPigManager
 {
     /// <summary>
@@ -361,6 +363,56 @@ namespace DataModule.Model.Client.SowPigManager
     }
 
     /// <summary>
+    /// Back-fat check record of one sow; backFat is the thickness in millimetres.
+    /// </summary>
+    [Serializable]
+    public class M_t_backDart : GenericClass
+    {
+        private string _id;
+
+        public string id
+        {
+            get { return _id; }
+            set { _id = value; }
+        }
+        private string _farmCode;
+
+        public string farmCode
+        {
+            get { return _farmCode; }
+            set { _farmCode = value; }
+        }
+        private string _earCode;
+
+        public string earCode
+        {
+            get { return _earCode; }
+            set { _earCode = value; }
+        }
+        private string _dartType;
+
+        public string dartType
+        {
+            get { return _dartType; }
+            set { _dartType = value; }
+        }
+        private string _checkDate;
+
+        public string checkDate
+        {
+            get { return _checkDate; }
+            set { _checkDate = value; }
+        }
+        private string _backFat;
+
+        public string backFat
+        {
+            get { return _backFat; }
+            set { _backFat = value; }
+        }
+    }
+
+    /// <summary>
     /// Gilt transfer record. It can carry a single earCode and a pigCount at the same time, and
     /// nothing here makes the two agree.
     /// </summary>
@@ -718,6 +770,70 @@ namespace DataModule.Model.Client.SowPigManager
         {
             get { return _amount; }
             set { _amount = value; }
+        }
+    }
+
+    /// <summary>
+    /// Gilt heat record: first, second and third heat of the gilt earGapCode.
+    /// </summary>
+    [Serializable]
+    public class M_t_estrus : GenericClass
+    {
+        private string _id;
+
+        public string id
+        {
+            get { return _id; }
+            set { _id = value; }
+        }
+        private string _farmCode;
+
+        public string farmCode
+        {
+            get { return _farmCode; }
+            set { _farmCode = value; }
+        }
+        private string _earGapCode;
+
+        public string earGapCode
+        {
+            get { return _earGapCode; }
+            set { _earGapCode = value; }
+        }
+        private string _firstEstrus;
+
+        public string firstEstrus
+        {
+            get { return _firstEstrus; }
+            set { _firstEstrus = value; }
+        }
+        private string _secondEstrus;
+
+        public string secondEstrus
+        {
+            get { return _secondEstrus; }
+            set { _secondEstrus = value; }
+        }
+        private string _threeEstrus;
+
+        public string threeEstrus
+        {
+            get { return _threeEstrus; }
+            set { _threeEstrus = value; }
+        }
+        private string _birthDate;
+
+        public string birthDate
+        {
+            get { return _birthDate; }
+            set { _birthDate = value; }
+        }
+        private string _remark;
+
+        public string remark
+        {
+            get { return _remark; }
+            set { _remark = value; }
         }
     }
 
@@ -1447,6 +1563,49 @@ namespace DataModule.Model.Client.SowPigManager
             set { _updateTime = value; }
         }
     }
+    /// <summary>
+    /// Pregnancy check record of one sow; result is 妊娠, 可疑 or 失败.
+    /// </summary>
+    [Serializable]
+    public class M_t_pregnancyTest : GenericClass
+    {
+        private string _id;
+
+        public string id
+        {
+            get { return _id; }
+            set { _id = value; }
+        }
+        private string _farmCode;
+
+        public string farmCode
+        {
+            get { return _farmCode; }
+            set { _farmCode = value; }
+        }
+        private string _earCode;
+
+        public string earCode
+        {
+            get { return _earCode; }
+            set { _earCode = value; }
+        }
+        private string _testDate;
+
+        public string testDate
+        {
+            get { return _testDate; }
+            set { _testDate = value; }
+        }
+        private string _result;
+
+        public string result
+        {
+            get { return _result; }
+            set { _result = value; }
+        }
+    }
+
     /// <summary>
     /// 种猪档案表
     /// </summary>
