@@ -49,6 +49,7 @@ namespace midaVo
         /// 最大行数
         /// </summary>
         public static int iMaxInputRowCount = 20;
+        public static int iRowsPerPage = DataModule.ServerClientParms.iPageDataCount;//每页行数
         #endregion
 
         /// <summary>
@@ -396,8 +397,9 @@ namespace midaVo
             }
             else
             {
-                // isAdmin is read as it stands when App is constructed. Its static default is
-                // false, which opens LogimivaLia.xaml.
+                // Started with the argument /admin, the back-office Login.xaml opens; otherwise
+                // LogimivaLia.xaml.
+                isAdmin = Environment.GetCommandLineArgs().Contains("/admin");
                 if (isAdmin)
                 {
                     StartupUri = new Uri("Login.xaml", UriKind.Relative);

@@ -8,6 +8,7 @@ namespace midaVo
         None,
         Select,
         Insert,
-        Edit
+        Edit,
+        InsertOver
     }
 }

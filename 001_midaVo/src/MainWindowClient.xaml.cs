@@ -197,7 +197,7 @@ namespace midaVo
 
         private void GetMenu() {
             //从REdis取出菜单数据
-            ServiceStack.Redis.RedisClient rClient = new ServiceStack.Redis.RedisClient("203.0.113.10", 6378, "REDIS_PASSWORD", 15);
+            ServiceStack.Redis.RedisClient rClient = new ServiceStack.Redis.RedisClient(App.app.ReadAllKeyValue("Redis").Split(';')[0].Split('=')[1], 6378, "REDIS_PASSWORD", 15);
             string strFarmCode = App.UserInfo.Rows[0]["id"].ToString();
             Dictionary<string, DataTable> dicMenuRlt = new Dictionary<string, DataTable>();
             byte[] bytMenu = rClient.Get(strFarmCode + "menu");
@@ -224,15 +224,15 @@ namespace midaVo
             {
                 #region 获取redis数据
 
-                DataTable dt_Menu = (DataTable)SuperSocket.ClientEngine.Utils.GetObjFromBytes(bytMenu);
-                DataTable dt_RoleMenuButton = (DataTable)SuperSocket.ClientEngine.Utils.GetObjFromBytes(rClient.Get(strFarmCode + "RoleMenuButton"));
-                DataTable dt_PigFarm = (DataTable)SuperSocket.ClientEngine.Utils.GetObjFromBytes(rClient.Get(strFarmCode + "PigFarm")); 
-                DataTable dt_Province = (DataTable)SuperSocket.ClientEngine.Utils.GetObjFromBytes(rClient.Get("Province"));
-                DataTable dt_City = (DataTable)SuperSocket.ClientEngine.Utils.GetObjFromBytes(rClient.Get("City"));
-                DataTable dt_District = (DataTable)SuperSocket.ClientEngine.Utils.GetObjFromBytes(rClient.Get("District")); 
-                DataTable dt_sys_codeTypeTemplate = (DataTable)SuperSocket.ClientEngine.Utils.GetObjFromBytes(rClient.Get("sys_codeTypeTemplate"));
-                DataTable dt_sys_codeValueTemplate = (DataTable)SuperSocket.ClientEngine.Utils.GetObjFromBytes(rClient.Get("sys_codeValueTemplate"));
-                DataTable dt_sys_copyright = (DataTable)SuperSocket.ClientEngine.Utils.GetObjFromBytes(rClient.Get("sys_copyright")); 
+                DataTable dt_Menu = (DataTable)DataModule.Method.Method.RetrieveObject(bytMenu);
+                DataTable dt_RoleMenuButton = (DataTable)DataModule.Method.Method.RetrieveObject(rClient.Get(strFarmCode + "RoleMenuButton"));
+                DataTable dt_PigFarm = (DataTable)DataModule.Method.Method.RetrieveObject(rClient.Get(strFarmCode + "PigFarm")); 
+                DataTable dt_Province = (DataTable)DataModule.Method.Method.RetrieveObject(rClient.Get("Province"));
+                DataTable dt_City = (DataTable)DataModule.Method.Method.RetrieveObject(rClient.Get("City"));
+                DataTable dt_District = (DataTable)DataModule.Method.Method.RetrieveObject(rClient.Get("District")); 
+                DataTable dt_sys_codeTypeTemplate = (DataTable)DataModule.Method.Method.RetrieveObject(rClient.Get("sys_codeTypeTemplate"));
+                DataTable dt_sys_codeValueTemplate = (DataTable)DataModule.Method.Method.RetrieveObject(rClient.Get("sys_codeValueTemplate"));
+                DataTable dt_sys_copyright = (DataTable)DataModule.Method.Method.RetrieveObject(rClient.Get("sys_copyright")); 
 
                 dicMenuRlt.Add("menu",dt_Menu);
                 dicMenuRlt.Add("Province", dt_Province);

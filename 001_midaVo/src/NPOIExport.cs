@@ -521,15 +521,15 @@ namespace midaVo
                 color = workbook.GetCustomPalette().FindColor(fontRGB[0], fontRGB[1], fontRGB[2]);
                 if (color != null)
                 {
-                    cFont.Color = color.GetIndex();
+                    cFont.Color = color.Indexed;
                 }
                 else
                 {
                     // A colour missing from the palette overwrites the LIME slot, and the font
                     // stores that slot's index rather than the colour.
                     HSSFPalette pal = workbook.GetCustomPalette();                     // get the palette
-                    pal.SetColorAtIndex(HSSFColor.LIME.index, fontRGB[0], fontRGB[1], fontRGB[2]);//get color
-                    cFont.Color = HSSFColor.LIME.index;                    // get the color from the palette
+                    pal.SetColorAtIndex(HSSFColor.Lime.Index, fontRGB[0], fontRGB[1], fontRGB[2]);//get color
+                    cFont.Color = HSSFColor.Lime.Index;                    // get the color from the palette
                 }
             }
             cStyle.SetFont(cFont);
@@ -540,15 +540,15 @@ namespace midaVo
                 HSSFColor color = workbook.GetCustomPalette().FindColor(cellRGB[0], cellRGB[1], cellRGB[2]);
                 if (color != null)
                 {
-                    cStyle.FillForegroundColor = (color).GetIndex();
+                    cStyle.FillForegroundColor = (color).Indexed;
                 }
                 else
                 {
                     HSSFPalette pal = workbook.GetCustomPalette();             
-                    pal.SetColorAtIndex(HSSFColor.LIME.index, cellRGB[0], cellRGB[1], cellRGB[2]);
-                    cStyle.FillForegroundColor = HSSFColor.LIME.index;
+                    pal.SetColorAtIndex(HSSFColor.Lime.Index, cellRGB[0], cellRGB[1], cellRGB[2]);
+                    cStyle.FillForegroundColor = HSSFColor.Lime.Index;
                 }
-                cStyle.FillPattern = FillPatternType.SOLID_FOREGROUND;
+                cStyle.FillPattern = FillPattern.SolidForeground;
             }
             cStyle.BorderLeft = BorderStyle.Thin;//左边框   
             cStyle.BorderTop = BorderStyle.Thin;//上边框 
@@ -595,7 +595,7 @@ namespace midaVo
                 // slot is used.
                 XSSFColor cellColor = new XSSFColor(cellRGB);
                 fCellStyle.SetFillForegroundColor(cellColor);
-                fCellStyle.FillPattern = FillPatternType.SOLID_FOREGROUND;
+                fCellStyle.FillPattern = FillPattern.SolidForeground;
                 fCellStyle.BorderLeft = BorderStyle.Thin;//左边框   
                 fCellStyle.BorderTop = BorderStyle.Thin;//上边框 
                 fCellStyle.BorderRight = BorderStyle.Thin;//右边框 

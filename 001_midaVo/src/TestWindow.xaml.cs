@@ -27,7 +27,7 @@ namespace midaVo
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             M_t_yard mModel = new M_t_yard();
-            DataTable dt = Method.GetTableFromModel(mModel);
+            DataTable dt = DataModule.Method.Method.GetTableFromModel(mModel);
 
             // Clone copies only the columns of the M_t_yard table, not its rows, so the grid
             // starts empty.

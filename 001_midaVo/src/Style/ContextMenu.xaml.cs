@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace midaVo.Style
+namespace midaVo.Styles
 {
     public partial class ContextMenu : ResourceDictionary
     {

@@ -40,6 +40,7 @@ namespace midaVo.TcpModule
         private bool isSendUserInfo = true;
         
         private EndPoint ep;//服务器端点
+        private MemoryStream msRecv = new MemoryStream();//未收全的回复
         public List<MessageServer> lstMsgSvr = new List<MessageServer>();
 
         //构造函数
@@ -55,14 +56,15 @@ namespace midaVo.TcpModule
             }
             App.ip = App.lstServers[index].ToString();
             ep = new IPEndPoint(IPAddress.Parse(App.ip), 2000);
-            tcpSession = new AsyncTcpSession((IPEndPoint)ep);
+            tcpSession = new AsyncTcpSession();
+            tcpSession.ReceiveBufferSize = ServerClientParms.iRecvLen;
             tcpSession.Connected += new EventHandler(tcpSession_Connected);
             tcpSession.Error += new EventHandler<ErrorEventArgs>(tcpSession_Error);
             tcpSession.DataReceived += new EventHandler<DataEventArgs>(tcpSession_DataReceived);
             tcpSession.Closed += new EventHandler(tcpSession_Closed);
             try
             {
-                tcpSession.Connect();
+                tcpSession.Connect(ep);
             }
             catch (Exception)
             {
@@ -79,12 +81,13 @@ namespace midaVo.TcpModule
                 {
                     App.ip = App.lstServers[index].ToString();
                     ep = new IPEndPoint(IPAddress.Parse(App.ip), 2000);
-                    tcpSession = new AsyncTcpSession((IPEndPoint)ep);
+                    tcpSession = new AsyncTcpSession();
+                    tcpSession.ReceiveBufferSize = ServerClientParms.iRecvLen;
                     tcpSession.Connected += new EventHandler(tcpSession_Connected);
                     tcpSession.Error += new EventHandler<ErrorEventArgs>(tcpSession_Error);
                     tcpSession.DataReceived += new EventHandler<DataEventArgs>(tcpSession_DataReceived);
                     tcpSession.Closed += new EventHandler(tcpSession_Closed);
-                    tcpSession.Connect();
+                    tcpSession.Connect(ep);
                     System.Threading.Thread.Sleep(2000);
                     if (tcpSession.IsConnected)
                     {
@@ -104,7 +107,7 @@ namespace midaVo.TcpModule
                                         cm.aryList.Add(App.dt_PigFarm.Rows[0]["farmCode"].ToString());
                                     }
                                 }
-                                byte[] bck = Method.GetBinaryFormatData(cm);
+                                byte[] bck = DataModule.Method.Method.GetBinaryFormatData(cm);
                                 Send(bck, false);
                             }
                             catch (Exception)
@@ -176,7 +179,8 @@ namespace midaVo.TcpModule
             }
             App.ip = App.lstServers[index].ToString();
             ep = new IPEndPoint(IPAddress.Parse(App.ip), 2000);
-            tcpSession = new AsyncTcpSession((IPEndPoint)ep);
+            tcpSession = new AsyncTcpSession();
+            tcpSession.ReceiveBufferSize = ServerClientParms.iRecvLen;
             tcpSession.Connected += new EventHandler(tcpSession_Connected);
             tcpSession.Error += new EventHandler<ErrorEventArgs>(tcpSession_Error);
             tcpSession.DataReceived += new EventHandler<DataEventArgs>(tcpSession_DataReceived);
@@ -184,7 +188,7 @@ namespace midaVo.TcpModule
             try
             {
                 System.Threading.Thread.Sleep(2000);
-                tcpSession.Connect();
+                tcpSession.Connect(ep);
             }
             catch (Exception)
             {
@@ -204,9 +208,21 @@ namespace midaVo.TcpModule
         private void tcpSession_DataReceived(object sender, DataEventArgs e)
         {
             ClassMsg cmSource = null;
+            //一条回复可能分多次到达,收全后才能反序列化
+            msRecv.Write(e.Data, e.Offset, e.Length);
+            object objRecv;
             try
             {
-                cmSource = Method.RetrieveObject(e.Data) as ClassMsg;
+                objRecv = DataModule.Method.Method.RetrieveObject(msRecv.ToArray());
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            msRecv.SetLength(0);
+            try
+            {
+                cmSource = objRecv as ClassMsg;
                 if (cmSource.cmd == msgCommand.Files)
                 {
                     return;
@@ -252,6 +268,7 @@ namespace midaVo.TcpModule
         //客户端连接成功事件
         private void tcpSession_Connected(object sender, EventArgs e)
         {
+            msRecv.SetLength(0);
             blnIsCheck = false;
             blnRecvFinish = true;
             displayConnectState(true);
@@ -271,7 +288,7 @@ namespace midaVo.TcpModule
                             cm.aryList.Add(App.UserInfo.Rows[0]["roomNumbers"].ToString());
                         }
                     }
-                    byte[] bck = Method.GetBinaryFormatData(cm);
+                    byte[] bck = DataModule.Method.Method.GetBinaryFormatData(cm);
                     Send(bck, false);
                 }
                 catch (Exception)
@@ -471,7 +488,7 @@ namespace midaVo.TcpModule
                                         newCm.mtype = msgType.SendRequest;
                                         newCm.aryList = cmRecv.aryList;
                                         newCm.methodName = cmRecv.methodName;
-                                        byte[] bck = Method.GetBinaryFormatData(newCm);
+                                        byte[] bck = DataModule.Method.Method.GetBinaryFormatData(newCm);
 
                                         try
                                         {
@@ -579,7 +596,7 @@ namespace midaVo.TcpModule
                 List<string> lstLocalIps = this.GetIPAddress();
                 string szMac = "";
                 string szLocalIP = "";
-                string localip = tcpSession.localIP;
+                string localip = ((IPEndPoint)tcpSession.LocalEndPoint).Address.ToString();
                 for (int i = 0; i < lstLocalIps.Count; i++)
                 {
                     if (lstLocalIps[i] == localip)
@@ -727,7 +744,7 @@ namespace midaVo.TcpModule
                     cm.mtype = msgType.SendRequest;
                     cm.aryList.Add(Message);
                     cm.bBinary = bitsScreen;
-                    byte[] bck = Method.GetBinaryFormatData(cm);
+                    byte[] bck = DataModule.Method.Method.GetBinaryFormatData(cm);
                     Send(bck,false);
                 }
                 catch (Exception)

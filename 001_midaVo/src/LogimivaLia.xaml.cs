@@ -1,0 +1,94 @@
+using System;
+using System.Data;
+using System.Windows;
+using System.Windows.Input;
+using DataModule;
+using midaVo.TcpModule;
+
+namespace midaVo
+{
+    /// <summary>
+    /// 客户端模式的登录窗口(管理端为 Login)
+    /// </summary>
+    public partial class LogimivaLia : Window
+    {
+        public Login.HandlerLogin mothedLogin;
+
+        public LogimivaLia()
+        {
+            InitializeComponent();
+
+            new LoadDLL();
+
+            mothedLogin = new Login.HandlerLogin(login);
+
+            midaVo.App.tcpClient = new TCPClient(this);
+        }
+
+        public MessageBoxResult ShowMessage(string msg, string caption, MessageBoxButton btn, MessageBoxImage icon)
+        {
+            return MessageBox.Show(this, msg, caption, btn, icon);
+        }
+
+        public void login(ClassMsg cmRecv)
+        {
+            if (cmRecv.aryList[0] is string)
+            {
+                MessageBox.Show((string)cmRecv.aryList[0], "错误提示", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
+            DataTable dtUserInfo = cmRecv.aryList[0] as DataTable;
+            App.tcpClient.user = dtUserInfo.Rows[0]["account"].ToString();
+            App.UserInfo = dtUserInfo;
+
+            //隐藏登录窗口，进入主界面
+            this.Hide();
+            App.tcpClient.blnRecvFinish = true;
+            new MainWindowClient().Show();
+        }
+
+        /// <summary>
+        /// 登录
+        /// </summary>
+        private void btnLogin_Click(object sender, RoutedEventArgs e)
+        {
+            if (!((SuperSocket.ClientEngine.ClientSession)App.tcpClient.tcpSession).IsConnected)
+            {
+                MessageBox.Show("连接服务器错误！");
+                return;
+            }
+            ClassMsg cm = new ClassMsg();
+            cm.cmd = msgCommand.Login;
+            cm.mtype = msgType.SendRequest;
+            cm.source = this.GetType().Name;
+            //"已在别处登录"的询问按 methodName 回到本窗口
+            cm.methodName = "login";
+            cm.aryList.Add(txtID.Text.Trim());
+            cm.aryList.Add(txtPWD.Password.Trim());
+            try
+            {
+                App.tcpClient.Send(DataModule.Method.Method.GetBinaryFormatData(cm), true);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+
+        private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            try
+            {
+                this.DragMove();
+            }
+            catch
+            {
+            }
+        }
+
+        private void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            System.Environment.Exit(0);
+        }
+    }
+}
