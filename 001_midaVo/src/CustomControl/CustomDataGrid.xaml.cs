@@ -285,7 +285,7 @@ namespace midaVo.CustomControl
         /// </summary>
         /// <param name="bindField"></param>
         /// <returns></returns>
-        public string getCellValueFromBindField(string bindField, bool isValue)
+        public string getCellValueFromBindField(string bindField, bool isValue = false)
         {
             try
             {

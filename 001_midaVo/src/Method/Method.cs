@@ -125,7 +125,7 @@ namespace midaVo.Method
         /// <param name="isDisplayDisable">是否显示无效记录</param>
         /// <param name="isAddFirstEmpty">是否添加空头</param>
         /// <returns></returns>
-        public static Dictionary<string, string> GetAllValueFromType(string typeName, bool isDisplayDisable, bool isAddFirstEmpty = false)
+        public static Dictionary<string, string> GetAllValueFromType(string typeName, bool isDisplayDisable = false, bool isAddFirstEmpty = false)
         {
             Dictionary<string, string> dicAllValue = null;
             // ToList()[0] throws ArgumentOutOfRangeException when typeName is not in the type
