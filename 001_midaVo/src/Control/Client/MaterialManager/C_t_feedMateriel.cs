@@ -33,7 +33,7 @@ namespace midaVo.Control.Client.MaterialManager
                     {
                         // 当前所选中的行，名称错误
                         if (page.OperMode == DataOperMode.None)
-                            page.actionDicCellErr(page.dgCurChkCell);
+                            page.actionDicCellErr(page.dgCurChkCell, true, true);
 
                         // In Insert mode the result marks no cell and leaves the update button
                         // alone.

@@ -168,6 +168,7 @@ namespace midaVo.Pages.PagesClient.CostAccounting
             ClassMsg cm = new ClassMsg();
             cm.cmd = msgCommand.SelectData;
             cm.mtype = msgType.SendRequest;
+            cm.iTargetPageIndex = pageIndex;
             cm.msgRltDisplay = false;
             cm.displayDisabled = true;
             cm.isManualQuery = true;

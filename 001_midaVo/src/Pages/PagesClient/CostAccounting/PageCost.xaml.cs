@@ -715,7 +715,7 @@ namespace midaVo.Pages.PagesClient.CostAccounting
             Point pt = Mouse.GetPosition(dataGrid);
             DataGridRow rowHit = TreeHelper.FindPointProperty<DataGridRow>(dataGrid,pt);
 
-            rowHit.IfNotNull(c => c.IsSelected = true);
+            if (rowHit != null) rowHit.IsSelected = true;
 
             // The row under the pointer is selected first, so a right-click acts on that row. The
             // menu is cancelled with no selection or within 40 px of the top.

@@ -253,7 +253,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                 Dictionary<DataGrid, List<string>> dicFeildNameArry = new Dictionary<DataGrid, List<string>>();
                 dicFeildNameArry.Add(this.dgFind, new List<string> { "price", "amount"});
                 dicFeildNameArry.Add(this.dgNew, new List<string> { "price", "amount"}); 
-                App.setColumnDisplayStatus(dicFeildNameArry);
+                App.setColumnDisplayStatus(dicFeildNameArry, "5640819d-6aff-41d7-8b71-569b191821e3");
                 #endregion
 
                 this.dgNew.setComboBoxIsEditable(new List<string> { "materielName", "roomNumber" });
@@ -1029,6 +1029,21 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             else
             {
                 bdMessageBox.closeMessageBox();
+            }
+        }
+
+        private void dgFind_ContextMenuOpening(object sender, ContextMenuEventArgs e)
+        {
+            DataGrid dg = sender as DataGrid;
+            Point curP = Mouse.GetPosition(dg);
+            DataGridRow dgR = TreeHelper.FindPointProperty<DataGridRow>(dg, curP);
+            if (dgR != null)
+            {
+                dgR.IsSelected = true;
+            }
+            if (dg.SelectedItem == null || curP.Y <= 40)    //列头高度40
+            {
+                e.Handled = true;
             }
         }
 

@@ -936,9 +936,9 @@ namespace midaVo.Pages.PagesClient.MaterialManager
 
 
                 //重置物资种类下拉列表，清空物资名称和供应商下拉列表
-                this.dgNew.resetComboxItemSource("kind", dicSource, DataOperType.Insert_Searched);
-                this.dgNew.resetComboxItemSource("materielName", new Dictionary<string, string>(), DataOperType.Insert_Searched);
-                this.dgNew.resetComboxItemSource("supplier", new Dictionary<string, string>(), DataOperType.Insert_Searched);
+                this.dgNew.resetComboxItemSource("kind", dicSource);
+                this.dgNew.resetComboxItemSource("materielName", new Dictionary<string, string>());
+                this.dgNew.resetComboxItemSource("supplier", new Dictionary<string, string>());
                 // The row's combo boxes are taken in column order: 0 warehouse, 1 kind, 2
                 // materielName, 3 specifications, 4 supplier. Adding or reordering combo columns
                 // shifts these indexes.
@@ -956,7 +956,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                     Distinct().ToDictionary(k => k._value, v => v._name);//添加不重复的项
 
                     dicSourceTemp = midaVo.Method.Method.getSpaceFirstAtDictionary(dicSourceTemp);
-                    this.dgNew.resetComboxItemSource("materielName", dicSourceTemp, DataOperType.Insert_Searched);
+                    this.dgNew.resetComboxItemSource("materielName", dicSourceTemp);
                     
                 }
                 else
@@ -985,9 +985,9 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                 Distinct().ToDictionary(k => k._value, v => v._name);//添加不重复的项
 
                 dicSource = midaVo.Method.Method.getSpaceFirstAtDictionary(dicSource);
-                this.dgNew.resetComboxItemSource("materielName", dicSource, DataOperType.Insert_Searched);
+                this.dgNew.resetComboxItemSource("materielName", dicSource);
                 // Supplier depends on the material, so it is cleared whenever the kind changes.
-                this.dgNew.resetComboxItemSource("supplier", new Dictionary<string, string>(), DataOperType.Insert_Searched);
+                this.dgNew.resetComboxItemSource("supplier", new Dictionary<string, string>());
             }
             else if (strBindField == "materielName")
             {
@@ -1047,8 +1047,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                          dicSource = midaVo.Method.Method.getSpaceFirstAtDictionary(dicSource);
                 // The supplier combo accepts typed text as well as listed items.
                 cmbSupplier.IsEditable = true;
-                this.dgNew.resetComboxItemSource("specifications", dicSourceTemp, DataOperType.Insert_Searched);
-                this.dgNew.resetComboxItemSource("supplier", dicSource, DataOperType.Insert_Searched);
+                this.dgNew.resetComboxItemSource("specifications", dicSourceTemp);
+                this.dgNew.resetComboxItemSource("supplier", dicSource);
             }
         }
 
