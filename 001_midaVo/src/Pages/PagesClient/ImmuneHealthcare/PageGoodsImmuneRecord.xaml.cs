@@ -279,7 +279,7 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
                 return;
             }
             ClassMsg cmIssus = new ClassMsg();
-            cmIssus.cmd = msgCommand.EditData;
+            cmIssus.cmd = msgCommand.InsertData;
             cmIssus.mtype = msgType.SendRequest;
             cmIssus.source = this.GetType().Name;
             cmIssus.target = "jnDataServer.Control.Client.ImmuneHealthcare.C_t_goodsImmuneRecord";

@@ -25,7 +25,7 @@ namespace midaVo.Pages.PagesClient.Remind
     /// <summary>
     /// PageBarrenWaitMating.xaml 的交互逻辑
     /// </summary>
-    public partial class PageBarrenWaitMating : Page, Control.InterNetMessage
+    public partial class PageBarrenWaitMating : Page, InterNetMessage
     {
         /// <summary>
         /// Gates cmbPageGoTo_SelectionChanged; while false, picking a page sends no request.
