@@ -177,7 +177,7 @@ namespace midaVo.Pages.PagesClient.ReportCenter
         private void dgFind_MouseMove(object sender, MouseEventArgs e)
         {
             Point pt = e.GetPosition(dgFind);
-            DataGridRow dgr = Method.TreeHelper.FindPointProperty<DataGridRow>(dgFind, pt);
+            DataGridRow dgr = TreeHelper.FindPointProperty<DataGridRow>(dgFind, pt);
             //备份选中行（避免被上一行代码修改）
             DataGridRow dgrNow = dgr;
             if (dgrPre != null)
