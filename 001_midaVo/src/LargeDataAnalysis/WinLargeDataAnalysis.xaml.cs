@@ -140,6 +140,9 @@ namespace midaVo.LargeDataAnalysis
             btnProductionIndex.Tag = "Pages/PageProductionIndex.xaml";
             btnProductionSimpleTable.Tag = "Pages/PageProductionSimpleTable.xaml";
             btnSowsAttendance.Tag = "Pages/PageSowsAttendance.xaml";
+            btnInputDataCount.Tag = "Pages/ActiveUserAnalysis/PageInputDataCount.xaml";
+            btnOnlineTimes.Tag = "Pages/ActiveUserAnalysis/PageOnlineTimesLength.xaml";
+            btnLoginCount.Tag = "Pages/ActiveUserAnalysis/PageLoginedCount.xaml";
         }
 
         /// <summary>

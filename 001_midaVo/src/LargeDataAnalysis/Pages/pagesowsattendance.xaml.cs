@@ -23,7 +23,7 @@ namespace midaVo.LargeDataAnalysis.Pages
     /// <summary>
     /// PageSowsAttendance.xaml 的交互逻辑
     /// </summary>
-    public partial class PageSowsAttendance : Page, DataModule.InterNetMessage
+    public partial class PageSowsAttendance : Page, midaVo.InterNetMessage
     {
         public delegate void HandlerSelect(ClassMsg cmRecv);
         public delegate void HandlerInsert(ClassMsg cmRecv);
