@@ -19,9 +19,9 @@ namespace midaVo.Control.Client.GoodsPigManager
             else
             {
                 Pages.PagesClient.GoodsPigManager.PageF1Pedigree pedigree = ob as Pages.PagesClient.GoodsPigManager.PageF1Pedigree;
-                // A non-empty reply means the edit succeeded. Only the edit window is closed; the
-                // grid is not refreshed here.
-                pedigree.bdEditWindow.Visibility = Visibility.Collapsed;
+                // A non-empty reply means the edit succeeded. The edit window and its dimming
+                // layer are closed; the grid is not refreshed here.
+                pedigree.finishEdit();
             }
         }
 

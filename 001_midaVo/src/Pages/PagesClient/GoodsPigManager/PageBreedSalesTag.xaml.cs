@@ -20,7 +20,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
     /// <summary>
     /// PageBreedSalesTag.xaml 的交互逻辑
     /// </summary>
-    public partial class PageBreedSalesTag : Page, DataModule.Com.InterNetMessage
+    public partial class PageBreedSalesTag : Page, InterNetMessage
     {
         /// <summary>
         /// Each delegate wraps one reply handler so that it can be passed to
