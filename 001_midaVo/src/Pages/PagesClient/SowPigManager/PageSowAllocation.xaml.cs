@@ -154,7 +154,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 //需要检测重复的数据 用后台数据判断和前台判断
                 lstRepeatCheck = new List<string>() { "耳号", "调入耳号" };
                 //初始化修改界面
-                dtSourceFind = DataModule.Method.Method.GetTableFromModel(new M_t_allocation()).Clone();
+                dtSourceFind = DataModule.Method.Method.GetTableFromModel(new DataModule.Model.Client.BoarPigManager.M_t_allocation()).Clone();
                 dtSourceNew = dtSourceFind.Copy();
                 dgFind.ItemsSource = dtSourceFind.DefaultView;
                 dgNew.ItemsSource = dtSourceNew.DefaultView;

@@ -25,7 +25,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
     /// <summary>
     /// Interaction logic for PageSowPig.xaml
     /// </summary>
-    public partial class PageSowPig : Page, DataModule.ClientInterface.InterNetMessage
+    public partial class PageSowPig : Page, InterNetMessage
     {
         #region 接收服务端数据委托
 
