@@ -16,8 +16,8 @@ namespace midaVo.Control.Client.BoarPigManager
 
         /// <summary>
         /// Handles the reply to an ear-tag lookup. An empty table means the tag is unknown, and a
-        /// mark of "0" means the boar is off the farm. Otherwise the pen name goes into column 4 of
-        /// the current dgNew row.
+        /// mark of "0" means the boar is off the farm. Otherwise the pen name goes into column 2
+        /// (当前栋位) of the current dgNew row.
         /// </summary>
         private void checkEarCode(object ob, ClassMsg cmRecv)
         {
@@ -46,7 +46,7 @@ namespace midaVo.Control.Client.BoarPigManager
                         if (page.dgNew.CurrentItem != null)
                         { //将转入栏舍显示
                             string  yardName = Method.Method.getYardNameFromRoomNumber(dt.Rows[0]["roomNumber"].ToString()); 
-                            new CtrlsOper().SetDataGridCellText(page.dgNew, App .getDataGridCurItemIndex (page.dgNew), 4, yardName);
+                            new CtrlsOper().SetDataGridCellText(page.dgNew, App .getDataGridCurItemIndex (page.dgNew), 2, yardName);
                         }
                        
                     }
