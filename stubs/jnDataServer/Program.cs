@@ -61,6 +61,8 @@ static class Program
                     Console.WriteLine(peer + ": the connection does not start with \"" + header + "\"; closed");
                     return;
                 }
+                session.Ip = Encoding.UTF8.GetString(head, header.Length, ServerClientParms.iIPLen).TrimEnd('\0');
+                session.Mac = Encoding.UTF8.GetString(head, header.Length + ServerClientParms.iIPLen, ServerClientParms.iMacLen).TrimEnd('\0');
                 while (true)
                 {
                     byte[] data = ReadMessage(stream);

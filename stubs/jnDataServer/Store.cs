@@ -1,8 +1,14 @@
 // Rows and request handling of the jnDataServer stand-in (see Program.cs).
 // One DataTable per table, every column text. A request's target class names its table:
 // "jnDataServer.Control.Client.PigFarmSet.C_t_yard" -> "t_yard" ("qualeRen." reads as "jnDataServer.").
-// A table that data.tsv does not hold starts empty, with the columns of the DataModule model of the
-// same name (M_t_yard) if there is one, and takes on the columns that inserted rows bring.
+// A table has the columns data.tsv names, then those of the DataModule model of the same name
+// (M_t_yard) if there is one, and takes on the columns that inserted rows bring.
+// Tables starting with "_" in data.tsv are rules, not rows:
+//   _joins: columns a reply's copy takes from another table; _types: farm-cache columns that are not text;
+//   _keys: tables saved as a set, a row found by its key; _defaults: values of new rows;
+//   _views: targets (table or table.methodName) answered from other tables, one aryList item per slot;
+//   _idAnswers: tables whose Edit answers the id.
+// A Select with a methodName M on table X answers from a table "X.M" when data.tsv has one.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,6 +22,7 @@ using DataModule;
 class Session
 {
     public DataRow User;
+    public string Ip = "", Mac = "";
 }
 
 class Store
@@ -24,6 +31,8 @@ class Store
     const string LicenceEnd = "1900-01-01 00:00:00";
     static readonly string[] DeletedAsRows = { "sys_user", "sys_menu", "sys_organization", "sys_pigFarm" };
     static readonly string[] UiOnly = { "Children", "Level", "visible", "fontSize", "height", "borderBrush", "visible_sj", "CurrenItemForeground" };
+    // Text items that only come back; any other text item of a Select names a row (see Select).
+    static readonly string[] Markers = { "PageLoad", "organization" };
     readonly DataSet data = new DataSet("data");
 
     // data.tsv: "[table]", then a line of column names, then one line per row; cells are tab-separated text.
@@ -36,7 +45,7 @@ class Store
             if (line.Trim() == "" || line.StartsWith("#")) continue;
             string[] cells = line.Split('\t');
             if (line.StartsWith("[")) { t = data.Tables.Add(line.Trim().Trim('[', ']')); columns = null; }
-            else if (columns == null) Need(t, columns = cells);
+            else if (columns == null) Need(Need(t, columns = cells), ModelColumns(t.TableName));
             else
             {
                 DataRow row = t.NewRow();
@@ -66,6 +75,8 @@ class Store
             {
                 case msgCommand.UserPost:
                     Console.WriteLine("client error report: " + (q.aryList.Count > 0 ? q.aryList[0] : ""));
+                    AddRow("sys_exceptionLog", "description", Convert.ToString(q.aryList.Count > 0 ? q.aryList[0] : ""),
+                           "ip", session.Ip, "creator", S(session.User, "account"));
                     return null;
                 case msgCommand.Login:
                 case msgCommand.AlertLogin:
@@ -83,11 +94,19 @@ class Store
                 return Menu(q, r, session);
             DataTable t = Table(cls.StartsWith("C_") ? cls.Substring(2) : cls);
             if (t.TableName == "sys_copyright" && q.cmd != msgCommand.SelectData) return Fail(r, "sys_copyright 只读");
+            string key = string.IsNullOrEmpty(q.methodName) ? t.TableName : t.TableName + "." + q.methodName;
             switch (q.cmd)
             {
-                case msgCommand.SelectData: return Select(q, r, t);
+                case msgCommand.SelectData:
+                    if (Item(q, 0) == "GetBaseUserPigFarmInfo") return BaseUserFarmInfo(r);
+                    if (q.methodName == "getStockCount") { r.aryList.Add(StockTable(Filters(q))); return r; }
+                    if (key == "t_materielStockCount" || key == "t_materialsInventory.select_view_materiel_stockCount") return Receipts(q, r, key != "t_materielStockCount");
+                    if (Views(key).Count > 0) return View(q, r, Views(key));
+                    return Select(q, r, key != t.TableName && data.Tables.Contains(key) ? Table(key) : t);
                 case msgCommand.InsertData: return Insert(q, r, t, session);
-                case msgCommand.EditData: return Edit(q, r, t, session);
+                case msgCommand.EditData:
+                    if (q.methodName == "updateMaterialBySettlement" || q.methodName == "deleteMaterielBySettlement") return Settle(q, r, session);
+                    return Edit(q, r, t, session);
                 case msgCommand.DeleteData: return Delete(q, r, t, session);
                 case msgCommand.CheckRepeat: return CheckRepeat(q, r, t);
                 default: return Fail(r, "不支持的命令 " + q.cmd);
@@ -114,6 +133,7 @@ class Store
             return r;
         }
         session.User = user;
+        AddRow("sys_LoginLog", "account", S(user, "account"), "ip", session.Ip, "mac", session.Mac);
         r.aryList.Add(Copy(users, new[] { user }));
         return r;
     }
@@ -150,7 +170,8 @@ class Store
         DataTable t = Need(new DataTable("PigFarm"), "farmCode", "farmName", "shortName", "roleName");
         bool all = S(user, "userType") == "总管理员" || S(user, "clientLevel") == "admin";
         foreach (DataRow farm in Rows(Table("sys_pigFarm")))
-            if (all) t.Rows.Add(FarmCode(farm), S(farm, "farmName"), S(farm, "shortName"), "");
+            if (all) t.Rows.Add(FarmCode(farm), S(farm, "farmName"), S(farm, "shortName"),
+                                string.Join(",", Links(user).Where(x => S(x, "fId") == FarmCode(farm)).Select(x => S(ById("sys_role", S(x, "rId")), "roleName"))));
             else
                 foreach (DataRow link in Links(user).Where(x => S(x, "fId") == FarmCode(farm)))
                     t.Rows.Add(FarmCode(farm), S(farm, "farmName"), S(farm, "shortName"), S(ById("sys_role", S(link, "rId")), "roleName"));
@@ -167,7 +188,7 @@ class Store
         return t;
     }
 
-    IEnumerable<DataRow> Links(DataRow user) => Rows(Table("sys_user_farm_role")).Where(x => S(x, "uId") == S(user, "id"));
+    IEnumerable<DataRow> Links(DataRow user) => Rows(Table("sys_user_farm_role")).Where(x => S(x, "uId") == S(user, "id") && IsOn(S(x, "mark")));
 
     ClassMsg GetFunction(ClassMsg q, ClassMsg r)
     {
@@ -218,36 +239,156 @@ class Store
         if (withFarm) dic.Add("PigFarm", Copy(Table("sys_pigFarm"), Rows(Table("sys_pigFarm")).Where(x => FarmCode(x) == farm)));
         foreach (string name in new[] { "t_codeValue", "t_yard", "t_employee", "t_department", "t_batchHistory", "t_farrowing_last",
                                         "t_mating_last", "t_supplier", "t_materiel", "t_feedMateriel" })
-            dic.Add(name, ByFarm(Table(name), farm));
+            dic.Add(name, ByFarm(Table(name), farm, true));
         DataTable remind = ByFarm(Need(Table("find_warningRemind"), "farmCode", "barrenCount", "waitingFarrowingCount",
                                        "superPregnancyCount", "weaningPeriodCount", "eliminateCount"), farm);
         if (remind.Rows.Count == 0) remind.Rows.Add(remind.Columns.Cast<DataColumn>().Select(c => c.ColumnName == "farmCode" ? farm : "0").ToArray());
         dic.Add("find_warningRemind", remind);
         dic.Add("find_DaysLivestockOfRoomNumber", Livestock(farm, "t_sowPig", "t_boarPig"));
-        dic.Add("find_DaysLivestockOfGoodPigOfRoomNumber", Livestock(farm));
+        dic.Add("find_DaysLivestockOfGoodPigOfRoomNumber", Livestock(farm, "t_batchHistory"));
         return dic;
     }
 
-    // Head count per pen; the client reads pigCount as an int.
+    // Head count per pen (an enabled row is one pig, or pigCount pigs); the client reads pigCount as an int.
     DataTable Livestock(string farm, params string[] tables)
     {
         var t = new DataTable("livestock");
         t.Columns.Add("roomNumber");
         t.Columns.Add("pigCount", typeof(int));
-        foreach (var room in tables.SelectMany(n => Rows(Table(n))).Where(x => Same(x, "farmCode", farm) && S(x, "roomNumber") != "").GroupBy(x => S(x, "roomNumber")))
-            t.Rows.Add(room.Key, room.Count());
+        foreach (var room in tables.SelectMany(n => Rows(Table(n))).Where(x => Same(x, "farmCode", farm) && S(x, "roomNumber") != "" && (!x.Table.Columns.Contains("mark") || IsOn(S(x, "mark")))).GroupBy(x => S(x, "roomNumber")))
+            t.Rows.Add(room.Key, room.Sum(x => S(x, "pigCount") == "" ? 1 : (int)Num(S(x, "pigCount"))));
         return t;
     }
 
     // ---- rows ----
 
-    ClassMsg Select(ClassMsg q, ClassMsg r, DataTable t)
+    ClassMsg Select(ClassMsg q, ClassMsg r, DataTable table)
     {
         Dictionary<string, string> f = Filters(q);
+        DataTable t = Copy(table); // filters also see the _joins columns
         var rows = Rows(t).Where(x => f.All(kv => kv.Value == "" || Same(x, kv.Key, kv.Value)));
         if (!q.displayDisabled && t.Columns.Contains("mark")) rows = rows.Where(x => IsOn(S(x, "mark")));
+        // A text item that is not a marker is a name or an id: PagePigFarm's search, a role's or user's rights.
+        string text = Item(q, 0);
+        var named = t.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => n.EndsWith("Name") || n.EndsWith("Id")).ToList();
+        if (text != null && !Markers.Contains(text) && named.Count > 0) rows = rows.Where(x => named.Any(c => S(x, c) == text));
         Page(r, t, rows.ToList(), q.orderByField, q.orderDirection, q.iTargetPageIndex, !q.isExport && Paged(t));
-        if (q.aryList.Count > 0 && q.aryList[0] is string) r.aryList.Add(q.aryList[0]); // markers such as "PageLoad" come back
+        if (text != null) r.aryList.Add(text); // markers such as "PageLoad" come back
+        return r;
+    }
+
+    List<DataRow> Views(string key) => Rows(Table("_views")).Where(v => S(v, "target") == key).ToList();
+
+    // A view: slot 0 holds the rows of its "from" tables that match the request (a "when" part is used only
+    // when the request holds that value); later slots hold their tables' rows of the farm, or with "by"
+    // (key>column) a dictionary: each slot-0 row's key -> the rows whose column holds it.
+    ClassMsg View(ClassMsg q, ClassMsg r, List<DataRow> views)
+    {
+        Dictionary<string, string> f = Filters(q);
+        DataTable first = null;
+        foreach (var slot in views.GroupBy(v => S(v, "slot")).OrderBy(g => g.Key))
+        {
+            var result = new DataTable(S(slot.First(), "from"));
+            var rows = new List<DataRow>();
+            foreach (DataRow v in slot)
+            {
+                var when = Pairs(S(v, "when"));
+                if (!when.All(p => Get(f, p.Key) == p.Value)) continue;
+                DataTable src = Table(S(v, "from"));
+                var got = Rows(src).Where(x => (!f.ContainsKey("farmCode") || Same(x, "farmCode", f["farmCode"])) && Pairs(S(v, "where")).All(p => S(x, p.Key) == p.Value));
+                if (first == null)
+                {
+                    got = got.Where(x => f.All(kv => kv.Value == "" || when.ContainsKey(kv.Key) || Same(x, kv.Key, kv.Value)));
+                    if (!q.displayDisabled && src.Columns.Contains("mark")) got = got.Where(x => IsOn(S(x, "mark")));
+                }
+                DataTable part = Copy(src, got);
+                Need(result, part.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToArray());
+                foreach (DataRow x in part.Rows) rows.Add(result.Rows.Add(result.Columns.Cast<DataColumn>().Select(c => (object)S(x, c.ColumnName)).ToArray()));
+            }
+            string by = S(slot.First(), "by");
+            if (first == null)
+            {
+                Page(r, result, rows, q.orderByField, q.orderDirection, q.iTargetPageIndex, !q.isExport && result.TableName.StartsWith("t_"));
+                first = (DataTable)r.aryList[0];
+            }
+            else if (by.Contains(">"))
+            {
+                string[] k = by.Split('>');
+                r.aryList.Add(first.Rows.Cast<DataRow>().Select(x => S(x, k[0])).Distinct()
+                    .ToDictionary(x => x, x => Copy(result, rows.Where(y => S(y, k[1]) == x))));
+            }
+            else r.aryList.Add(Copy(result, rows));
+        }
+        return r;
+    }
+
+    // Stock of a receipt (orderCode): bought, less used, fed into batches and returned.
+    int Stock(string farm, string order)
+    {
+        Func<string, string, int> sum = (table, column) => (int)Rows(Table(table))
+            .Where(x => Same(x, "farmCode", farm) && S(x, "orderCode") == order).Sum(x => Num(S(x, column)));
+        return sum("t_feedMateriel", "buyCount") - sum("t_consume", "consumeCount") - sum("t_ingredientConsume", "useCount") - sum("t_returnMateriel", "returnCount");
+    }
+
+    DataTable StockTable(Dictionary<string, string> f)
+    {
+        var t = Need(new DataTable("t_stockCount"), "stockCount");
+        t.Rows.Add(Stock(Get(f, "farmCode"), Get(f, "orderCode")).ToString());
+        return t;
+    }
+
+    // One row per receipt with its stock (PageMaterielStockCount), or per unsettled receipt ready for a stock-take.
+    ClassMsg Receipts(ClassMsg q, ClassMsg r, bool forStockTake)
+    {
+        Dictionary<string, string> f = Filters(q);
+        DataTable t = Copy(Table("t_feedMateriel"), Rows(Table("t_feedMateriel"))
+            .Where(x => f.All(kv => kv.Value == "" || Same(x, kv.Key, kv.Value)) && (!forStockTake || S(x, "status") != "已结算")));
+        Need(t, "stockCount", "warehouseName", "inventoryCount", "differenceCount", "inventoryDate");
+        foreach (DataRow x in t.Rows)
+        {
+            x["stockCount"] = x["inventoryCount"] = Stock(S(x, "farmCode"), S(x, "orderCode")).ToString();
+            x["warehouseName"] = x["warehouse"];
+            x["differenceCount"] = "0";
+            x["inventoryDate"] = DateTime.Now.ToString("yyyy-MM-dd");
+        }
+        Page(r, t, t.Rows.Cast<DataRow>().ToList(), q.orderByField, q.orderDirection, q.iTargetPageIndex, !q.isExport && !forStockTake);
+        return r;
+    }
+
+    // Settling a receipt sets its status and balanceDate; the answer tells the page what changed.
+    ClassMsg Settle(ClassMsg q, ClassMsg r, Session session)
+    {
+        Dictionary<string, string> f = Filters(q);
+        bool undo = q.methodName == "deleteMaterielBySettlement";
+        DataTable receipts = Table("t_feedMateriel");
+        var rows = Rows(receipts).Where(x => Same(x, "farmCode", Get(f, "farmCode")) && S(x, "orderCode") == Get(f, "orderCode")).ToList();
+        if (rows.Count == 0) return Fail(r, "入库单 " + Get(f, "orderCode") + " 不存在！");
+        Need(receipts, "status", "balanceDate");
+        foreach (DataRow x in rows)
+        {
+            x["status"] = undo ? "未结算" : "已结算";
+            x["balanceDate"] = undo ? "" : Get(f, "balanceDate") ?? "";
+            Stamp(x, true, session);
+        }
+        var dic = new Dictionary<string, object> { { "t_stockCount", StockTable(f) }, { "t_feedMateriel", ByFarm(receipts, Get(f, "farmCode"), true) } };
+        if (undo) dic["selIndex"] = Convert.ToString(q.aryList.Count > 1 ? q.aryList[1] : "0");
+        else dic["balanceDate"] = Get(f, "balanceDate") ?? "";
+        r.aryList.Add(dic);
+        Log(session, "修改", receipts, rows);
+        return r;
+    }
+
+    // PageUserPigFarm's lists: users and farms, without mark (the page adds its own).
+    ClassMsg BaseUserFarmInfo(ClassMsg r)
+    {
+        var ds = new DataSet();
+        foreach (string name in new[] { "sys_user", "sys_pigFarm" })
+        {
+            DataTable t = Copy(Table(name));
+            foreach (string c in new[] { "mark", "password", "decryptPassWord" }) if (t.Columns.Contains(c)) t.Columns.Remove(c);
+            ds.Tables.Add(t);
+        }
+        r.aryList.Add(ds);
         return r;
     }
 
@@ -268,48 +409,79 @@ class Store
         }
         r.cmd = msgCommand.InsertData;
         if (sent == null || sent.Rows.Count == 0) return Fail(r, "没有要保存的数据");
-        Need(t, "id");
-        string farm = null;
-        foreach (DataRow src in sent.Rows)
+        if (Keyed(t)) return Saved(r, Put(t, Changes(sent), session, true).Count);
+        // The answer holds the stored rows; a second table (PageIngredient's materials) goes to slot 1 of the target's view.
+        r.aryList.Add(Copy(t, Put(t, Changes(sent), session, true)));
+        DataRow detail = Views(t.TableName).FirstOrDefault(v => S(v, "slot") == "1");
+        if (q.tables.Count > 1 && detail != null)
         {
-            if (src.RowState == DataRowState.Deleted) continue;
-            Need(t, sent.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => !UiOnly.Contains(n)).ToArray());
-            DataRow row = Find(t, S(src, "id"));
-            bool isNew = row == null;
-            if (isNew) row = t.NewRow();
-            foreach (DataColumn c in sent.Columns)
-                if (t.Columns.Contains(c.ColumnName)) row[c.ColumnName] = Convert.ToString(src[c]);
-            if (S(row, "id") == "") row["id"] = Guid.NewGuid().ToString();
-            Stamp(row, !isNew, session);
-            if (isNew) t.Rows.Add(row);
-            farm = farm ?? S(row, "farmCode");
+            DataTable d = Table(S(detail, "from"));
+            r.aryList.Add(Copy(d, Put(d, Changes(q.tables[1]), session, true)));
         }
-        r.iTargetPageIndex = 1;
-        Page(r, t, Rows(t).Where(x => string.IsNullOrEmpty(farm) || Same(x, "farmCode", farm)).ToList(), "", "desc", 1, Paged(t));
+        r.iAllDataCount = ((DataTable)r.aryList[0]).Rows.Count;
         return r;
     }
 
     ClassMsg Edit(ClassMsg q, ClassMsg r, DataTable t, Session session)
     {
         // Either a DataTable of rows, or a dictionary {id, field: value…}; the answer holds the rows in the stored column order.
-        DataTable result = t.Clone();
         DataTable sent = q.aryList.Count > 0 ? q.aryList[0] as DataTable : null;
-        var changes = sent != null
-            ? sent.Rows.Cast<DataRow>().Select(x => sent.Columns.Cast<DataColumn>().ToDictionary(c => c.ColumnName, c => Convert.ToString(x[c])))
-            : new[] { Filters(q) };
-        foreach (var change in changes)
-        {
-            DataRow row = Find(t, Get(change, "id"));
-            if (row == null) continue;
-            foreach (var kv in change)
-                if (t.Columns.Contains(kv.Key) && kv.Key != "id") row[kv.Key] = kv.Value;
-            Stamp(row, true, session);
-            result.ImportRow(row);
-        }
-        if (result.Rows.Count == 0) return Fail(r, "要修改的记录不存在");
-        r.aryList.Add(result);
+        var changes = sent != null ? Changes(sent) : new List<Dictionary<string, string>> { Filters(q) };
+        if (Keyed(t)) return Saved(r, Put(t, changes, session, true).Count);
+        List<DataRow> rows = Put(t, changes, session, false);
+        if (rows.Count == 0) return Fail(r, "要修改的记录不存在");
+        if (q.methodName == "returnGoods_feedMateriel")
+            foreach (var c in changes)
+            {
+                // A return is kept as a t_returnMateriel row: the receipt's values and the returned count and date.
+                DataRow receipt = Find(t, Get(c, "id"));
+                var back = t.Columns.Cast<DataColumn>().Select(col => col.ColumnName).Where(n => n != "id" && n != "createTime").ToDictionary(n => n, n => S(receipt, n));
+                foreach (var kv in c.Where(kv => kv.Key != "id")) back[kv.Key] = kv.Value;
+                Put(Table("t_returnMateriel"), new List<Dictionary<string, string>> { back }, session, true);
+            }
+        // Most pages take the rows back; those of _idAnswers take the id.
+        if (Rows(Table("_idAnswers")).Any(x => S(x, "table") == t.TableName)) r.aryList.Add(S(rows[0], "id"));
+        else r.aryList.Add(Copy(t, rows));
         return r;
     }
+
+    // Rows of a DataTable as field -> text; empty (DBNull) cells are left out, so an edit keeps what they don't name.
+    static List<Dictionary<string, string>> Changes(DataTable sent) => sent.Rows.Cast<DataRow>().Where(x => x.RowState != DataRowState.Deleted)
+        .Select(x => sent.Columns.Cast<DataColumn>().Where(c => !(x[c] is DBNull) && !UiOnly.Contains(c.ColumnName)).ToDictionary(c => c.ColumnName, c => Convert.ToString(x[c]))).ToList();
+
+    // Stores changes: a row is found by id, else (tables of _keys) by its key; unknown rows are added when add is set.
+    List<DataRow> Put(DataTable t, List<Dictionary<string, string>> changes, Session session, bool add)
+    {
+        var done = new List<DataRow>();
+        string[] keys = KeyColumns(t);
+        var defaults = Rows(Table("_defaults")).Where(d => S(d, "table") == t.TableName).ToList();
+        Need(t, defaults.Select(d => S(d, "column")).Concat(new[] { "id" }).ToArray());
+        foreach (var change in changes)
+        {
+            Need(t, change.Keys.ToArray());
+            DataRow row = Find(t, Get(change, "id")) ?? (keys.Length == 0 ? null : Rows(t).FirstOrDefault(x => keys.All(k => S(x, k) == Get(change, k))));
+            bool isNew = row == null;
+            if (isNew && !add) continue;
+            if (isNew) row = t.NewRow();
+            foreach (var kv in change)
+                if (kv.Key != "id" || isNew) row[kv.Key] = kv.Value;
+            if (S(row, "id") == "") row["id"] = Guid.NewGuid().ToString();
+            if (isNew)
+                foreach (DataRow d in defaults.Where(d => S(row, S(d, "column")) == ""))
+                    row[S(d, "column")] = S(d, "value").StartsWith("=") ? S(row, S(d, "value").Substring(1)) : S(d, "value");
+            Stamp(row, !isNew, session);
+            if (isNew) t.Rows.Add(row);
+            done.Add(row);
+        }
+        Log(session, add ? "新增" : "修改", t, done);
+        return done;
+    }
+
+    string[] KeyColumns(DataTable t) => Rows(Table("_keys")).Where(k => S(k, "table") == t.TableName).SelectMany(k => S(k, "columns").Split(',')).ToArray();
+    bool Keyed(DataTable t) => KeyColumns(t).Length > 0;
+
+    // A keyed table is saved as a whole set (a role's or a user's rights): the answer is a message only.
+    static ClassMsg Saved(ClassMsg r, int count) => Fail(r, "保存成功！（" + count + " 条）");
 
     ClassMsg Delete(ClassMsg q, ClassMsg r, DataTable t, Session session)
     {
@@ -323,6 +495,7 @@ class Store
             Need(t, "mark");
             row["mark"] = flag;
             Stamp(row, true, session);
+            Log(session, flag == "True" ? "启用" : "禁用", t, new[] { row });
             r.aryList.Add(first);
             r.aryList.Add(flag);
             if (t.TableName == "sys_user_pigFarm") { r.aryList.Add(S(row, "updateBy")); r.aryList.Add(S(row, "updateTime")); }
@@ -331,11 +504,18 @@ class Store
         var ids = first is string ? new List<string> { (string)first }
                 : first is IDictionary ? new List<string> { Convert.ToString(((IDictionary)first)["id"]) }
                 : (first as IEnumerable)?.OfType<string>().ToList() ?? new List<string>();
+        // A view's rows are deleted from the table that holds them.
+        var tables = new[] { t }.Concat(Views(t.TableName).Select(v => Table(S(v, "from")))).ToList();
         DataTable removed = t.Clone();
-        foreach (DataRow row in ids.Select(id => Find(t, id)).Where(x => x != null).ToList())
+        foreach (string id in ids)
         {
+            DataTable from = tables.FirstOrDefault(x => Find(x, id) != null);
+            if (from == null) continue;
+            DataRow row = Find(from, id);
+            Need(removed, from.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToArray());
             removed.ImportRow(row);
-            t.Rows.Remove(row);
+            Log(session, "删除", from, new[] { row });
+            from.Rows.Remove(row);
         }
         if (removed.Rows.Count == 0) return Fail(r, "要删除的记录不存在");
         // Most pages take the id back; the sys user/menu/organization/farm pages and id lists take the removed rows.
@@ -364,8 +544,13 @@ class Store
         }
         else
         {
-            var keys = f.Keys.Where(t.Columns.Contains).ToList();
-            r.aryList.Add(keys.Count == 0 ? 0 : Rows(t).Count(x => keys.All(k => S(x, k) == f[k])));
+            // Rows holding every given value; "id" names the row being edited, which is no repeat of itself.
+            var keys = f.Keys.Where(k => k != "id" && t.Columns.Contains(k)).ToList();
+            string id = Get(f, "id") ?? "";
+            int count = keys.Count == 0 ? 0 : Rows(t).Count(x => keys.All(k => S(x, k) == f[k]) && (id == "" || S(x, "id") != id));
+            r.aryList.Add(count);
+            // Pages that ask for no message (msgRltDisplay=false) show the text of a repeat themselves.
+            if (count > 0 && !q.msgRltDisplay) r.msgRlt = string.Join(" ", keys.Where(k => k != "farmCode").Select(k => f[k])) + " 已存在！";
         }
         return r;
     }
@@ -403,12 +588,13 @@ class Store
     static bool Paged(DataTable t) => t.TableName.StartsWith("t_") || t.TableName.EndsWith("Log");
 
     // Sorts (by the given column, else createTime newest first), counts and pages the rows into the reply.
-    static void Page(ClassMsg r, DataTable t, List<DataRow> rows, string field, string direction, int pageIndex, bool paged)
+    // Rows without either keep their order (reports ship theirs sorted).
+    void Page(ClassMsg r, DataTable t, List<DataRow> rows, string field, string direction, int pageIndex, bool paged)
     {
         string key = !string.IsNullOrEmpty(field) && t.Columns.Contains(field) ? field : t.Columns.Contains("createTime") ? "createTime" : null;
         bool desc = key != field || direction != "asc";
         var numbered = rows.Select((x, i) => new { x, i, v = key == null ? "" : S(x, key) });
-        var sorted = desc ? numbered.OrderByDescending(a => a.v, TextOrNumber.Instance).ThenByDescending(a => a.i)
+        var sorted = key == null ? numbered : desc ? numbered.OrderByDescending(a => a.v, TextOrNumber.Instance).ThenByDescending(a => a.i)
                           : numbered.OrderBy(a => a.v, TextOrNumber.Instance).ThenBy(a => a.i);
         var page = sorted.Select(a => a.x);
         if (paged) page = page.Skip((Math.Max(pageIndex, 1) - 1) * ServerClientParms.iPageDataCount).Take(ServerClientParms.iPageDataCount);
@@ -448,12 +634,36 @@ class Store
     {
         DataTable t = data.Tables[name];
         if (t != null) return t;
-        t = new DataTable(name);
-        Type model = typeof(ClassMsg).Assembly.GetTypes().FirstOrDefault(x => x.Name == "M_" + name && x.IsClass);
-        if (model != null)
-            Need(t, model.GetProperties().Where(p => p.PropertyType == typeof(string) && !UiOnly.Contains(p.Name)).Select(p => p.Name).ToArray());
+        t = Need(new DataTable(name), ModelColumns(name));
         data.Tables.Add(t);
         return t;
+    }
+
+    static string[] ModelColumns(string name)
+    {
+        Type model = typeof(ClassMsg).Assembly.GetTypes().FirstOrDefault(x => x.Name == "M_" + name && x.IsClass);
+        return model == null ? new string[0]
+             : model.GetProperties().Where(p => p.PropertyType == typeof(string) && !UiOnly.Contains(p.Name)).Select(p => p.Name).ToArray();
+    }
+
+    // A new row of a log table (sys_LoginLog, sys_operateLog, sys_exceptionLog): field, value, field, value…
+    void AddRow(string table, params string[] cells)
+    {
+        DataTable t = Need(Table(table), "id", "createTime");
+        for (int i = 0; i + 1 < cells.Length; i += 2) Need(t, cells[i]);
+        DataRow row = t.NewRow();
+        for (int i = 0; i + 1 < cells.Length; i += 2) row[cells[i]] = cells[i + 1] ?? "";
+        row["id"] = Guid.NewGuid().ToString();
+        row["createTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+        t.Rows.Add(row);
+    }
+
+    // Every stored change is written to sys_operateLog (the admin log page and the home calendar read it).
+    void Log(Session session, string type, DataTable t, ICollection<DataRow> rows)
+    {
+        if (rows.Count == 0 || t.TableName.EndsWith("Log")) return;
+        AddRow("sys_operateLog", "operateType", type, "description", t.TableName + " " + rows.Count + " 条: " + string.Join(",", rows.Select(x => S(x, "id")).Take(5)),
+               "farmCode", rows.Select(x => S(x, "farmCode")).FirstOrDefault() ?? "", "creator", S(session.User, "account"));
     }
 
     DataRow ById(string table, string id) => Find(Table(table), id);
@@ -465,14 +675,38 @@ class Store
         return t;
     }
 
-    static DataTable Copy(DataTable t, IEnumerable<DataRow> rows = null)
+    // A reply's copy of rows, with the _joins columns taken from other tables; in a farm cache the _types columns are typed.
+    DataTable Copy(DataTable t, IEnumerable<DataRow> rows = null, bool cache = false)
     {
         DataTable copy = t.Clone();
-        foreach (DataRow row in rows ?? Rows(t)) copy.ImportRow(row);
+        var joins = Rows(Table("_joins")).Where(j => S(j, "table") == t.TableName && t.Columns.Contains(S(j, "key"))).ToList();
+        Need(copy, joins.Select(j => S(j, "as")).ToArray());
+        foreach (DataRow ty in Rows(Table("_types")).Where(x => cache && S(x, "table") == t.TableName && copy.Columns.Contains(S(x, "column"))))
+        {
+            DataColumn c = copy.Columns[S(ty, "column")];
+            c.DefaultValue = DBNull.Value;
+            c.DataType = Type.GetType(S(ty, "type"));
+        }
+        foreach (DataRow row in (rows ?? Rows(t)).ToList())
+        {
+            DataRow n = copy.NewRow();
+            foreach (DataColumn c in copy.Columns)
+            {
+                DataRow j = joins.FirstOrDefault(x => S(x, "as") == c.ColumnName);
+                string v = j == null ? S(row, c.ColumnName)
+                         : S(Rows(Table(S(j, "from"))).FirstOrDefault(x => S(x, S(j, "fromKey")) == S(row, S(j, "key"))), S(j, "fromColumn"));
+                n[c] = c.DataType == typeof(string) ? v : v == "" ? (object)DBNull.Value : Convert.ChangeType(v, c.DataType, CultureInfo.InvariantCulture);
+            }
+            copy.Rows.Add(n);
+        }
+        copy.AcceptChanges();
         return copy;
     }
 
-    static DataTable ByFarm(DataTable t, string farm) => Copy(t, Rows(t).Where(x => Same(x, "farmCode", farm)));
+    DataTable ByFarm(DataTable t, string farm, bool cache = false) => Copy(t, Rows(t).Where(x => Same(x, "farmCode", farm)), cache);
+    static double Num(string text) { double v; return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0; }
+    // "a=b;c=d" -> {a: b, c: d}
+    static Dictionary<string, string> Pairs(string text) => text.Split(';').Where(x => x.Contains("=")).ToDictionary(x => x.Split('=')[0], x => x.Substring(x.IndexOf('=') + 1));
     static IEnumerable<DataRow> Rows(DataTable t) => t.Rows.Cast<DataRow>().ToList();
     static DataRow Find(DataTable t, string id) => string.IsNullOrEmpty(id) || !t.Columns.Contains("id") ? null : Rows(t).FirstOrDefault(x => S(x, "id") == id);
     static string S(DataRow row, string column) => row != null && row.Table.Columns.Contains(column) ? Convert.ToString(row[column]) : "";
