@@ -31,6 +31,19 @@ namespace DataModule.Tests
         }
 
         [Fact]
+        public void PartOfAReplyDoesNotDeserializeUntilWhole()
+        {
+            var msg = new ClassMsg { cmd = msgCommand.InsertData, mtype = msgType.SendResult };
+            msg.aryList.Add(new DataTable("t_yard"));
+            byte[] whole = M.GetBinaryFormatData(msg);
+            byte[] part = new byte[whole.Length / 2];
+            Array.Copy(whole, part, part.Length);
+
+            Assert.ThrowsAny<Exception>(() => M.RetrieveObject(part));
+            Assert.Equal(msgCommand.InsertData, ((ClassMsg)M.RetrieveObject(whole)).cmd);
+        }
+
+        [Fact]
         public void ModelToTableAndBackKeepsPropertiesAndReadsNullAsEmpty()
         {
             var dt = M.GetTableFromModel(new M_sys_button { id = "7", btnName = "新增" });
