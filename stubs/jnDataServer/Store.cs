@@ -1,13 +1,16 @@
 // Rows and request handling of the jnDataServer stand-in (see Program.cs).
-// One DataTable per table, every column text. A request's target class names its table:
-// "jnDataServer.Control.Client.PigFarmSet.C_t_yard" -> "t_yard" ("qualeRen." reads as "jnDataServer.").
+// One DataTable per table, text columns unless _types says otherwise. A request's target class names its table:
+// "jnDataServer.Control.Client.PigFarmSet.C_t_yard" -> "t_yard" ("qualeRen." reads as "jnDataServer."); a table
+// "Area.name" (Area = the namespace part before the class, e.g. "LargeDataAnalysis.ProductionIndex") wins.
 // A table has the columns data.tsv names, then those of the DataModule model of the same name
 // (M_t_yard) if there is one, and takes on the columns that inserted rows bring.
+// Reports and analyses are plain tables named after their class, answered like any Select.
 // Tables starting with "_" in data.tsv are rules, not rows:
-//   _joins: columns a reply's copy takes from another table; _types: farm-cache columns that are not text;
-//   _keys: tables saved as a set, a row found by its key; _defaults: values of new rows;
-//   _views: targets (table or table.methodName) answered from other tables, one aryList item per slot;
-//   _idAnswers: tables whose Edit answers the id.
+//   _joins: columns a reply's copy takes from another table; _types: column types (and "label" columns);
+//   _keys: tables saved as a set, a row found by its key; _defaults: values of new rows (of "Area.table": also the
+//   rows that area's pages see); _sets: what a stored row changes on itself or on its pig (see Sets);
+//   _views: targets (table or table.methodName) answered from other tables, one aryList item per slot (see View);
+//   _idAnswers: tables whose Edit answers the id; _answers: edits answered by a dictionary of the row.
 // A Select with a methodName M on table X answers from a table "X.M" when data.tsv has one.
 using System;
 using System.Collections;
@@ -34,6 +37,7 @@ class Store
     // Text items that only come back; any other text item of a Select names a row (see Select).
     static readonly string[] Markers = { "PageLoad", "organization" };
     readonly DataSet data = new DataSet("data");
+    string area = ""; // of the request being handled
 
     // data.tsv: "[table]", then a line of column names, then one line per row; cells are tab-separated text.
     public void Load(string file)
@@ -92,7 +96,11 @@ class Store
             if (cls == "GetFunction") return GetFunction(q, r);
             if (cls == "C_sys_menu" && q.cmd == msgCommand.SelectData && (q.source == "MainWindow" || q.source == "MainWindowClient"))
                 return Menu(q, r, session);
-            DataTable t = Table(cls.StartsWith("C_") ? cls.Substring(2) : cls);
+            // The namespace part before the class is the area (BoarPigManager, ReportCenter…); a table "Area.name" wins over "name".
+            string[] parts = target.Split('.');
+            area = parts.Length > 1 ? parts[parts.Length - 2] : "";
+            string name = cls.StartsWith("C_") ? cls.Substring(2) : cls;
+            DataTable t = Table(data.Tables.Contains(area + "." + name) ? area + "." + name : name);
             if (t.TableName == "sys_copyright" && q.cmd != msgCommand.SelectData) return Fail(r, "sys_copyright 只读");
             string key = string.IsNullOrEmpty(q.methodName) ? t.TableName : t.TableName + "." + q.methodName;
             switch (q.cmd)
@@ -101,7 +109,8 @@ class Store
                     if (Item(q, 0) == "GetBaseUserPigFarmInfo") return BaseUserFarmInfo(r);
                     if (q.methodName == "getStockCount") { r.aryList.Add(StockTable(Filters(q))); return r; }
                     if (key == "t_materielStockCount" || key == "t_materialsInventory.select_view_materiel_stockCount") return Receipts(q, r, key != "t_materielStockCount");
-                    if (Views(key).Count > 0) return View(q, r, Views(key));
+                    if (key == "semenFrequency") return SemenFrequency(q, r);
+                    if (Views(key).Count > 0) return View(q, r, Views(key), Filters(q));
                     return Select(q, r, key != t.TableName && data.Tables.Contains(key) ? Table(key) : t);
                 case msgCommand.InsertData: return Insert(q, r, t, session);
                 case msgCommand.EditData:
@@ -167,14 +176,15 @@ class Store
     // The farms a user may enter: all for 总管理员 and clientLevel admin, else those of sys_user_farm_role.
     DataTable UserFarms(DataRow user)
     {
-        DataTable t = Need(new DataTable("PigFarm"), "farmCode", "farmName", "shortName", "roleName");
+        // province, city and country are names: the multi-farm pages pick farms by them.
+        DataTable t = Need(new DataTable("PigFarm"), "farmCode", "farmName", "shortName", "roleName", "province", "city", "country");
         bool all = S(user, "userType") == "总管理员" || S(user, "clientLevel") == "admin";
         foreach (DataRow farm in Rows(Table("sys_pigFarm")))
-            if (all) t.Rows.Add(FarmCode(farm), S(farm, "farmName"), S(farm, "shortName"),
-                                string.Join(",", Links(user).Where(x => S(x, "fId") == FarmCode(farm)).Select(x => S(ById("sys_role", S(x, "rId")), "roleName"))));
-            else
-                foreach (DataRow link in Links(user).Where(x => S(x, "fId") == FarmCode(farm)))
-                    t.Rows.Add(FarmCode(farm), S(farm, "farmName"), S(farm, "shortName"), S(ById("sys_role", S(link, "rId")), "roleName"));
+        {
+            var roles = Links(user).Where(x => S(x, "fId") == FarmCode(farm)).Select(x => S(ById("sys_role", S(x, "rId")), "roleName")).ToList();
+            foreach (string role in all ? new List<string> { string.Join(",", roles) } : roles)
+                t.Rows.Add(FarmCode(farm), S(farm, "farmName"), S(farm, "shortName"), role, S(farm, "province"), S(farm, "city"), S(farm, "country"));
+        }
         return t;
     }
 
@@ -266,8 +276,7 @@ class Store
     {
         Dictionary<string, string> f = Filters(q);
         DataTable t = Copy(table); // filters also see the _joins columns
-        var rows = Rows(t).Where(x => f.All(kv => kv.Value == "" || Same(x, kv.Key, kv.Value)));
-        if (!q.displayDisabled && t.Columns.Contains("mark")) rows = rows.Where(x => IsOn(S(x, "mark")));
+        var rows = Picked(t, f, q.displayDisabled);
         // A text item that is not a marker is a name or an id: PagePigFarm's search, a role's or user's rights.
         string text = Item(q, 0);
         var named = t.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => n.EndsWith("Name") || n.EndsWith("Id")).ToList();
@@ -277,39 +286,75 @@ class Store
         return r;
     }
 
+    // Rows matching every filter and the area's fixed _defaults (a boar page sees gender 公 only); enabled rows unless all.
+    IEnumerable<DataRow> Picked(DataTable t, Dictionary<string, string> f, bool all)
+    {
+        var fixedValues = Rows(Table("_defaults")).Where(d => S(d, "table") == area + "." + t.TableName && !f.ContainsKey(S(d, "column")) && !S(d, "value").StartsWith("@")).ToList();
+        return Rows(t).Where(x => f.All(kv => Match(x, kv.Key, kv.Value)) && fixedValues.All(d => Same(x, S(d, "column"), S(d, "value")))
+                                  && (all || !t.Columns.Contains("mark") || IsOn(S(x, "mark"))));
+    }
+
+    // A filter: empty or unknown fields and _types "label" columns match all; "a,b" is any of; a date column also
+    // matches by prefix (a year); startX/XStart and endX/XEnd bound column X (XTime for a missing XDate).
+    bool Match(DataRow x, string key, string value)
+    {
+        DataTable t = x.Table;
+        if (value == "" || Rows(Table("_types")).Any(y => S(y, "table") == t.TableName && S(y, "column") == key && S(y, "type") == "label")) return true;
+        if (t.Columns.Contains(key)) return value.Split(',').Contains(S(x, key)) || key.EndsWith("Date") && S(x, key).StartsWith(value);
+        bool start = key.StartsWith("start") || key.EndsWith("Start"), end = key.StartsWith("end") || key.EndsWith("End");
+        if (!start && !end) return true;
+        string c = key.StartsWith("start") ? key.Substring(5) : key.StartsWith("end") ? key.Substring(3) : key.Substring(0, key.Length - (start ? 5 : 3));
+        c = c == "" ? c : char.ToLower(c[0]) + c.Substring(1);
+        if (!t.Columns.Contains(c) && c.EndsWith("Date")) c = c.Substring(0, c.Length - 4) + "Time";
+        if (!t.Columns.Contains(c)) return true;
+        string v = S(x, c).Length > 10 ? S(x, c).Substring(0, 10) : S(x, c);
+        return v != "" && (start ? string.CompareOrdinal(v, value) >= 0 : string.CompareOrdinal(v, value) <= 0);
+    }
+
+    // Meets: "col=v" rows whose column holds v, "col<=v" rows whose column is at most v; "@field" is the request's value (no
+    // such field: no condition).
+    static bool Meets(DataRow x, string where, Dictionary<string, string> f) => Pairs(where).All(p =>
+    {
+        string v = p.Value.StartsWith("@") ? Get(f, p.Value.Substring(1)) : p.Value;
+        return v == null || (p.Key.EndsWith("<") ? string.CompareOrdinal(S(x, p.Key.TrimEnd('<')), v) <= 0 : S(x, p.Key) == v);
+    });
+
     List<DataRow> Views(string key) => Rows(Table("_views")).Where(v => S(v, "target") == key).ToList();
 
-    // A view: slot 0 holds the rows of its "from" tables that match the request (a "when" part is used only
-    // when the request holds that value); later slots hold their tables' rows of the farm, or with "by"
-    // (key>column) a dictionary: each slot-0 row's key -> the rows whose column holds it.
-    ClassMsg View(ClassMsg q, ClassMsg r, List<DataRow> views)
+    // A view, one aryList item per slot. Slot 0 holds the rows of its "from" tables that match the request (a "when"
+    // part is used only when the request holds that value); later slots hold their tables' rows of the farm.
+    // where: see Meets. by: "key>column" a dictionary (each slot-0 row's key -> the rows whose column holds it),
+    // "key=column" the rows whose column holds a slot-0 row's key. cols: the columns kept ("rowNum" numbers the rows,
+    // "*" the rest, "#" a row count). as: "list" the first column's texts, "echo" the request's item of that slot,
+    // "set" all slots go in one DataSet.
+    ClassMsg View(ClassMsg q, ClassMsg r, List<DataRow> views, Dictionary<string, string> f)
     {
-        Dictionary<string, string> f = Filters(q);
         DataTable first = null;
         foreach (var slot in views.GroupBy(v => S(v, "slot")).OrderBy(g => g.Key))
         {
-            var result = new DataTable(S(slot.First(), "from"));
+            DataRow head = slot.First();
+            string by = S(head, "by"), cols = S(head, "cols"), kind = S(head, "as");
+            if (kind == "echo") { r.aryList.Add(q.aryList[int.Parse(slot.Key)]); continue; }
+            var result = new DataTable(S(head, "from"));
             var rows = new List<DataRow>();
             foreach (DataRow v in slot)
             {
                 var when = Pairs(S(v, "when"));
                 if (!when.All(p => Get(f, p.Key) == p.Value)) continue;
                 DataTable src = Table(S(v, "from"));
-                var got = Rows(src).Where(x => (!f.ContainsKey("farmCode") || Same(x, "farmCode", f["farmCode"])) && Pairs(S(v, "where")).All(p => S(x, p.Key) == p.Value));
-                if (first == null)
-                {
-                    got = got.Where(x => f.All(kv => kv.Value == "" || when.ContainsKey(kv.Key) || Same(x, kv.Key, kv.Value)));
-                    if (!q.displayDisabled && src.Columns.Contains("mark")) got = got.Where(x => IsOn(S(x, "mark")));
-                }
+                var got = Rows(src).Where(x => (!f.ContainsKey("farmCode") || Same(x, "farmCode", f["farmCode"])) && Meets(x, S(v, "where"), f));
+                if (first == null) got = got.Intersect(Picked(src, f.Where(kv => !when.ContainsKey(kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value), q.displayDisabled));
+                else if (by.Contains("=")) got = got.Where(x => Rows(first).Any(y => S(y, by.Split('=')[0]) == S(x, by.Split('=')[1])));
                 DataTable part = Copy(src, got);
                 Need(result, part.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToArray());
                 foreach (DataRow x in part.Rows) rows.Add(result.Rows.Add(result.Columns.Cast<DataColumn>().Select(c => (object)S(x, c.ColumnName)).ToArray()));
             }
-            string by = S(slot.First(), "by");
             if (first == null)
             {
                 Page(r, result, rows, q.orderByField, q.orderDirection, q.iTargetPageIndex, !q.isExport && result.TableName.StartsWith("t_"));
                 first = (DataTable)r.aryList[0];
+                int skip = !q.isExport && result.TableName.StartsWith("t_") ? (Math.Max(q.iTargetPageIndex, 1) - 1) * ServerClientParms.iPageDataCount : 0;
+                if (cols != "") r.aryList[0] = first = Project(first, Rows(first).ToList(), cols, skip, r.iAllDataCount);
             }
             else if (by.Contains(">"))
             {
@@ -317,9 +362,29 @@ class Store
                 r.aryList.Add(first.Rows.Cast<DataRow>().Select(x => S(x, k[0])).Distinct()
                     .ToDictionary(x => x, x => Copy(result, rows.Where(y => S(y, k[1]) == x))));
             }
-            else r.aryList.Add(Copy(result, rows));
+            else if (kind == "list") r.aryList.Add(rows.Select(x => S(x, result.Columns[0].ColumnName)).ToList());
+            else r.aryList.Add(cols == "" ? Copy(result, rows) : Project(result, rows, cols, 0, rows.Count));
+        }
+        if (views.Any(v => S(v, "as") == "set"))
+        {
+            var ds = new DataSet();
+            foreach (DataTable x in r.aryList.OfType<DataTable>().ToList()) { x.TableName = "Table" + ds.Tables.Count; ds.Tables.Add(x); }
+            r.aryList.Clear();
+            r.aryList.Add(ds);
         }
         return r;
+    }
+
+    // The listed columns of rows (see View); rowNum counts on from skip.
+    static DataTable Project(DataTable t, List<DataRow> rows, string cols, int skip, int count)
+    {
+        var p = new DataTable(t.TableName);
+        if (cols == "#") { p.Columns.Add("count"); p.Rows.Add(count.ToString()); return p; }
+        var names = cols.Split(',').SelectMany(c => c == "*" ? t.Columns.Cast<DataColumn>().Select(x => x.ColumnName).Where(n => !cols.Split(',').Contains(n)) : new[] { c }).ToList();
+        Need(p, names.ToArray());
+        for (int i = 0; i < rows.Count; i++)
+            p.Rows.Add(names.Select(n => (object)(n == "rowNum" ? (skip + i + 1).ToString() : S(rows[i], n))).ToArray());
+        return p;
     }
 
     // Stock of a receipt (orderCode): bought, less used, fed into batches and returned.
@@ -342,7 +407,7 @@ class Store
     {
         Dictionary<string, string> f = Filters(q);
         DataTable t = Copy(Table("t_feedMateriel"), Rows(Table("t_feedMateriel"))
-            .Where(x => f.All(kv => kv.Value == "" || Same(x, kv.Key, kv.Value)) && (!forStockTake || S(x, "status") != "已结算")));
+            .Where(x => f.All(kv => Match(x, kv.Key, kv.Value)) && (!forStockTake || S(x, "status") != "已结算")));
         Need(t, "stockCount", "warehouseName", "inventoryCount", "differenceCount", "inventoryDate");
         foreach (DataRow x in t.Rows)
         {
@@ -394,13 +459,14 @@ class Store
 
     ClassMsg Insert(ClassMsg q, ClassMsg r, DataTable t, Session session)
     {
-        DataTable sent = q.tables.Count > 0 ? q.tables[0] : q.aryList.OfType<DataTable>().FirstOrDefault();
+        var tables = q.tables.Concat(q.aryList.OfType<DataTable>()).ToList();
+        DataTable sent = tables.FirstOrDefault();
         // The save buttons' checks come as InsertData: on a conflict nothing is stored and the answer is CheckRepeat.
         r.cmd = msgCommand.CheckRepeat;
         if (q.aryList.Contains("batch"))
         {
             List<int[]> cells = Conflicts(t, q.aryList.OfType<IDictionary>().FirstOrDefault());
-            if (cells.Count > 0) { r.aryList.Add(cells); r.aryList.Add("batch"); return r; }
+            if (cells.Count > 0) { r.aryList.Add(cells); r.aryList.Add("batch"); r.msgRlt = "数据有重复！"; return r; }
         }
         else if (q.methodName == "checkBatch" || q.methodName == "checkEarCode")
         {
@@ -408,15 +474,28 @@ class Store
             if (conflict != null) return Fail(r, conflict);
         }
         r.cmd = msgCommand.InsertData;
+        var dic = q.aryList.OfType<Dictionary<string, string>>().FirstOrDefault();
+        if (sent == null && dic != null && !q.aryList.Contains("batch"))
+        {
+            // A record sent as one dictionary (PageSowPig's initSowPig) is stored in the table's columns and comes back.
+            Put(t, new List<Dictionary<string, string>> { dic.Where(kv => t.Columns.Contains(kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value) }, session, true, q.methodName);
+            r.aryList.Add(dic);
+            return r;
+        }
         if (sent == null || sent.Rows.Count == 0) return Fail(r, "没有要保存的数据");
         if (Keyed(t)) return Saved(r, Put(t, Changes(sent), session, true).Count);
-        // The answer holds the stored rows; a second table (PageIngredient's materials) goes to slot 1 of the target's view.
-        r.aryList.Add(Copy(t, Put(t, Changes(sent), session, true)));
+        // The answer holds the stored rows; a second table (materials of a batch, piglets of a litter) goes to slot 1
+        // of the target's view, linked to the first row by the view's "by".
+        List<DataRow> stored = Put(t, Changes(sent), session, true, q.methodName);
+        r.aryList.Add(Copy(t, stored));
         DataRow detail = Views(t.TableName).FirstOrDefault(v => S(v, "slot") == "1");
-        if (q.tables.Count > 1 && detail != null)
+        if (tables.Count > 1 && detail != null && stored.Count > 0)
         {
             DataTable d = Table(S(detail, "from"));
-            r.aryList.Add(Copy(d, Put(d, Changes(q.tables[1]), session, true)));
+            var rows = Changes(tables[1]);
+            string[] link = S(detail, "by").Split('=', '>');
+            if (link.Length == 2) foreach (var x in rows.Where(x => Get(x, link[1]) == null)) x[link[1]] = S(stored[0], link[0]);
+            r.aryList.Add(Copy(d, Put(d, rows, session, true)));
         }
         r.iAllDataCount = ((DataTable)r.aryList[0]).Rows.Count;
         return r;
@@ -425,10 +504,24 @@ class Store
     ClassMsg Edit(ClassMsg q, ClassMsg r, DataTable t, Session session)
     {
         // Either a DataTable of rows, or a dictionary {id, field: value…}; the answer holds the rows in the stored column order.
-        DataTable sent = q.aryList.Count > 0 ? q.aryList[0] as DataTable : null;
+        DataTable sent = q.aryList.OfType<DataTable>().FirstOrDefault() ?? q.tables.FirstOrDefault();
         var changes = sent != null ? Changes(sent) : new List<Dictionary<string, string>> { Filters(q) };
         if (Keyed(t)) return Saved(r, Put(t, changes, session, true).Count);
-        List<DataRow> rows = Put(t, changes, session, false);
+        var olds = changes.Count == 1 ? changes[0].Keys.Where(k => k.StartsWith("old") && k.Length > 3).ToList() : new List<string>();
+        if (sent == null && !changes[0].ContainsKey("id") && olds.Count > 0)
+        {
+            // {farmCode, oldX, X}: X changes from the old value in every table of the farm (a pig's new ear code).
+            int n = 0;
+            foreach (string old in olds)
+            {
+                string col = char.ToLower(old[3]) + old.Substring(4);
+                foreach (DataTable x in data.Tables.Cast<DataTable>().Where(x => !x.TableName.StartsWith("_") && x.Columns.Contains(col)))
+                    foreach (DataRow row in Rows(x).Where(y => S(y, col) == changes[0][old] && Same(y, "farmCode", Get(changes[0], "farmCode"))))
+                    { row[col] = Get(changes[0], col) ?? ""; Stamp(row, true, session); n++; }
+            }
+            return Fail(r, n == 0 ? "要修改的记录不存在" : "修改成功！");
+        }
+        List<DataRow> rows = Put(t, changes, session, false, q.methodName);
         if (rows.Count == 0) return Fail(r, "要修改的记录不存在");
         if (q.methodName == "returnGoods_feedMateriel")
             foreach (var c in changes)
@@ -439,42 +532,110 @@ class Store
                 foreach (var kv in c.Where(kv => kv.Key != "id")) back[kv.Key] = kv.Value;
                 Put(Table("t_returnMateriel"), new List<Dictionary<string, string>> { back }, session, true);
             }
-        // Most pages take the rows back; those of _idAnswers take the id.
-        if (Rows(Table("_idAnswers")).Any(x => S(x, "table") == t.TableName)) r.aryList.Add(S(rows[0], "id"));
+        string key = t.TableName + "." + q.methodName;
+        DataRow answer = Rows(Table("_answers")).FirstOrDefault(x => S(x, "target") == key);
+        if (answer != null)
+        {
+            // _answers: the listed columns of the row as a dictionary; "name=#n" is the request's item n.
+            r.aryList.Add(S(answer, "columns").Split(',').ToDictionary(c => c.Split('=')[0],
+                c => c.Contains("=#") ? Convert.ToString(q.aryList[int.Parse(c.Substring(c.IndexOf('#') + 1))]) : S(rows[0], c)));
+            return r;
+        }
+        // Most pages take the rows back; those of _idAnswers (table or table.method) take the id.
+        if (Rows(Table("_idAnswers")).Any(x => S(x, "table") == t.TableName || S(x, "table") == key)) r.aryList.Add(S(rows[0], "id"));
         else r.aryList.Add(Copy(t, rows));
         return r;
     }
 
-    // Rows of a DataTable as field -> text; empty (DBNull) cells are left out, so an edit keeps what they don't name.
+    // Rows of a DataTable as field -> text; empty (DBNull) cells and row numbers are left out, so an edit keeps what they don't name.
     static List<Dictionary<string, string>> Changes(DataTable sent) => sent.Rows.Cast<DataRow>().Where(x => x.RowState != DataRowState.Deleted)
-        .Select(x => sent.Columns.Cast<DataColumn>().Where(c => !(x[c] is DBNull) && !UiOnly.Contains(c.ColumnName)).ToDictionary(c => c.ColumnName, c => Convert.ToString(x[c]))).ToList();
+        .Select(x => sent.Columns.Cast<DataColumn>().Where(c => !(x[c] is DBNull) && !UiOnly.Contains(c.ColumnName) && c.ColumnName != "rowNum").ToDictionary(c => c.ColumnName, c => Convert.ToString(x[c]))).ToList();
 
     // Stores changes: a row is found by id, else (tables of _keys) by its key; unknown rows are added when add is set.
-    List<DataRow> Put(DataTable t, List<Dictionary<string, string>> changes, Session session, bool add)
+    // New rows get the _defaults of the table and of "Area.table"; then the target's _sets apply (see Sets).
+    List<DataRow> Put(DataTable t, List<Dictionary<string, string>> changes, Session session, bool add, string method = "")
     {
         var done = new List<DataRow>();
         string[] keys = KeyColumns(t);
-        var defaults = Rows(Table("_defaults")).Where(d => S(d, "table") == t.TableName).ToList();
+        var defaults = Rows(Table("_defaults")).Where(d => S(d, "table") == t.TableName || S(d, "table") == area + "." + t.TableName).ToList();
         Need(t, defaults.Select(d => S(d, "column")).Concat(new[] { "id" }).ToArray());
+        var given = new List<Dictionary<string, string>>();
         foreach (var change in changes)
         {
-            Need(t, change.Keys.ToArray());
             DataRow row = Find(t, Get(change, "id")) ?? (keys.Length == 0 ? null : Rows(t).FirstOrDefault(x => keys.All(k => S(x, k) == Get(change, k))));
             bool isNew = row == null;
             if (isNew && !add) continue;
-            if (isNew) row = t.NewRow();
-            foreach (var kv in change)
-                if (kv.Key != "id" || isNew) row[kv.Key] = kv.Value;
+            if (isNew) row = Need(t, change.Keys.ToArray()).NewRow();
+            // A new row takes every field; an edit only the table's columns, keeping the id and, when sent empty, creator and createTime.
+            foreach (var kv in change.Where(kv => isNew || t.Columns.Contains(kv.Key) && kv.Key != "id" && (kv.Value != "" || kv.Key != "creator" && kv.Key != "createTime")))
+                row[kv.Key] = kv.Value;
             if (S(row, "id") == "") row["id"] = Guid.NewGuid().ToString();
             if (isNew)
                 foreach (DataRow d in defaults.Where(d => S(row, S(d, "column")) == ""))
-                    row[S(d, "column")] = S(d, "value").StartsWith("=") ? S(row, S(d, "value").Substring(1)) : S(d, "value");
+                    row[S(d, "column")] = Value(row, S(d, "value"));
             Stamp(row, !isNew, session);
             if (isNew) t.Rows.Add(row);
             done.Add(row);
+            given.Add(change);
         }
+        Sets(t, done, given, method, session);
         Log(session, add ? "新增" : "修改", t, done);
         return done;
+    }
+
+    // _sets: what a stored row of the target (table, table.method or Area.table) sets on itself (empty "to") or on
+    // the rows of table "to" with its farmCode and earCode (its pig's room, stage, mark); "add" makes that row if none.
+    void Sets(DataTable t, List<DataRow> rows, List<Dictionary<string, string>> given, string method, Session session)
+    {
+        var targets = new[] { t.TableName, t.TableName + "." + method, area + "." + t.TableName };
+        foreach (var g in Rows(Table("_sets")).Where(x => targets.Contains(S(x, "target"))).GroupBy(x => S(x, "to")))
+            for (int i = 0; i < rows.Count; i++)
+            {
+                DataRow row = rows[i];
+                DataTable to = g.Key == "" ? t : Table(g.Key);
+                var hits = g.Key == "" ? new List<DataRow> { row } : Rows(to).Where(x => Same(x, "farmCode", S(row, "farmCode")) && S(x, "earCode") == S(row, "earCode")).ToList();
+                if (hits.Count == 0 && g.Any(x => S(x, "add") != ""))
+                {
+                    DataRow n = Need(to, "id", "farmCode", "earCode").NewRow();
+                    n["id"] = Guid.NewGuid().ToString(); n["farmCode"] = S(row, "farmCode"); n["earCode"] = S(row, "earCode");
+                    Stamp(n, false, session);
+                    to.Rows.Add(n);
+                    hits.Add(n);
+                }
+                foreach (DataRow hit in hits)
+                    foreach (DataRow x in g) { Need(to, S(x, "column")); hit[S(x, "column")] = Value(row, S(x, "value"), given[i]); }
+            }
+    }
+
+    // A rule value: text; "@col" the row's column (or the field sent with it); "@table.col" that column of the table's
+    // row with the row's farmCode and earCode (its pig); "@…+N" a date N days later.
+    string Value(DataRow row, string spec, Dictionary<string, string> sent = null)
+    {
+        if (!spec.StartsWith("@")) return spec;
+        string s = spec.Substring(1);
+        int days = s.Contains("+") ? int.Parse(s.Substring(s.IndexOf('+') + 1)) : 0;
+        if (days != 0) s = s.Substring(0, s.IndexOf('+'));
+        string[] p = s.Split('.');
+        string v = p.Length == 1 ? (row.Table.Columns.Contains(s) || sent == null ? S(row, s) : Get(sent, s) ?? "") : S(Rows(Table(p[0])).FirstOrDefault(x => Same(x, "farmCode", S(row, "farmCode")) && S(x, "earCode") == S(row, "earCode")), p[1]);
+        DateTime d;
+        return days != 0 && DateTime.TryParse(v, CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.AddDays(days).ToString("yyyy-MM-dd") : v;
+    }
+
+    // Collections per boar and day of a month: a column per day "1".."31" with that day's volumes.
+    ClassMsg SemenFrequency(ClassMsg q, ClassMsg r)
+    {
+        Dictionary<string, string> f = Filters(q);
+        DataTable t = Need(new DataTable("semenFrequency"), new[] { "earCode" }.Concat(Enumerable.Range(1, 31).Select(i => i.ToString())).ToArray());
+        DateTime d;
+        foreach (var boar in Rows(Table("t_semen")).Where(x => Same(x, "farmCode", Get(f, "farmCode")) && DateTime.TryParse(S(x, "collectDate"), out d)
+            && d.Year.ToString() == Get(f, "year") && d.Month.ToString() == Get(f, "month")).GroupBy(x => S(x, "earCode")))
+        {
+            DataRow n = t.Rows.Add(boar.Key);
+            foreach (var day in boar.GroupBy(x => DateTime.Parse(S(x, "collectDate")).Day))
+                n[day.Key.ToString()] = string.Join(",", day.Select(x => S(x, "collectVolume")));
+        }
+        r.aryList.Add(t);
+        return r;
     }
 
     string[] KeyColumns(DataTable t) => Rows(Table("_keys")).Where(k => S(k, "table") == t.TableName).SelectMany(k => S(k, "columns").Split(',')).ToArray();
@@ -527,15 +688,18 @@ class Store
     ClassMsg CheckRepeat(ClassMsg q, ClassMsg r, DataTable t)
     {
         Dictionary<string, string> f = Filters(q);
-        if ((q.methodName ?? "").StartsWith("checkEarCodeForSingle"))
+        var views = Views(t.TableName + "." + q.methodName);
+        if (views.Count > 0)
         {
-            // Look-up of a pig by ear code: its rows, or a message.
-            foreach (string name in new[] { "t_sowPig", "t_boarPig" })
+            // A look-up by ear code (views of table.method): [farmCode, earCode] may come as plain texts.
+            if (!q.aryList.OfType<IDictionary>().Any()) { f["farmCode"] = Item(q, 0) ?? ""; f["earCode"] = Item(q, 1) ?? ""; }
+            View(q, r, views, f);
+            if (((DataTable)r.aryList[0]).Rows.Count == 0 && views.Any(v => Table(S(v, "from")).Columns.Contains("earCode")))
             {
-                var found = Rows(Table(name)).Where(x => Same(x, "earCode", Get(f, "earCode")) && (!f.ContainsKey("farmCode") || Same(x, "farmCode", f["farmCode"]))).ToList();
-                if (found.Count > 0) { r.aryList.Add(Copy(Table(name), found)); return r; }
+                // Not found: the single-cell checks read a text item, the others msgRlt.
+                string message = "耳号 " + Get(f, "earCode") + " 不存在！";
+                if (q.methodName.StartsWith("checkEarCodeForSingle")) r.aryList[0] = message; else Fail(r, message);
             }
-            r.aryList.Add("耳号 " + Get(f, "earCode") + " 不存在！");
         }
         else if (q.aryList.Contains("batch"))
         {
@@ -675,13 +839,14 @@ class Store
         return t;
     }
 
-    // A reply's copy of rows, with the _joins columns taken from other tables; in a farm cache the _types columns are typed.
+    // A reply's copy of rows, with the _joins columns taken from other tables; _types columns are typed (those of scope
+    // "cache" only in a farm cache; type "label": a text column that a same-named request field does not filter).
     DataTable Copy(DataTable t, IEnumerable<DataRow> rows = null, bool cache = false)
     {
         DataTable copy = t.Clone();
         var joins = Rows(Table("_joins")).Where(j => S(j, "table") == t.TableName && t.Columns.Contains(S(j, "key"))).ToList();
         Need(copy, joins.Select(j => S(j, "as")).ToArray());
-        foreach (DataRow ty in Rows(Table("_types")).Where(x => cache && S(x, "table") == t.TableName && copy.Columns.Contains(S(x, "column"))))
+        foreach (DataRow ty in Rows(Table("_types")).Where(x => (cache || S(x, "scope") != "cache") && S(x, "type") != "label" && S(x, "table") == t.TableName && copy.Columns.Contains(S(x, "column"))))
         {
             DataColumn c = copy.Columns[S(ty, "column")];
             c.DefaultValue = DBNull.Value;
@@ -725,13 +890,15 @@ class Store
         if (row.Table.Columns.Contains(by) && (update || S(row, by) == "") && session.User != null) row[by] = S(session.User, "account");
     }
 
-    // The request's dictionaries merged into one: field -> value.
-    static Dictionary<string, string> Filters(ClassMsg q)
+    // The request's dictionaries merged into one: field -> value. A farm's short name as farmCode (PageFamily) means the farm.
+    Dictionary<string, string> Filters(ClassMsg q)
     {
         var f = new Dictionary<string, string>();
         foreach (IDictionary d in q.aryList.OfType<IDictionary>())
             foreach (DictionaryEntry e in d)
                 if (e.Key is string) f[(string)e.Key] = Convert.ToString(e.Value);
+        DataRow farm = Get(f, "farmCode") != null && f["farmCode"] != "" ? Rows(Table("sys_pigFarm")).FirstOrDefault(x => S(x, "shortName") == f["farmCode"]) : null;
+        if (farm != null) f["farmCode"] = FarmCode(farm);
         return f;
     }
 
