@@ -10,7 +10,8 @@
 //   client -> server: once per connection a header of ServerClientParms.protocolHeader followed by
 //   the local IP (iIPLen bytes) and the MAC (iMacLen bytes), both zero-padded; then each message as
 //   chunks "int32 n | n bytes" of a BinaryFormatter-serialized ClassMsg, ended by an int32 0.
-//   server -> client: each reply is one serialized ClassMsg, written whole.
+//   server -> client: each reply, and the Exit pushed to a session whose account logs in elsewhere, is one
+//   serialized ClassMsg, written whole.
 // Settings: App.config appSettings "address" and "port".
 using System;
 using System.Configuration;
@@ -48,11 +49,14 @@ static class Program
         var session = new Session();
         string peer = client.Client.RemoteEndPoint.ToString();
         Console.WriteLine(peer + " connected");
+        lock (store) store.Sessions.Add(session);
         try
         {
             using (client)
             using (NetworkStream stream = client.GetStream())
             {
+                // Replies and pushes from other sessions (Exit) are written whole, one at a time.
+                session.Push = m => { byte[] bytes = M.GetBinaryFormatData(m); lock (session) stream.Write(bytes, 0, bytes.Length); };
                 string header = ServerClientParms.protocolHeader;
                 byte[] head = ReadExactly(stream, header.Length + ServerClientParms.iIPLen + ServerClientParms.iMacLen);
                 if (head == null) return;
@@ -73,9 +77,7 @@ static class Program
                     lock (store) reply = store.Handle(request, session);
                     Console.WriteLine("{0}: {1} {2} {3} -> {4}", peer, request.cmd, request.target, request.methodName,
                         reply == null ? "(no reply)" : reply.cmd + " " + reply.aryList.Count + " " + reply.msgRlt);
-                    if (reply == null) continue;
-                    byte[] bytes = M.GetBinaryFormatData(reply);
-                    stream.Write(bytes, 0, bytes.Length);
+                    if (reply != null) session.Push(reply);
                 }
             }
         }
@@ -83,6 +85,7 @@ static class Program
         {
             Console.WriteLine(peer + ": " + ex.Message);
         }
+        lock (store) store.Sessions.Remove(session);
         Console.WriteLine(peer + " closed");
     }
 

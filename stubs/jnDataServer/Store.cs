@@ -26,6 +26,7 @@ class Session
 {
     public DataRow User;
     public string Ip = "", Mac = "";
+    public Action<ClassMsg> Push; // writes a message to this session's client
 }
 
 class Store
@@ -33,10 +34,15 @@ class Store
     // Every farm's licence (sys_copyright.endTime) has run out, whatever data.tsv says; the client's WinSelect refuses such farms.
     const string LicenceEnd = "1900-01-01 00:00:00";
     static readonly string[] DeletedAsRows = { "sys_user", "sys_menu", "sys_organization", "sys_pigFarm" };
+    // Columns an edit keeps: DialogMenu always writes useType "0", while the menus are split by it (see Menu).
+    static readonly string[] KeptOnEdit = { "sys_menu.useType" };
+    // Records entered again and again (backfat): the batch check also matches these columns of the entered row.
+    static readonly string[] BatchAlso = { "t_backDart.checkDate" };
     static readonly string[] UiOnly = { "Children", "Level", "visible", "fontSize", "height", "borderBrush", "visible_sj", "CurrenItemForeground" };
     // Text items that only come back; any other text item of a Select names a row (see Select).
     static readonly string[] Markers = { "PageLoad", "organization" };
     readonly DataSet data = new DataSet("data");
+    public readonly List<Session> Sessions = new List<Session>(); // the open connections (Program.cs)
     string area = ""; // of the request being handled
 
     // data.tsv: "[table]", then a line of column names, then one line per row; cells are tab-separated text.
@@ -110,7 +116,7 @@ class Store
                     if (q.methodName == "getStockCount") { r.aryList.Add(StockTable(Filters(q))); return r; }
                     if (key == "t_materielStockCount" || key == "t_materialsInventory.select_view_materiel_stockCount") return Receipts(q, r, key != "t_materielStockCount");
                     if (key == "semenFrequency") return SemenFrequency(q, r);
-                    if (Views(key).Count > 0) return View(q, r, Views(key), Filters(q));
+                    if (Views(key).Count > 0) return View(q, r, Views(key), Filters(q, Views(key)));
                     return Select(q, r, key != t.TableName && data.Tables.Contains(key) ? Table(key) : t);
                 case msgCommand.InsertData: return Insert(q, r, t, session);
                 case msgCommand.EditData:
@@ -140,6 +146,20 @@ class Store
             r.msgRlt = error;
             r.aryList.Add(error); // the login windows read aryList[0]: a text is an error
             return r;
+        }
+        // An account live in another session: the farm login (methodName "login") is asked to confirm, and its
+        // AlertLogin takes the account over, the older session being told to exit.
+        Session older = Sessions.FirstOrDefault(x => x != session && S(x.User, "account") == S(user, "account"));
+        if (older != null && q.cmd == msgCommand.Login && q.methodName == "login")
+        {
+            r.cmd = msgCommand.AlertLogin;
+            r.aryList.AddRange(q.aryList);
+            return r;
+        }
+        if (older != null && q.cmd == msgCommand.AlertLogin)
+        {
+            older.User = null;
+            older.Push(new ClassMsg { mtype = msgType.SendResult, cmd = msgCommand.Exit, msgRlt = "该用户已在其它地点登录，本机退出！" });
         }
         session.User = user;
         AddRow("sys_LoginLog", "account", S(user, "account"), "ip", session.Ip, "mac", session.Mac);
@@ -247,9 +267,17 @@ class Store
     {
         var dic = new Dictionary<string, DataTable>();
         if (withFarm) dic.Add("PigFarm", Copy(Table("sys_pigFarm"), Rows(Table("sys_pigFarm")).Where(x => FarmCode(x) == farm)));
-        foreach (string name in new[] { "t_codeValue", "t_yard", "t_employee", "t_department", "t_batchHistory", "t_farrowing_last",
-                                        "t_mating_last", "t_supplier", "t_materiel", "t_feedMateriel" })
+        foreach (string name in new[] { "t_codeValue", "t_yard", "t_employee", "t_department", "t_batchHistory",
+                                        "t_supplier", "t_materiel", "t_feedMateriel" })
             dic.Add(name, ByFarm(Table(name), farm, true));
+        // The farm's latest farrowing and mating dates, one row each (the home message reads Rows[0][0]).
+        foreach (string last in new[] { "t_farrowing.farrowingDate", "t_mating.matingDate" })
+        {
+            string[] p = last.Split('.');
+            DataTable t = Need(new DataTable(p[0] + "_last"), p[1]);
+            t.Rows.Add(Rows(Table(p[0])).Where(x => Same(x, "farmCode", farm)).Select(x => S(x, p[1])).DefaultIfEmpty("").Max());
+            dic.Add(t.TableName, t);
+        }
         DataTable remind = ByFarm(Need(Table("find_warningRemind"), "farmCode", "barrenCount", "waitingFarrowingCount",
                                        "superPregnancyCount", "weaningPeriodCount", "eliminateCount"), farm);
         if (remind.Rows.Count == 0) remind.Rows.Add(remind.Columns.Cast<DataColumn>().Select(c => c.ColumnName == "farmCode" ? farm : "0").ToArray());
@@ -312,11 +340,11 @@ class Store
     }
 
     // Meets: "col=v" rows whose column holds v, "col<=v" rows whose column is at most v; "@field" is the request's value (no
-    // such field: no condition).
+    // such field, or empty: no condition).
     static bool Meets(DataRow x, string where, Dictionary<string, string> f) => Pairs(where).All(p =>
     {
         string v = p.Value.StartsWith("@") ? Get(f, p.Value.Substring(1)) : p.Value;
-        return v == null || (p.Key.EndsWith("<") ? string.CompareOrdinal(S(x, p.Key.TrimEnd('<')), v) <= 0 : S(x, p.Key) == v);
+        return string.IsNullOrEmpty(v) || (p.Key.EndsWith("<") ? string.CompareOrdinal(S(x, p.Key.TrimEnd('<')), v) <= 0 : S(x, p.Key) == v);
     });
 
     List<DataRow> Views(string key) => Rows(Table("_views")).Where(v => S(v, "target") == key).ToList();
@@ -325,7 +353,7 @@ class Store
     // part is used only when the request holds that value); later slots hold their tables' rows of the farm.
     // where: see Meets. by: "key>column" a dictionary (each slot-0 row's key -> the rows whose column holds it),
     // "key=column" the rows whose column holds a slot-0 row's key. cols: the columns kept ("rowNum" numbers the rows,
-    // "*" the rest, "#" a row count). as: "list" the first column's texts, "echo" the request's item of that slot,
+    // "*" the rest, "#" a row count). as: "list" the first column's texts, "echo" the request's item of that slot (not a filter),
     // "set" all slots go in one DataSet.
     ClassMsg View(ClassMsg q, ClassMsg r, List<DataRow> views, Dictionary<string, string> f)
     {
@@ -465,7 +493,7 @@ class Store
         r.cmd = msgCommand.CheckRepeat;
         if (q.aryList.Contains("batch"))
         {
-            List<int[]> cells = Conflicts(t, q.aryList.OfType<IDictionary>().FirstOrDefault());
+            List<int[]> cells = Conflicts(t, q.aryList.OfType<IDictionary>().FirstOrDefault(), sent);
             if (cells.Count > 0) { r.aryList.Add(cells); r.aryList.Add("batch"); r.msgRlt = "数据有重复！"; return r; }
         }
         else if (q.methodName == "checkBatch" || q.methodName == "checkEarCode")
@@ -483,11 +511,23 @@ class Store
             return r;
         }
         if (sent == null || sent.Rows.Count == 0) return Fail(r, "没有要保存的数据");
+        // A text "('a','b')" (PageEstrus) names by ear notch the farm's rows that the sent rows replace.
+        string notches = q.aryList.OfType<string>().FirstOrDefault(x => x.StartsWith("("));
+        if (notches != null)
+        {
+            var names = notches.Trim('(', ')').Split(',').Select(x => x.Trim('\'').Replace("''", "'")).ToList();
+            var replaced = Rows(t).Where(x => Same(x, "farmCode", S(sent.Rows[0], "farmCode")) && names.Contains(S(x, "earGapCode"))).ToList();
+            Log(session, "删除", t, replaced);
+            foreach (DataRow x in replaced) t.Rows.Remove(x);
+        }
         if (Keyed(t)) return Saved(r, Put(t, Changes(sent), session, true).Count);
         // The answer holds the stored rows; a second table (materials of a batch, piglets of a litter) goes to slot 1
         // of the target's view, linked to the first row by the view's "by".
         List<DataRow> stored = Put(t, Changes(sent), session, true, q.methodName);
-        r.aryList.Add(Copy(t, stored));
+        // In the shape of the table's query when its view lists columns (t_breedSale: rowNum first).
+        DataRow shape = Views(t.TableName).FirstOrDefault(v => S(v, "slot") == "0" && S(v, "cols") != "");
+        DataTable answer = Copy(t, stored);
+        r.aryList.Add(shape == null ? answer : Project(answer, Rows(answer).ToList(), S(shape, "cols"), 0, stored.Count));
         DataRow detail = Views(t.TableName).FirstOrDefault(v => S(v, "slot") == "1");
         if (tables.Count > 1 && detail != null && stored.Count > 0)
         {
@@ -566,13 +606,17 @@ class Store
             bool isNew = row == null;
             if (isNew && !add) continue;
             if (isNew) row = Need(t, change.Keys.ToArray()).NewRow();
-            // A new row takes every field; an edit only the table's columns, keeping the id and, when sent empty, creator and createTime.
-            foreach (var kv in change.Where(kv => isNew || t.Columns.Contains(kv.Key) && kv.Key != "id" && (kv.Value != "" || kv.Key != "creator" && kv.Key != "createTime")))
+            // A new row takes every field; an edit only the table's columns, keeping the id, KeptOnEdit and, when sent empty, creator and createTime.
+            foreach (var kv in change.Where(kv => isNew || t.Columns.Contains(kv.Key) && kv.Key != "id" && !KeptOnEdit.Contains(t.TableName + "." + kv.Key)
+                                                  && (kv.Value != "" || kv.Key != "creator" && kv.Key != "createTime")))
                 row[kv.Key] = kv.Value;
             if (S(row, "id") == "") row["id"] = Guid.NewGuid().ToString();
             if (isNew)
                 foreach (DataRow d in defaults.Where(d => S(row, S(d, "column")) == ""))
                     row[S(d, "column")] = Value(row, S(d, "value"));
+            // A new row gets a fresh id, after the defaults ("@id" reads a sent one: PageFamily sends its farrowing's); a
+            // sent id may be another table's row (a stock-take sends its receipts'), and the material ledger lists both.
+            if (isNew) row["id"] = Guid.NewGuid().ToString();
             Stamp(row, !isNew, session);
             if (isNew) t.Rows.Add(row);
             done.Add(row);
@@ -720,8 +764,8 @@ class Store
     }
 
     // The "batch" check: dicRoute["farmCode"] and, per entered row, List<int[]> cells -> {field: value}.
-    // Gives the cells of the entered rows whose values a stored row of the farm already has.
-    List<int[]> Conflicts(DataTable t, IDictionary route)
+    // Gives the cells of the entered rows whose values (and BatchAlso columns of the sent row) a stored row of the farm already has.
+    List<int[]> Conflicts(DataTable t, IDictionary route, DataTable sent = null)
     {
         var cells = new List<int[]>();
         string farm = route != null && route.Contains("farmCode") ? Convert.ToString(route["farmCode"]) : null;
@@ -731,6 +775,8 @@ class Store
             if (!(e.Key is List<int[]>) || fields == null || fields.Count == 0) continue;
             var pairs = fields.Keys.Cast<object>().ToDictionary(k => k.ToString(), k => Convert.ToString(fields[k]));
             if (pairs.Values.All(v => v == "") || !pairs.Keys.All(t.Columns.Contains)) continue;
+            foreach (string c in BatchAlso.Where(x => x.StartsWith(t.TableName + ".")).Select(x => x.Substring(t.TableName.Length + 1)))
+                if (sent != null && sent.Columns.Contains(c)) pairs[c] = S(sent.Rows[((List<int[]>)e.Key)[0][0]], c);
             if (Rows(t).Any(x => (farm == null || Same(x, "farmCode", farm)) && pairs.All(p => S(x, p.Key) == p.Value))) cells.AddRange((List<int[]>)e.Key);
         }
         return cells;
@@ -835,7 +881,7 @@ class Store
     static DataTable Need(DataTable t, params string[] columns)
     {
         foreach (string c in columns)
-            if (!t.Columns.Contains(c)) t.Columns.Add(c, typeof(string)).DefaultValue = "";
+            if (!t.Columns.Contains(c)) t.Columns.Add(c, typeof(string)); // no DefaultValue: a handler may retype a reply's column
         return t;
     }
 
@@ -891,10 +937,11 @@ class Store
     }
 
     // The request's dictionaries merged into one: field -> value. A farm's short name as farmCode (PageFamily) means the farm.
-    Dictionary<string, string> Filters(ClassMsg q)
+    // An item that a view only echoes filters nothing.
+    Dictionary<string, string> Filters(ClassMsg q, List<DataRow> views = null)
     {
         var f = new Dictionary<string, string>();
-        foreach (IDictionary d in q.aryList.OfType<IDictionary>())
+        foreach (IDictionary d in q.aryList.OfType<IDictionary>().Where(d => views == null || !views.Any(v => S(v, "as") == "echo" && q.aryList.IndexOf(d) == int.Parse(S(v, "slot")))))
             foreach (DictionaryEntry e in d)
                 if (e.Key is string) f[(string)e.Key] = Convert.ToString(e.Value);
         DataRow farm = Get(f, "farmCode") != null && f["farmCode"] != "" ? Rows(Table("sys_pigFarm")).FirstOrDefault(x => S(x, "shortName") == f["farmCode"]) : null;
