@@ -74,6 +74,10 @@ namespace midaVo
                         // the wrong header.
                         if (datagrid.Columns[i].Header.ToString() == "id")
                             continue;
+                        // The data rows write no cell for a column that is not a text column
+                        // (the 切换/选择 checkbox column) unless it is "序号", so it gets no header.
+                        if (!(datagrid.Columns[i] is DataGridTextColumn) && datagrid.Columns[i].Header.ToString() != "序号")
+                            continue;
                         // A column with MaxWidth 0 counts as hidden and is left out unless its
                         // grid index is in lstInclude. lstExclude is checked afterwards and drops
                         // a column even if it is included.
@@ -212,10 +216,16 @@ namespace midaVo
             {
                 workbook = new HSSFWorkbook();
             }
+            // The plain style belongs to one workbook, so a second export by the same NPOIExport
+            // makes its own.
+            fCellStyle = null;
 
             //初始化excel表格样式
             ISheet sheet1 = workbook.CreateSheet("导出数据");
             int rowIndex = 0;
+            // A table that declares no TableColumn (the report pages only add rows) gets as many
+            // sheet cells per row as its widest row spans.
+            int columnCount = table.Columns.Count != 0 ? table.Columns.Count : table.RowGroups.SelectMany(g => g.Rows).Select(r => r.Cells.Sum(c => c.ColumnSpan)).DefaultIfEmpty(0).Max();
             // First pass: creates an empty styled cell for every visible column in every row. The
             // second pass then finds cells by list position, and merged regions cover cells that
             // already exist.
@@ -226,11 +236,11 @@ namespace midaVo
                     IRow aRow = sheet1.CreateRow(rowIndex);
                     rowIndex++;
                     int cellIndex = 0;
-                    for(int k=0;k<table.Columns.Count;k++)
+                    for(int k=0;k<columnCount;k++)
                     {
                         // Zero-width columns get no sheet cell, so sheet column numbers count
                         // visible columns only.
-                        if (table.Columns[k].Width.Value == 0)
+                        if (k < table.Columns.Count && table.Columns[k].Width.Value == 0)
                             continue;
                         ICell xCell1 = aRow.CreateCell(cellIndex);
                         xCell1.SetCellType(CellType.String);
