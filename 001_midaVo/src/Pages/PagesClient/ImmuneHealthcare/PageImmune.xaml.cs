@@ -235,6 +235,9 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
             // when the pig type changes. Both entry grids share dtSourceNew, and only one is
             // visible.
             Method.Method.removeTableAllRow(dtSourceNew);
+            // The read-only 猪只类型 column is filled from the chooser: every new row takes the
+            // chosen type, so the save sends it.
+            dtSourceNew.Columns["pigType"].DefaultValue = pigType;
             if (pigType == "商品猪")
             {
                 dgNew.Visibility = Visibility.Visible;
