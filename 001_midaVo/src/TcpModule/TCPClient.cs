@@ -295,6 +295,11 @@ namespace midaVo.TcpModule
                 {
                 }
             }
+            else
+            {
+                //尚未登录的会话不会收到重连回复,连上即可发送
+                isSendUserInfo = true;
+            }
             if (mWinClnt != null)
             {
                 if (mWinClnt.IsVisible == true)
