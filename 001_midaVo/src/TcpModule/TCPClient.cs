@@ -452,11 +452,11 @@ namespace midaVo.TcpModule
                         case msgCommand.ReConnect:
                             //连接重连
                             isSendUserInfo = true;
-                                if ((App.app.StartupUri.LocalPath.IndexOf("Login.xaml") != -1) && !login.IsVisible && (mWin == null || !mWin.IsVisible))
+                                if ((App.app.StartupUri.OriginalString.IndexOf("Login.xaml") != -1) && !login.IsVisible && (mWin == null || !mWin.IsVisible))
                                 {
                                     isRecon = true;
                                 }
-                                else if (App.app.StartupUri.LocalPath.IndexOf("LogimivaLia.xaml") != -1 && !loginClnt.IsVisible && (mWinClnt == null || !mWinClnt.IsVisible))
+                                else if (App.app.StartupUri.OriginalString.IndexOf("LogimivaLia.xaml") != -1 && !loginClnt.IsVisible && (mWinClnt == null || !mWinClnt.IsVisible))
                                 {
                                     isRecon = true;
                                 }
