@@ -40,11 +40,19 @@ namespace midaVo
             DataTable dtUserInfo = cmRecv.aryList[0] as DataTable;
             App.tcpClient.user = dtUserInfo.Rows[0]["account"].ToString();
             App.UserInfo = dtUserInfo;
+            //外观设置按账号存于启动目录的 Config 下
+            App.userConfigPath = App.appStartupPath + "\\Config\\" + App.tcpClient.user + ".dat";
 
             //隐藏登录窗口，进入主界面
             this.Hide();
             App.tcpClient.blnRecvFinish = true;
-            new MainWindowClient().Show();
+            MainWindowClient mwc = new MainWindowClient();
+            mwc.aryListUserInfo = dtUserInfo;
+            //连接事件在主界面创建前已触发,打开时显示当前的在线状态
+            bool isConnected = App.tcpClient.tcpSession.IsConnected;
+            mwc.displayOnlineState(isConnected ? App.bmpOnlineClient : App.bmpOfflineClient);
+            mwc.NetWorkState(isConnected, isConnected ? App.onLineMsg : App.offLineMsg);
+            mwc.Show();
         }
 
         /// <summary>
