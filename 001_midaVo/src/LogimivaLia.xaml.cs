@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using DataModule;
@@ -13,6 +15,8 @@ namespace midaVo
     public partial class LogimivaLia : Window
     {
         public Login.HandlerLogin mothedLogin;
+        //记住密码的账号(UserRecord)
+        public static string userRecordPath = App.appStartupPath + "\\Config\\UserRecord.xml";
 
         public LogimivaLia()
         {
@@ -43,6 +47,22 @@ namespace midaVo
             //外观设置按账号存于启动目录的 Config 下
             App.userConfigPath = App.appStartupPath + "\\Config\\" + App.tcpClient.user + ".dat";
 
+            #region 记住密码
+            if (!File.Exists(userRecordPath))
+            {
+                Directory.CreateDirectory(App.appStartupPath + "\\Config");
+                File.WriteAllText(userRecordPath, "<Users></Users>");
+            }
+            if (chkSaveID.IsChecked == true)
+            {
+                new UserRecord().WriteXML(userRecordPath, App.tcpClient.user, txtPWD.Password.Trim(), "true");
+            }
+            else
+            {
+                new UserRecord().DeleteNode(userRecordPath, App.tcpClient.user);
+            }
+            #endregion
+
             //隐藏登录窗口，进入主界面
             this.Hide();
             App.tcpClient.blnRecvFinish = true;
@@ -53,6 +73,40 @@ namespace midaVo
             mwc.displayOnlineState(isConnected ? App.bmpOnlineClient : App.bmpOfflineClient);
             mwc.NetWorkState(isConnected, isConnected ? App.onLineMsg : App.offLineMsg);
             mwc.Show();
+        }
+
+        /// <summary>
+        /// 填入最近登录且记住密码的账号
+        /// </summary>
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (!File.Exists(userRecordPath))
+            {
+                return;
+            }
+            List<USERINFO> lstUser = new UserRecord().ReadAllUser(userRecordPath);
+            if (lstUser.Count > 0)
+            {
+                txtID.Text = lstUser[0].UserCode;
+                txtID_LostFocus(null, null);
+            }
+        }
+
+        /// <summary>
+        /// 填入该账号记住的密码
+        /// </summary>
+        private void txtID_LostFocus(object sender, RoutedEventArgs e)
+        {
+            if (!File.Exists(userRecordPath))
+            {
+                return;
+            }
+            string[] aryPwd = new UserRecord().ReadPwdFromUser(userRecordPath, txtID.Text.Trim());
+            if (aryPwd[1] == "true")
+            {
+                txtPWD.Password = aryPwd[0];
+                chkSaveID.IsChecked = true;
+            }
         }
 
         /// <summary>

@@ -476,6 +476,11 @@ namespace midaVo
 
             App.UserInfo.Rows[0]["decryptPassWord"] = strNewPwd;
             aryListUserInfo.Rows[0]["decryptPassWord"] = strNewPwd;
+            //记住的密码随之更新
+            if (File.Exists(LogimivaLia.userRecordPath))
+            {
+                new UserRecord().UpdateXML(LogimivaLia.userRecordPath, aryListUserInfo.Rows[0]["account"].ToString(), strNewPwd);
+            }
 
             txtOldPwd.Password = "";
             txtNewPwd.Password = "";
