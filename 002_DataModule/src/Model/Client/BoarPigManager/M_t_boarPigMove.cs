@@ -18,6 +18,7 @@ namespace DataModule.Model.Client.BoarPigManager
 		private	string _createTime;
 		private	string _updateBy;
 		private	string _updateTime;
+		private string _remark;
 		#endregion
 
 		public string id
@@ -69,6 +70,11 @@ namespace DataModule.Model.Client.BoarPigManager
 		{
 			get {return _updateTime;}
 			set {_updateTime=value;}
+		}
+		public string remark
+		{
+			get { return _remark; }
+			set { _remark = value; }
 		}
 	}
 }
