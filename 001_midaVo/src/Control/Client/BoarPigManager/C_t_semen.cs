@@ -21,13 +21,20 @@ namespace midaVo.Control.Client.BoarPigManager
                 page.operMessageBox(true, cmRecv.msgRlt);
         }
 
+        /// <summary>
+        /// A text in aryList[0], where the boar's row would be, says the ear tag is unknown
+        /// ("耳号 … 不存在！") and is shown.
+        /// </summary>
         private void checkEarCodeForSingle(object ob, ClassMsg cmRecv)
         {
             if (cmRecv.msgRlt != "")
             {
+                App.PageMessageBox(cmRecv.msgRlt, "");
             }
             else
             {
+                if (cmRecv.aryList[0] is string)
+                    App.PageMessageBox(cmRecv.aryList[0].ToString(), "");
             }
         }
 
