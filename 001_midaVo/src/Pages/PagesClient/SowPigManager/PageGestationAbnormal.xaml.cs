@@ -1078,8 +1078,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 if (dgNew.CurrentColumn.Header.ToString() == "异常日期")
                 {
                     DatePicker dp = sender as DatePicker;
-                    // Column index 2 is the ear-tag column in dgNew's declared order (异常日期 0, 异常类型
-                    // 1, 耳号 2). Reordering the columns in the XAML changes which text is sent as
+                    // Column index 2 is the ear-tag column in dgNew's declared order (猪场 0, 编号 1,
+                    // 耳号 2). Reordering the columns in the XAML changes which text is sent as
                     // earCode.
                     string earCode = new CtrlsOper().GetDataGridCellText(dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 2);
                     // No check is sent until both the ear tag and the date are filled.
