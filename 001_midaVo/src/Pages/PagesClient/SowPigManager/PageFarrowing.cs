@@ -136,6 +136,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 dtSourceNew = dtSourceFind.Copy();
                 dtSourceNew.Columns.Add("total");
                 dtSourceNew.Columns.Add("live");
+                dtSourceNew.Columns.Add("boarEarCode");
                 dgFind.ItemsSource = dtSourceFind.DefaultView;
                 dgNew.ItemsSource = dtSourceNew.DefaultView;
                 #endregion
@@ -555,6 +556,9 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 liveBorn = healthCount_i + weakCount_i + abnormalCount_i;
                 new CtrlsOper().SetDataGridCellText(dgNew, dgNew.Items.IndexOf(dgNew.CurrentCell.Item), 15, totalBorn.ToString());
                 new CtrlsOper().SetDataGridCellText(dgNew, dgNew.Items.IndexOf(dgNew.CurrentCell.Item), 16, liveBorn.ToString());
+                DataRowView drvBorn = e.Row.Item as DataRowView;
+                drvBorn["totalCount"] = totalBorn.ToString();
+                drvBorn["liveCount"] = liveBorn.ToString();
                 return;
             }
 
