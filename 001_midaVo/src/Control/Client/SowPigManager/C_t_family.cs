@@ -193,7 +193,22 @@ namespace midaVo.Control.Client.SowPigManager
 
         public void Delete(object ob, ClassMsg cmRecv)
         {
-
+            if (cmRecv.aryList.Count == 0)
+            {
+                App.PageMessageBox(cmRecv.msgRlt, "");
+                return;
+            }
+            Pages.PagesClient.SowPigManager.PageFamily page = ob as Pages.PagesClient.SowPigManager.PageFamily;
+            string id = cmRecv.aryList[0].ToString();
+            DataTable dt = (page.dgFind.ItemsSource as DataView).Table;
+            for (int i = 0; i < dt.Rows.Count; i++)
+            {
+                if (dt.Rows[i]["id"].ToString() == id)
+                {
+                    dt.Rows.RemoveAt(i);
+                    break;
+                }
+            }
         }
     }  
 }

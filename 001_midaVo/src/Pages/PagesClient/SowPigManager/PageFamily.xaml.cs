@@ -167,6 +167,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         /// </summary>
         public void Delete(ClassMsg cmRecv)
         {
+            new C_t_family().Delete(this, cmRecv);
         }
         /// <summary>
         /// 查重检查结果
