@@ -827,6 +827,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
 
         private void btnExport_Click(object sender, RoutedEventArgs e)
         {
+            editFlag = "";
+            FindData(1, true);
 
         }
 

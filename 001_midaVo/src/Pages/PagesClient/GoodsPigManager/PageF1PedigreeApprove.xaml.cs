@@ -675,6 +675,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
 
         private void btnExport_Click(object sender, RoutedEventArgs e)
         {
+            FindData(1, true);
         }
 
         private void BtnAgree_Click(object sender, RoutedEventArgs e)
