@@ -95,6 +95,7 @@ namespace midaVo.Control.Client.GoodsPigManager
             CtrlsOper cOper = new CtrlsOper();
             int currentIndex = App.getDataGridCurItemIndex(pcd.dgNew);
             cOper.SetDataGridCellText(pcd.dgNew, currentIndex, 7, dt.Rows[0]["pigCount"].ToString());
+            ((DataRowView)pcd.dgNew.Items[currentIndex])["liveCount"] = dt.Rows[0]["pigCount"].ToString();
         }
         public void Select(object ob, ClassMsg cmRecv)
         {            

@@ -106,6 +106,8 @@ namespace midaVo.Control.Client.GoodsPigManager
                     //新增商品猪转舍 转入方饲养天数及月龄计算
                     cOper.SetDataGridCellText(pcm.dgNew, currentIndex, 9, ageDays);
                     cOper.SetDataGridCellText(pcm.dgNew, currentIndex, 10, feedDays);
+                    ((DataRowView)pcm.dgNew.Items[currentIndex])["ageDays"] = ageDays;
+                    ((DataRowView)pcm.dgNew.Items[currentIndex])["feedDays"] = feedDays;
                     // A non-empty targetRecvedDoAction makes the follow-up stored in
                     // App.callbackObj run now, after both cells are filled.
                     if(cmRecv.targetRecvedDoAction != ""){
@@ -121,6 +123,7 @@ namespace midaVo.Control.Client.GoodsPigManager
                     CtrlsOper cOper = new CtrlsOper();
                     int currentIndex = pcm.dgNew.Items.IndexOf(pcm.dgNew.CurrentItem);
                     cOper.SetDataGridCellText(pcm.dgNew, currentIndex, 6, jckc);
+                    ((DataRowView)pcm.dgNew.Items[currentIndex])["liveCount"] = jckc;
                     // The stored callback is cleared once the count has arrived.
                     App.callbackObj = null;
                 }

@@ -94,6 +94,7 @@ namespace midaVo.Control.Client.GoodsPigManager
             CtrlsOper cOper = new CtrlsOper();
             int currentIndex = App.getDataGridCurItemIndex(pcs.dgNew);
             cOper.SetDataGridCellText(pcs.dgNew, currentIndex, 6, dt.Rows[0]["pigCount"].ToString());
+            ((System.Data.DataRowView)pcs.dgNew.Items[currentIndex])["liveCount"] = dt.Rows[0]["pigCount"].ToString();
         }
         public void Select(object ob, ClassMsg cmRecv)
         {            

@@ -1067,6 +1067,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         {
             // Collapsed columns still count toward the index, so 编号 and 猪场 take 0 and 1. Every row
             // added in one entry session gets the same strOrderCode.
+            ((DataRowView)e.NewItem)["orderCode"] = this.strOrderCode;
             DataGridCell dgc = DataGridPlus.GetCell(dgNew, dgNew.Items.CurrentPosition, 2);// 单据号为第2列，处理容器中的内容
             if (dgc.Content is TextBlock)
             {

@@ -1294,6 +1294,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                     // qualified plus 2 defective writes 30. If either cell is blank or not a
                     // number, int.Parse throws and the total keeps its old value.
                     new CtrlsOper().SetDataGridCellText(dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 13, iSum.ToString());
+                    ((DataRowView)dgNew.CurrentItem)["pigCount"] = iSum.ToString();
                 }
                 catch (Exception)
                 {

@@ -850,6 +850,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         Dictionary<string, string> dicCmbSource = new Dictionary<string, string>();
         private void dgNew_InitializingNewItem(object sender, InitializingNewItemEventArgs e)
         {
+            ((DataRowView)e.NewItem)["orderCode"] = strOrderCode;
             DataGridCell cell = midaVo.Method.DataGridPlus.GetCell(dgNew, dgNew.Items.CurrentPosition, 2);
             if (cell.Content is TextBlock)
             {
