@@ -113,6 +113,8 @@ namespace midaVo.Control.Client.GoodsPigManager
                     {
                     } 
                     cOper.SetDataGridCellText(pcci.dgNew, currentIndex, 7, cha.ToString());
+                    ((System.Data.DataRowView)pcci.dgNew.Items[currentIndex])["liveCount"] = zmzs;
+                    ((System.Data.DataRowView)pcci.dgNew.Items[currentIndex])["differenceCount"] = cha.ToString();
                 }
                 else
                 {

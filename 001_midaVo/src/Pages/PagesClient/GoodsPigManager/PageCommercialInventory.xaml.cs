@@ -1075,6 +1075,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 {
                     differenceCount = Decimal.Parse(inventoryCount) - Decimal.Parse(liveCount);
                     new CtrlsOper().SetDataGridCellText(this.dgNew, this.dgNew.Items.IndexOf(this.dgNew.CurrentItem), 7, differenceCount.ToString());
+                    ((DataRowView)this.dgNew.CurrentItem)["differenceCount"] = differenceCount.ToString();
                     (dgc.Content as TextBox).Text = Decimal.Parse((dgc.Content as TextBox).Text).ToString();
                 }
                 catch (Exception error)
