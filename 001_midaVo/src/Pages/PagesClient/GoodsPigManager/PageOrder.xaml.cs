@@ -210,7 +210,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 // dictionaries passed to setComboxItemSource.
                 this.dgNew.setLstCmbClnBind(new List<string> { "batchType", "roomNumber", "batchNo" });
                 this.dgNew.setInputColumn(lstInputCln);
-                this.dgNew.setLstDateClnBind(new List<string> { "birthDate" });
+                this.dgNew.setLstDateClnBind(new List<string> { "birthDate", "intoDate" });
                 this.dgNew.setInputClnNumber(new List<string> { "引入数量", "重量", "金额" });
                 getBatchHistory();
                 
@@ -1110,6 +1110,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 }
                 // Column 7 is the 饲养开始日期 column, counting from 0 in the XAML order.
                 new CtrlsOper().SetDataGridCellText(dgNew, iRowIndex, 7, strBatchStartDate);
+                ((DataRowView)dgNew.Items[iRowIndex])["birthDate"] = strBatchStartDate;
             }
         }
 
@@ -1133,6 +1134,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         /// <param name="e"></param>
         private void dgNew_InitializingNewItem(object sender, InitializingNewItemEventArgs e)
         {
+            ((DataRowView)e.NewItem)["orderCode"] = strOrderCode;
             DataGridCell dgCell = DataGridPlus.GetCell(dgNew, dgNew.Items.CurrentPosition, 2);
             if (dgCell.Content is TextBlock)
             {
