@@ -98,6 +98,7 @@ namespace midaVo.Control.Client.MaterialManager
                 // shows. Column 9 holds the row total. For example, with stock 50 and total 60 on
                 // index 2, the warning names row 3.
                 coper.SetDataGridCellText(page.dgNewConsume, App.getDataGridCurItemIndex(page.dgNewConsume), 6, count);
+                (page.dgNewConsume.Items[App.getDataGridCurItemIndex(page.dgNewConsume)] as DataRowView)["liveCount"] = count;
                 if (Int32.Parse(count) < Int32.Parse(coper.GetDataGridCellText(page.dgNewConsume, App.getDataGridCurItemIndex(page.dgNewConsume), 9)))
                     App.PageMessageBox("第" + (App.getDataGridCurItemIndex(page.dgNewConsume) + 1) + "行合计不能大于存栏数量！");
             }
