@@ -96,6 +96,7 @@ namespace midaVo.Control.Client.MaterialManager
             // Column 8 receives the stock count, and column 11 is read as the consumed amount.
             // Both must be whole numbers, or int.Parse throws.
             cOper.SetDataGridCellText(pageConsume.dgNew, App.getDataGridCurItemIndex(pageConsume.dgNew), 8, stockCount);
+            (pageConsume.dgNew.Items[App.getDataGridCurItemIndex(pageConsume.dgNew)] as DataRowView)["stockCount"] = stockCount;
             // Stock 20 with consumption 25 warns; 20 with 20 does not. The stock value stays in
             // the cell either way.
             if (int.Parse(stockCount) < int.Parse(cOper.GetDataGridCellText(pageConsume.dgNew, App.getDataGridCurItemIndex(pageConsume.dgNew), 11)))

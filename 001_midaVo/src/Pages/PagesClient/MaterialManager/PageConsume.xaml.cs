@@ -1408,10 +1408,10 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                     // Amount is quantity times unit price, for example 2.5 × 4 = 10.0.
                     dAmount = decimal.Parse(consumeCount) * decimal.Parse(price);
                     CtrlsOper cOper = new CtrlsOper();
-                    cOper.SetDataGridCellText(this.dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 12, dAmount.ToString());//金额
+                    cOper.SetDataGridCellText(this.dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 13, dAmount.ToString());//金额
                     if (dgCell.Column.Header.ToString() == "消耗数量" )
                     { 
-                        string strStockCount = cOper.GetDataGridCellText(this.dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 7);//存栏数量
+                        string strStockCount = cOper.GetDataGridCellText(this.dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 8);//存栏数量
                         // Going over stock only shows a message here; saving is blocked later in
                         // btnSave_Click.
                         if (decimal.Parse(consumeCount) > decimal.Parse(strStockCount))
