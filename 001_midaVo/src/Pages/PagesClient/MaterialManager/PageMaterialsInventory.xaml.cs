@@ -1195,6 +1195,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
 
                     coCurrent.SetDataGridCellText(dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 10, ddddd.ToString());
                     coCurrent.SetDataGridCellText(dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 11, iCount.ToString());
+                    (dgNew.CurrentItem as DataRowView)["amount"] = ddddd.ToString();
+                    (dgNew.CurrentItem as DataRowView)["differenceCount"] = iCount.ToString();
 
                     // The count cell is rewritten with its decimal value, so "007.50" shows as
                     // "7.50". This only happens after the arithmetic above succeeded.
