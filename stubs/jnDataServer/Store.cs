@@ -442,6 +442,7 @@ class Store
             x["stockCount"] = x["inventoryCount"] = Stock(S(x, "farmCode"), S(x, "orderCode")).ToString();
             x["warehouseName"] = x["warehouse"];
             x["differenceCount"] = "0";
+            if (forStockTake) x["amount"] = "0"; // a stock-take's amount is its difference times the price
             x["inventoryDate"] = DateTime.Now.ToString("yyyy-MM-dd");
         }
         Page(r, t, t.Rows.Cast<DataRow>().ToList(), q.orderByField, q.orderDirection, q.iTargetPageIndex, !q.isExport && !forStockTake);

@@ -1103,6 +1103,7 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             {
                 (dgCell0.Content as TextBlock).Text = this.strOrderCode;
             }
+            ((DataRowView)e.NewItem)["orderCode"] = this.strOrderCode;
         }
 
         private void DataGridCell_GotFocus(object sender, RoutedEventArgs e)

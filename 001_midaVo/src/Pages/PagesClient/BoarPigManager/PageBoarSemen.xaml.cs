@@ -877,6 +877,7 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             {
                 (dc.Content as TextBlock).Text = strOrderCode;
             }
+            ((DataRowView)e.NewItem)["orderCode"] = strOrderCode;
 
         }
 

@@ -1085,7 +1085,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             if (dgc.Content is TextBlock)
             {
                 (dgc.Content as TextBlock).Text = "WL" + midaVo.Method.Method.getSerialNumber();
-                (e.NewItem as DataRowView)["orderCode"] = (dgc.Content as TextBlock).Text;
+                if (e.NewItem is DataRowView) (e.NewItem as DataRowView)["orderCode"] = (dgc.Content as TextBlock).Text;
             }
         }
 

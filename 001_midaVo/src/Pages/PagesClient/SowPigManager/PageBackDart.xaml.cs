@@ -140,7 +140,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 Dictionary<string, string> pd = midaVo.Method.Method.GetAllValueFromType("背膘检测阶段", false, true);
                 ls.Add(pd);
                 //控制 根据“欲输入的列”查询其是否有重复值 及 该列中的数据是否必填
-                List<string> lstInputClmn = new List<string>() { "耳号", "背膘检测阶段", "检查日期", "背膘厚" };
+                List<string> lstInputClmn = new List<string>() { "耳号", "背膘检测阶段", "检查日期", "背膘厚(毫米)" };
                 dgNew.setLstCmbCln(new List<string>() { "背膘检测阶段" });
                 dgNew.setLstCmbClnBind(new List<string>() { "dartType" });
                 dgNew.setComboxItemSource(ls);

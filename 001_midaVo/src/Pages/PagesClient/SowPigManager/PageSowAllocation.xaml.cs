@@ -991,6 +991,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             DataGridCell dgc = DataGridPlus.GetCell(dgNew, dgNew.Items.CurrentPosition, 2);
             if (dgc.Content is TextBlock)
                 (dgc.Content as TextBlock).Text = strOrderCode;
+            ((DataRowView)e.NewItem)["orderCode"] = strOrderCode;
         }
         /// <summary>
         /// This style is on dgFind only. Any TextBox that gets focus in its cells is made
