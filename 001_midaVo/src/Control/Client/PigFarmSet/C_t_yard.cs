@@ -189,9 +189,8 @@ namespace midaVo.Control.Client.PigFarmSet
             }
             PageYard pageYard = ob as PageYard;
             DataTable dtEdit = cmRecv.aryList[0] as DataTable;
-             // The cache row receives dtEdit after the type replacement, but before the mark is
-             // turned into text.
-             dtEdit = Method.Method.replaceType(dtEdit, "yardType", "栋舍类型");
+             // The cache row receives dtEdit before the type and the mark are turned into text,
+             // so it keeps the yardType code that the home tabs and pen pickers filter on.
               for (int i = 0; i < App.dt_t_yard.Rows.Count; i++)
              {
                  if (App.dt_t_yard.Rows[i]["id"].ToString() == dtEdit.Rows[0]["id"].ToString())
@@ -200,6 +199,7 @@ namespace midaVo.Control.Client.PigFarmSet
                      break;
                  }
              }
+             dtEdit = Method.Method.replaceType(dtEdit, "yardType", "栋舍类型");
 
             dtEdit.Rows[0]["mark"] = dtEdit.Rows[0]["mark"].ToString() == "True" ? "启用" : "禁用";
             DataTable dt = (pageYard.dgFind.ItemsSource as DataView).Table;
