@@ -347,8 +347,8 @@ namespace midaVo.Pages
             dlgMenu.txtWindowName.Text = menu.windowName;
             dlgMenu.txtRank.Text = menu.rank;
             dlgMenu.txtIcon.Text = menu.icon;
-            // Only the exact value "启用" checks the box. Any other mark leaves it unchecked.
-            dlgMenu.chkMark.IsChecked = menu.mark == "启用" ? true : false;
+            // "启用" or the stored "True" checks the box, so saving an enabled entry keeps it enabled.
+            dlgMenu.chkMark.IsChecked = (menu.mark == "启用" || menu.mark == "True") ? true : false;
 
             dlgMenu.OperMode = DataOperMode.Edit;
             dlgMenu.imgOperModel.Source = App.bmpEdit;
