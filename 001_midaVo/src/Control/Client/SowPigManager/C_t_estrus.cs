@@ -43,6 +43,9 @@ namespace midaVo.Control.Client.SowPigManager
                 else
                 {
                     CtrlsOper crtlSet = new CtrlsOper();
+                    // The painted cells are also put on the entry row, since the save replaces the
+                    // gilt's stored row with what that row holds.
+                    DataRowView drvEstrus = page.dgNew.Items[App.getDataGridCurItemIndex(page.dgNew)] as DataRowView;
                     string firstEstrus = dt.Rows[0]["firstEstrus"].ToString();
                     string secondEstrus = dt.Rows[0]["secondEstrus"].ToString();
                     string threeEstrus = dt.Rows[0]["threeEstrus"].ToString();
@@ -55,30 +58,34 @@ namespace midaVo.Control.Client.SowPigManager
                     if (firstEstrus != "")
                     {
                         crtlSet.SetDataGridCellText(page.dgNew, App.getDataGridCurItemIndex(page.dgNew), 3, firstEstrus);
+                        drvEstrus["firstEstrus"] = firstEstrus;
                     }
                     if(secondEstrus != "")
                     {
                         crtlSet.SetDataGridCellText(page.dgNew, App.getDataGridCurItemIndex(page.dgNew), 4, secondEstrus);
+                        drvEstrus["secondEstrus"] = secondEstrus;
                     }
                     if (threeEstrus != "")
                     {
                         crtlSet.SetDataGridCellText(page.dgNew, App.getDataGridCurItemIndex(page.dgNew), 5, threeEstrus);
+                        drvEstrus["threeEstrus"] = threeEstrus;
                     }
                     if (birthDate != "")
                     {
                         // The birth date cell holds a DatePicker, so it is set through
-                        // SelectedDate rather than cell text. If no DatePicker is found, the date
-                        // is left unchanged.
+                        // SelectedDate rather than cell text; the row takes the date either way.
                         DataGridCell ce = new CtrlsOper().GetDataGridCell(page.dgNew, App.getDataGridCurItemIndex(page.dgNew), 6);
                         List<DatePicker> cbs = new CtrlsOper().GetChildObjects<DatePicker>(ce, typeof(DatePicker));
                         if (cbs.Count != 0)
                         {
                             cbs[0].SelectedDate = Convert.ToDateTime(birthDate);
                         }
+                        drvEstrus["birthDate"] = birthDate;
                     }
                     if (remark != "")
                     {
                         crtlSet.SetDataGridCellText(page.dgNew, App.getDataGridCurItemIndex(page.dgNew), 7, remark);
+                        drvEstrus["remark"] = remark;
                     }
 
                 }
