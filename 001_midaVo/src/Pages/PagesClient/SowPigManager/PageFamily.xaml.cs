@@ -1353,7 +1353,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 r["healthCount"] = (iiii - iii).ToString();
                 new CtrlsOper().SetDataGridCellText(dgFindSelectedTwo, dgFindSelectedTwo.Items.IndexOf(dgFindSelectedTwo.CurrentItem),9, iiii.ToString());
                 if (iii > 0)
-                    new CtrlsOper().SetDataGridCellText(dgFindSelectedTwo, dgFindSelectedTwo.Items.IndexOf(dgFindSelectedTwo.CurrentItem), 9, (iiii - iii).ToString());
+                    new CtrlsOper().SetDataGridCellText(dgFindSelectedTwo, dgFindSelectedTwo.Items.IndexOf(dgFindSelectedTwo.CurrentItem), 10, (iiii - iii).ToString());
             }
         }
 
