@@ -494,7 +494,7 @@ namespace midaVo.Pages.PagesClient.BoarPigManager {
 
             // dicRoute holds one "farmCode" entry plus one entry per row. Each row entry is keyed
             // by a list of {row, column} pairs and maps field names to values. Example: if the ear
-            // tag column is at display index 0, row 2 becomes key [[2,0]] with value {"earCode":
+            // tag column is at display index 2, row 2 becomes key [[2,2]] with value {"earCode":
             // that row's tag}.
             Dictionary<object, object> dicRoute = new Dictionary<object, object>();
             dicRoute.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());

@@ -394,8 +394,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
                 lstIntIndex.Add((from c in dgNew.Columns where c.Header.ToString() == lstRepeatCheck[i] select c.DisplayIndex).ToList()[0]);
             }
             // Keys are mixed: "farmCode" plus one fresh List<int[]> per row. Lists compare by
-            // reference, so rows never collide. With 耳号 at display index 0 and two rows, the keys
-            // are [[0,0]] and [[1,0]], each mapped to {"earCode": that row's value}.
+            // reference, so rows never collide. With 耳号 at display index 2 and two rows, the keys
+            // are [[0,2]] and [[1,2]], each mapped to {"earCode": that row's value}.
             Dictionary<object, object> dicTosend = new Dictionary<object, object>();
             //添加牧场号作为重复验证数据
             dicTosend.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
