@@ -1208,6 +1208,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             if (dgc.Content is TextBlock)
             {
                 (dgc.Content as TextBlock).Text = "XS" + Method.Method.getSerialNumber();
+                if (e.NewItem is DataRowView) (e.NewItem as DataRowView)["saleNo"] = (dgc.Content as TextBlock).Text;
 
             }
         }
@@ -1346,6 +1347,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                     // The total is written into column index 14 of the current row, found by
                     // looking up the current item in the grid's item list.
                     new CtrlsOper().SetDataGridCellText(this.dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 14, strTotalCount);
+                    ((DataRowView)dgNew.CurrentItem)["totalCount"] = strTotalCount;
                 }
             }
 

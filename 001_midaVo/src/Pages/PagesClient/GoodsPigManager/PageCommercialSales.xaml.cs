@@ -133,6 +133,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 dtSourceFind.Columns["amount"].DefaultValue = "0";
                 dtSourceNew = dtSourceFind.Copy();
                 dtSourceNew.Columns.Add("liveCount");
+                dtSourceNew.Columns["liveCount"].DefaultValue = "0";
                 dgFind.ItemsSource = dtSourceFind.DefaultView;
                 dgNew.ItemsSource = dtSourceNew.DefaultView;
                 batchType = Method.Method.getBatchTypeFromFarmConfig();
