@@ -1214,6 +1214,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                     {
                         new CtrlsOper().SetDataGridCellText(this.dgNew, dgNew.Items.IndexOf(dgNew.Items.CurrentItem), 12, psp.ToList()[0].ToString());
                     }
+                    ((DataRowView)(dgNew.CurrentItem ?? dgNew.Items.CurrentItem))["price"] = psp.ToList()[0].ToString();
                 }
 
                 var sps = from c in App.dt_t_feedMateriel.AsEnumerable()
@@ -1229,6 +1230,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                     {
                         new CtrlsOper().SetDataGridCellText(this.dgNew, dgNew.Items.IndexOf(dgNew.Items.CurrentItem), 6, sps.ToList()[0].ToString());
                     }
+                    ((DataRowView)(dgNew.CurrentItem ?? dgNew.Items.CurrentItem))["specifications"] = sps.ToList()[0];
                 }
 
                 if (cmb.SelectedValue.ToString() != "")
@@ -1267,6 +1269,14 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             cOper.SetDataGridCellText(this.dgNew, curRow, 12, "0");
             cOper.SetDataGridCellText(this.dgNew, curRow, 13, "0");
             cOper.SetDataGridCellText(this.dgNew, curRow, 6, "");
+            if (dgNew.Items[curRow] is DataRowView)
+            {
+                (dgNew.Items[curRow] as DataRowView)["stockCount"] = "0";
+                (dgNew.Items[curRow] as DataRowView)["consumeCount"] = "0";
+                (dgNew.Items[curRow] as DataRowView)["price"] = "0";
+                (dgNew.Items[curRow] as DataRowView)["amount"] = "0";
+                (dgNew.Items[curRow] as DataRowView)["specifications"] = "";
+            }
         }
 
         private void getStockCount(string orderCode, string eventDate)
@@ -1409,6 +1419,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                     dAmount = decimal.Parse(consumeCount) * decimal.Parse(price);
                     CtrlsOper cOper = new CtrlsOper();
                     cOper.SetDataGridCellText(this.dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 13, dAmount.ToString());//金额
+                    (dgNew.CurrentItem as DataRowView)["amount"] = dAmount.ToString();
                     if (dgCell.Column.Header.ToString() == "消耗数量" )
                     { 
                         string strStockCount = cOper.GetDataGridCellText(this.dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 8);//存栏数量

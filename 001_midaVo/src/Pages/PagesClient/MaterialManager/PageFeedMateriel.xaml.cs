@@ -1206,6 +1206,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                     // example, "003.50" becomes "3.50"; trailing zeros survive, leading zeros do
                     // not.
                     new CtrlsOper().SetDataGridCellText(this.dgNew, this.dgNew.Items.IndexOf(this.dgNew.CurrentItem), 11, dePrice.ToString());
+                    (this.dgNew.CurrentItem as DataRowView)["amount"] = dePrice.ToString();
                     (dgc.Content as TextBox).Text = decimal.Parse((dgc.Content as TextBox).Text).ToString();
                 }
                 catch (Exception ex)

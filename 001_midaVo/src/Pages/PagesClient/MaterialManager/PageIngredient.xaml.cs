@@ -1177,6 +1177,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                     // is 合计, 10 is 单价 and 11 is 金额. Moving or inserting a column in the XAML
                     // shifts every index used in this file.
                     ctrOpr.SetDataGridCellText(dgNewConsume, dgNewConsume.Items.IndexOf(dgNewConsume.CurrentItem), 9, decUseCount.ToString());
+                    (dgNewConsume.CurrentItem as DataRowView)["totalCount"] = decUseCount.ToString();
 
                     // This only warns; the stock limit is enforced when saving.
                     if (decUseCount > decimal.Parse(ctrOpr.GetDataGridCellText(dgNewConsume, dgNewConsume.Items.IndexOf(dgNewConsume.CurrentItem), 6)))
@@ -1202,6 +1203,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                     // above, so a failed parse there gives an amount of 0.
                     decimal amount = decimal.Parse(price) * decUseCount;
                     new CtrlsOper().SetDataGridCellText(dgNewConsume, dgNewConsume.Items.IndexOf(dgNewConsume.CurrentItem), 11, amount.ToString());
+                    (dgNewConsume.CurrentItem as DataRowView)["amount"] = amount.ToString();
                     decimal productprice = 0;
                     decimal amountsum = 0;
                     for (int i = 0; i < dgNewConsume.Items.Count; i++)
@@ -1230,6 +1232,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                     }
                     new CtrlsOper().SetDataGridCellText(dgNew, 0, 7, amountsum.ToString());
                     new CtrlsOper().SetDataGridCellText(dgNew, 0, 6, productprice.ToString());
+                    (dgNew.Items[0] as DataRowView)["amount"] = amountsum.ToString();
+                    (dgNew.Items[0] as DataRowView)["price"] = productprice.ToString();
                 }
                 catch (Exception) { }
 
@@ -1250,6 +1254,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                     // 100.
                     decimal amount = decimal.Parse(price) * decimal.Parse(totalCount);
                     new CtrlsOper().SetDataGridCellText(dgNewConsume, dgNewConsume.Items.IndexOf(dgNewConsume.CurrentItem), 11, amount.ToString());
+                    (dgNewConsume.CurrentItem as DataRowView)["amount"] = amount.ToString();
                     decimal productprice = 0;
                     decimal amountsum = 0;
 
@@ -1270,6 +1275,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                     }
                     new CtrlsOper().SetDataGridCellText(dgNew, 0, 7, amountsum.ToString());
                     new CtrlsOper().SetDataGridCellText(dgNew, 0, 6, productprice.ToString());
+                    (dgNew.Items[0] as DataRowView)["amount"] = amountsum.ToString();
+                    (dgNew.Items[0] as DataRowView)["price"] = productprice.ToString();
 
                     //将余额设置为数值
                     (dgc.Content as TextBox).Text = decimal.Parse(price).ToString();
@@ -1333,6 +1340,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                         }
                         new CtrlsOper().SetDataGridCellText(dgNew, 0, 7, amount1.ToString());
                         new CtrlsOper().SetDataGridCellText(dgNew, 0, 6, unitprice.ToString());
+                        (dgNew.Items[0] as DataRowView)["amount"] = amount1.ToString();
+                        (dgNew.Items[0] as DataRowView)["price"] = unitprice.ToString();
 
 
                     }
@@ -1362,6 +1371,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                     // DivideByZeroException, which is caught and leaves the shown 单价 unchanged.
                     unitprice = decimal.Parse(amount) / decimal.Parse(productCount);
                     new CtrlsOper().SetDataGridCellText(dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 6, unitprice.ToString());
+                    (dgNew.CurrentItem as DataRowView)["price"] = unitprice.ToString();
                     (dgc.Content as TextBox).Text = decimal.Parse((dgc.Content as TextBox).Text).ToString();
                 }
                 catch (Exception) { }
@@ -1422,11 +1432,13 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                     string price = rs.ToList<decimal>()[0].ToString();
                     decimal amount = 0;
                     ctrlOpr.SetDataGridCellText(dgNewConsume, dgNewConsume.Items.IndexOf(dgNewConsume.CurrentItem), 10, price);
+                    (dgNewConsume.CurrentItem as DataRowView)["price"] = price;
 
                     try
                     {
                         amount = decimal.Parse(useCount) * decimal.Parse(price);
                         ctrlOpr.SetDataGridCellText(dgNewConsume, dgNewConsume.Items.IndexOf(dgNewConsume.CurrentItem), 11, amount.ToString());
+                        (dgNewConsume.CurrentItem as DataRowView)["amount"] = amount.ToString();
                     }
                     catch { }
 
@@ -1456,6 +1468,12 @@ namespace midaVo.Pages.PagesClient.MaterialManager
             ctrlOpr.SetDataGridCellText(dgNewConsume, curIndex, 6, "0");
             ctrlOpr.SetDataGridCellText(dgNewConsume, curIndex, 10, "0");
             ctrlOpr.SetDataGridCellText(dgNewConsume, curIndex, 11, "0");
+            if (dgNewConsume.Items[curIndex] is DataRowView)
+            {
+                (dgNewConsume.Items[curIndex] as DataRowView)["liveCount"] = "0";
+                (dgNewConsume.Items[curIndex] as DataRowView)["price"] = "0";
+                (dgNewConsume.Items[curIndex] as DataRowView)["amount"] = "0";
+            }
 
         }
 
@@ -1483,6 +1501,8 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                 }
                 new CtrlsOper().SetDataGridCellText(dgNew, 0, 7, amountsum.ToString());
                 new CtrlsOper().SetDataGridCellText(dgNew, 0, 6, productprice.ToString());
+                (dgNew.Items[0] as DataRowView)["amount"] = amountsum.ToString();
+                (dgNew.Items[0] as DataRowView)["price"] = productprice.ToString();
             }
             catch (Exception) { }
         }

@@ -872,7 +872,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager {
         }
         
         private void dgNew_InitializingNewItem(object sender, System.Windows.Controls.InitializingNewItemEventArgs e) {
-            // Column 2 of dgNew is "物料种类" in the XAML order.
+            // Column 2 of dgNew is "仓库" in the XAML order.
             System.Windows.Controls.DataGridCell dgc = midaVo.Method.DataGridPlus.GetCell(dgNew, dgNew.Items.CurrentPosition, 2);
             if (dgc.Content is System.Windows.Controls.TextBlock)
             {
