@@ -339,7 +339,7 @@ class Store
         return v != "" && (start ? string.CompareOrdinal(v, value) >= 0 : string.CompareOrdinal(v, value) <= 0);
     }
 
-    // Meets: "col=v" rows whose column holds v, "col<=v" rows whose column is at most v; "@field" is the request's value (no
+    // Meets: "col=v" rows whose column holds v, "col<=v" rows whose column is at most v; "@field" is the request's value ("@#n" its text item n; no
     // such field, or empty: no condition).
     static bool Meets(DataRow x, string where, Dictionary<string, string> f) => Pairs(where).All(p =>
     {
@@ -945,6 +945,7 @@ class Store
         foreach (IDictionary d in q.aryList.OfType<IDictionary>().Where(d => views == null || !views.Any(v => S(v, "as") == "echo" && q.aryList.IndexOf(d) == int.Parse(S(v, "slot")))))
             foreach (DictionaryEntry e in d)
                 if (e.Key is string) f[(string)e.Key] = Convert.ToString(e.Value);
+        for (int i = 0; i < q.aryList.Count; i++) if (q.aryList[i] is string) f["#" + i] = (string)q.aryList[i]; // "@#n" in a view's where
         DataRow farm = Get(f, "farmCode") != null && f["farmCode"] != "" ? Rows(Table("sys_pigFarm")).FirstOrDefault(x => S(x, "shortName") == f["farmCode"]) : null;
         if (farm != null) f["farmCode"] = FarmCode(farm);
         return f;
