@@ -200,15 +200,7 @@ namespace midaVo.Control.Client.SowPigManager
             }
             Pages.PagesClient.SowPigManager.PageFamily page = ob as Pages.PagesClient.SowPigManager.PageFamily;
             string id = cmRecv.aryList[0].ToString();
-            DataTable dt = (page.dgFind.ItemsSource as DataView).Table;
-            for (int i = 0; i < dt.Rows.Count; i++)
-            {
-                if (dt.Rows[i]["id"].ToString() == id)
-                {
-                    dt.Rows.RemoveAt(i);
-                    break;
-                }
-            }
+            new Method.Method().DeleteRowsFromTable((page.dgFind.ItemsSource as DataView).Table, "id", id);
         }
     }  
 }
