@@ -116,7 +116,8 @@ class Store
                     if (q.methodName == "getStockCount") { r.aryList.Add(StockTable(Filters(q))); return r; }
                     if (key == "t_materielStockCount" || key == "t_materialsInventory.select_view_materiel_stockCount") return Receipts(q, r, key != "t_materielStockCount");
                     if (key == "semenFrequency") return SemenFrequency(q, r);
-                    if (Views(key).Count > 0) return View(q, r, Views(key), Filters(q, Views(key)));
+                    List<DataRow> views = Views(key);
+                    if (views.Count > 0) return View(q, r, views, Filters(q, views));
                     return Select(q, r, key != t.TableName && data.Tables.Contains(key) ? Table(key) : t);
                 case msgCommand.InsertData: return Insert(q, r, t, session);
                 case msgCommand.EditData:
