@@ -1360,7 +1360,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 cmMain.methodName = "checkUnSettledBatchCountAtRoomNumber";
                 cmMain.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_batchHistory";
                 cmMain.aryList.Add(App.dt_PigFarm.Rows[0]["farmCode"].ToString());
-                cmMain.aryList.Add(dgNew.getCellValueFromBindField("roomNumber"));
+                cmMain.aryList.Add(dgNew.getCellValueFromBindField("roomNumber", true));
   
                Byte[] dataToSend = DataModule.Method.Method.GetBinaryFormatData(cmMain);
                try

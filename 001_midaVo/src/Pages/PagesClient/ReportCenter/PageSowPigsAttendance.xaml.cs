@@ -174,7 +174,7 @@ namespace midaVo.Pages.PagesClient.ReportCenter
             }
 
             // These read the Grid.Column and Grid.Row attached values of the root Grid itself, not
-            // the number of its columns or rows. The root Grid sets neither, so both read 0.
+            // the number of its columns or rows.
             clnCount = Grid.GetColumn((Content as Grid));
             rowCount = Grid.GetRow((Content as Grid));
         }
