@@ -48,7 +48,7 @@ namespace midaVo
             App.userConfigPath = App.appStartupPath + "\\Config\\" + App.tcpClient.user + ".dat";
 
             #region 记住密码
-            if (!File.Exists(userRecordPath))
+            if (chkSaveID.IsChecked == true && !File.Exists(userRecordPath))
             {
                 Directory.CreateDirectory(App.appStartupPath + "\\Config");
                 File.WriteAllText(userRecordPath, "<Users></Users>");
@@ -57,7 +57,7 @@ namespace midaVo
             {
                 new UserRecord().WriteXML(userRecordPath, App.tcpClient.user, txtPWD.Password.Trim(), "true");
             }
-            else
+            else if (File.Exists(userRecordPath))
             {
                 new UserRecord().DeleteNode(userRecordPath, App.tcpClient.user);
             }
