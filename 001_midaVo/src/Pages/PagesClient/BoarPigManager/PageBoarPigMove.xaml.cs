@@ -210,12 +210,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
         }
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            string strErr = dgNew.checkAllData();
-            if (strErr != "")
-            {
-                MessageBox.Show("\"" + strErr + "\"" + "是必填项！");
+            if (!checkLocalErr())
                 return;
-            }
             OperMode = DataOperMode.Insert;
             //开始异步验证
             actionAllCellToServer();
@@ -408,6 +404,8 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             string txtValue = (e.EditingElement as TextBox).Text;
             if (txtValue.Replace(" ", "") == "")
                 return;
+            if (!App.localRepeatCheck(dgc, dtSourceNew, dgNew, this, ref dicCellErr, ref lstLocalRepeatDicFieldRowIndex))
+                dgNew.repeatCheckOk = false;
             if (e.Column.Header.ToString() == "耳号")
             {
 
