@@ -128,6 +128,8 @@ namespace midaVo.Control.Client.BoarPigManager
             DataSet ds = cmRecv.aryList[0] as DataSet;
             DataTable dt = ds.Tables[0];
             DataTable dtlivestockCount = ds.Tables[1];
+            ((DataRowView)page.dgNew.CurrentItem)["buyFarm"] = dt.Rows.Count != 0 ? dt.Rows[0][0].ToString() : "";
+            ((DataRowView)page.dgNew.CurrentItem)["pigCount"] = dtlivestockCount.Rows[0][0].ToString();
             new CtrlsOper().SetDataGridCellText(page.dgNew, App.getDataGridCurItemIndex(page.dgNew), 13,dt.Rows.Count!=0?dt.Rows[0][0].ToString():"");
             new CtrlsOper().SetDataGridCellText(page.dgNew, App.getDataGridCurItemIndex(page.dgNew), 10, dtlivestockCount.Rows[0][0].ToString());
         }

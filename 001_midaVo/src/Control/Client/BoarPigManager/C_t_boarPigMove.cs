@@ -46,6 +46,7 @@ namespace midaVo.Control.Client.BoarPigManager
                         if (page.dgNew.CurrentItem != null)
                         { //将转入栏舍显示
                             string  yardName = Method.Method.getYardNameFromRoomNumber(dt.Rows[0]["roomNumber"].ToString()); 
+                            ((DataRowView)page.dgNew.CurrentItem)["roomNumber"] = dt.Rows[0]["roomNumber"].ToString();
                             new CtrlsOper().SetDataGridCellText(page.dgNew, App .getDataGridCurItemIndex (page.dgNew), 2, yardName);
                         }
                        
