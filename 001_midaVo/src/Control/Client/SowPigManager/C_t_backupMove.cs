@@ -55,6 +55,8 @@ namespace midaVo.Control.Client.SowPigManager
             DataSet ds = cmRecv.aryList[0] as DataSet;
             DataTable dt1 = ds.Tables[0];
             DataTable dt2 = ds.Tables[1];
+            ((DataRowView)PageCurr.dgNew.CurrentItem)["buyFarm"] = dt1.Rows.Count == 0 ? "" : dt1.Rows[0][0].ToString();
+            ((DataRowView)PageCurr.dgNew.CurrentItem)["pigCount"] = dt2.Rows[0][0].ToString();
 
             // The current item index is read again for each write. Both cells land on the same row
             // only if the selection stays put in between.

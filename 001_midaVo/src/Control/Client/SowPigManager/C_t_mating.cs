@@ -82,6 +82,7 @@ namespace midaVo.Control.Client.SowPigManager
                                 // Column 7 of the row that holds dgCurChkCell gets the sow's
                                 // parity, and the error mark is then updated for that cell.
                                 int chkRowIndex = pageMating.dgNew.Items.IndexOf(new CtrlsOper().GetParentObject<DataGridRow>(pageMating.dgCurChkCell).Item);
+                                ((DataRowView)pageMating.dgNew.Items[chkRowIndex])["parity"] = parity;
                                 new CtrlsOper().SetDataGridCellText(pageMating.dgNew, chkRowIndex, 7, parity);
                                 pageMating.actionDicCellErr(pageMating.dgCurChkCell, false, true);
                             }

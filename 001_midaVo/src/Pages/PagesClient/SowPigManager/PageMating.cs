@@ -1183,12 +1183,14 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         {
             //预产期=此日期+114天
             string ymDate = (this.dgNew.getCellValueFromBindField("matingDate", false));
+            DataRowView drv = rIndex >= 0 ? dgNew.Items[rIndex] as DataRowView : null;
             DateTime dtOld;
             if (DateTime.TryParse(ymDate, out dtOld))
             {
                 // Predicted farrowing date is the mating date plus 114 days, which is 16 weeks and
                 // 2 days.
                 DateTime dtYucanqi = dtOld.AddDays(114);
+                if (drv != null) drv["prepBirthDate"] = dtYucanqi.ToString("yyyy-MM-dd");
                 // Column 8 is written by position, so inserting or reordering dgNew columns moves
                 // the result.
                 new CtrlsOper().SetDataGridCellText(dgNew, rIndex, 8,
@@ -1198,6 +1200,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             {
                 // An empty or unparseable mating date blanks the predicted date rather than
                 // leaving an old one.
+                if (drv != null) drv["prepBirthDate"] = "";
                 new CtrlsOper().SetDataGridCellText(dgNew, rIndex, 8,
                     "");
             }
