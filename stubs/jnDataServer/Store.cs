@@ -784,15 +784,18 @@ class Store
         return cells;
     }
 
-    // checkBatch / checkEarCode: an entered row whose ear code and dates a stored row already has.
+    // checkBatch / checkEarCode: an entered row whose ear code and the dates it gives (a stored row may have more,
+    // filled by _defaults) a stored row already has.
     string EarCodeConflict(DataTable t, DataTable sent)
     {
         if (sent == null || !sent.Columns.Contains("earCode") || !t.Columns.Contains("earCode")) return null;
-        var dates = sent.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => n.EndsWith("Date") && t.Columns.Contains(n)).ToList();
         foreach (DataRow src in sent.Rows)
+        {
+            var dates = sent.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => n.EndsWith("Date") && t.Columns.Contains(n) && S(src, n) != "").ToList();
             if (dates.Count > 0 && S(src, "earCode") != "" && Rows(t).Any(x => S(x, "earCode") == S(src, "earCode")
                 && Same(x, "farmCode", S(src, "farmCode")) && dates.All(d => S(x, d) == S(src, d))))
                 return "耳号 " + S(src, "earCode") + " 的记录已存在！";
+        }
         return null;
     }
 
