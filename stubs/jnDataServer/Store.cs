@@ -116,6 +116,7 @@ class Store
                     if (q.methodName == "getStockCount") { r.aryList.Add(StockTable(Filters(q))); return r; }
                     if (key == "t_materielStockCount" || key == "t_materialsInventory.select_view_materiel_stockCount") return Receipts(q, r, key != "t_materielStockCount");
                     if (key == "semenFrequency") return SemenFrequency(q, r);
+                    if (key == "t_pregnancyTest.CheckEarCode") return PregnancyCheckSow(q, r);
                     List<DataRow> views = Views(key);
                     if (views.Count > 0) return View(q, r, views, Filters(q, views));
                     return Select(q, r, key != t.TableName && data.Tables.Contains(key) ? Table(key) : t);
@@ -679,6 +680,25 @@ class Store
             DataRow n = t.Rows.Add(boar.Key);
             foreach (var day in boar.GroupBy(x => DateTime.Parse(S(x, "collectDate")).Day))
                 n[day.Key.ToString()] = string.Join(",", day.Select(x => S(x, "collectVolume")));
+        }
+        r.aryList.Add(t);
+        return r;
+    }
+
+    // The pregnancy check's sow: her parity and pen, her latest mating and its days to the test date sent (else today).
+    ClassMsg PregnancyCheckSow(ClassMsg q, ClassMsg r)
+    {
+        Dictionary<string, string> f = Filters(q);
+        DataTable t = Need(new DataTable("t_pregnancyTest"), "farmCode", "earCode", "parity", "roomNumber", "matingDate", "gestationDays");
+        DataRow sow = Rows(Table("t_sowPig")).FirstOrDefault(x => Same(x, "farmCode", Get(f, "farmCode")) && S(x, "earCode") == Get(f, "earCode"));
+        if (sow != null)
+        {
+            string mated = Rows(Table("t_mating")).Where(x => Same(x, "farmCode", S(sow, "farmCode")) && S(x, "earCode") == S(sow, "earCode"))
+                .Select(x => S(x, "matingDate")).DefaultIfEmpty("").Max();
+            DateTime m, d;
+            if (!DateTime.TryParse(Get(f, "testDate"), CultureInfo.InvariantCulture, DateTimeStyles.None, out d)) d = DateTime.Today;
+            t.Rows.Add(S(sow, "farmCode"), S(sow, "earCode"), S(sow, "parity"), S(sow, "roomNumber"), mated,
+                DateTime.TryParse(mated, CultureInfo.InvariantCulture, DateTimeStyles.None, out m) ? (d.Date - m.Date).Days.ToString() : "");
         }
         r.aryList.Add(t);
         return r;
