@@ -509,7 +509,9 @@ class Store
         if (sent == null && dic != null && !q.aryList.Contains("batch"))
         {
             // A record sent as one dictionary (PageSowPig's initSowPig) is stored in the table's columns and comes back.
-            Put(t, new List<Dictionary<string, string>> { dic.Where(kv => t.Columns.Contains(kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value) }, session, true, q.methodName);
+            var fields = dic.Where(kv => t.Columns.Contains(kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value);
+            if (q.methodName == "initSowPig") SetUpStage(fields, dic);
+            Put(t, new List<Dictionary<string, string>> { fields }, session, true, q.methodName);
             r.aryList.Add(dic);
             return r;
         }
@@ -666,6 +668,15 @@ class Store
         string v = p.Length == 1 ? (row.Table.Columns.Contains(s) || sent == null ? S(row, s) : Get(sent, s) ?? "") : S(Rows(Table(p[0])).FirstOrDefault(x => Same(x, "farmCode", S(row, "farmCode")) && S(x, "earCode") == S(row, "earCode")), p[1]);
         DateTime d;
         return days != 0 && DateTime.TryParse(v, CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.AddDays(days).ToString("yyyy-MM-dd") : v;
+    }
+
+    // A sow set up with her history (建档) is at the stage of the latest event her form gives, on its date: mated 妊娠,
+    // farrowed 哺乳, weaned or found abnormal 空怀; with none a gilt (parity 0) is 后备, an older sow 空怀.
+    static void SetUpStage(Dictionary<string, string> sow, Dictionary<string, string> form)
+    {
+        sow["pigStatus"] = Get(form, "parity") == "0" ? "后备" : "空怀";
+        foreach (string[] e in new[] { "matingDate:妊娠", "farrowingDate:哺乳", "ablactationDate:空怀", "checkDate:空怀" }.Select(x => x.Split(':')))
+            if ((Get(form, e[0]) ?? "") != "") { sow["pigStatus"] = e[1]; sow["eventDate"] = form[e[0]]; }
     }
 
     // Collections per boar and day of a month: a column per day "1".."31" with that day's volumes.
