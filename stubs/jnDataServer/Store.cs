@@ -10,7 +10,8 @@
 //   _keys: tables saved as a set, a row found by its key; _defaults: values of new rows (of "Area.table": also the
 //   rows that area's pages see); _sets: what a stored row changes on itself or on its pig (see Sets);
 //   _views: targets (table or table.methodName) answered from other tables, one aryList item per slot (see View);
-//   _idAnswers: tables whose Edit answers the id; _answers: edits answered by a dictionary of the row.
+//   _idAnswers: tables whose Edit answers the id; _answers: edits answered by a dictionary of the row;
+//   _batchCounts: the records that move pigs into or out of a commercial batch (see BatchChanges).
 // A Select with a methodName M on table X answers from a table "X.M" when data.tsv has one.
 using System;
 using System.Collections;
@@ -371,7 +372,7 @@ class Store
             {
                 var when = Pairs(S(v, "when"));
                 if (!when.All(p => Get(f, p.Key) == p.Value)) continue;
-                DataTable src = Table(S(v, "from"));
+                DataTable src = S(v, "from") == "liveCount" ? LiveCounts(f) : Table(S(v, "from"));
                 var got = Rows(src).Where(x => (!f.ContainsKey("farmCode") || Same(x, "farmCode", f["farmCode"])) && Meets(x, S(v, "where"), f));
                 if (first == null) got = got.Intersect(Picked(src, f.Where(kv => !when.ContainsKey(kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value), q.displayDisabled));
                 else if (by.Contains("=")) got = got.Where(x => Rows(first).Any(y => S(y, by.Split('=')[0]) == S(x, by.Split('=')[1])));
@@ -415,6 +416,34 @@ class Store
         for (int i = 0; i < rows.Count; i++)
             p.Rows.Add(names.Select(n => (object)(n == "rowNum" ? (skip + i + 1).ToString() : S(rows[i], n))).ToArray());
         return p;
+    }
+
+    // A batch's head-count changes, one row per record of _batchCounts: a row of its "table" whose "batch" column names
+    // the batch moves its "count" pigs (one when no count is named) on its "date"; column "moveIn" adds, the others
+    // (moveOut, deathCount, salesCount) take off. Up to a day (yyyy-MM-dd) when one is given.
+    DataTable BatchChanges(string farm, string batch, string upTo = "")
+    {
+        DataTable t = Need(new DataTable("batchChanges"), "changeDate", "changeType", "pigCount", "column");
+        foreach (DataRow c in Rows(Table("_batchCounts")))
+            foreach (DataRow x in Rows(Table(S(c, "table"))).Where(x => batch != "" && Same(x, "farmCode", farm) && S(x, S(c, "batch")) == batch))
+            {
+                string day = S(x, S(c, "date")).Length > 10 ? S(x, S(c, "date")).Substring(0, 10) : S(x, S(c, "date"));
+                int count = S(c, "count") == "" ? 1 : (int)Num(S(x, S(c, "count")));
+                if (upTo == "" || string.CompareOrdinal(day, upTo) <= 0)
+                    t.Rows.Add(day, S(c, "name"), (S(c, "column") == "moveIn" ? count : -count).ToString(), S(c, "column"));
+            }
+        return t;
+    }
+
+    // The live count of each batch of the request's farm, up to the request's date (moveDate, inventoryDate…) if it has
+    // one: the view source "liveCount".
+    DataTable LiveCounts(Dictionary<string, string> f)
+    {
+        string upTo = f.Where(kv => kv.Key.EndsWith("Date")).Select(kv => kv.Value).FirstOrDefault() ?? "";
+        DataTable t = Need(new DataTable("liveCount"), "farmCode", "batchNo", "pigCount");
+        foreach (DataRow b in Rows(Table("t_batchHistory")).Where(x => Same(x, "farmCode", Get(f, "farmCode"))))
+            t.Rows.Add(S(b, "farmCode"), S(b, "batchNo"), Rows(BatchChanges(S(b, "farmCode"), S(b, "batchNo"), upTo)).Sum(x => (int)Num(S(x, "pigCount"))).ToString());
+        return t;
     }
 
     // Stock of a receipt (orderCode): bought, less used, fed into batches and returned.
