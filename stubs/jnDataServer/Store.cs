@@ -118,6 +118,7 @@ class Store
                     if (key == "t_materielStockCount" || key == "t_materialsInventory.select_view_materiel_stockCount") return Receipts(q, r, key != "t_materielStockCount");
                     if (key == "semenFrequency") return SemenFrequency(q, r);
                     if (key == "t_pregnancyTest.CheckEarCode") return PregnancyCheckSow(q, r);
+                    if (key.StartsWith("t_batchHistory.batchNo")) return BatchDetails(q, r);
                     List<DataRow> views = Views(key);
                     if (views.Count > 0) return View(q, r, views, Filters(q, views));
                     return Select(q, r, key != t.TableName && data.Tables.Contains(key) ? Table(key) : t);
@@ -444,6 +445,42 @@ class Store
         foreach (DataRow b in Rows(Table("t_batchHistory")).Where(x => Same(x, "farmCode", Get(f, "farmCode"))))
             t.Rows.Add(S(b, "farmCode"), S(b, "batchNo"), Rows(BatchChanges(S(b, "farmCode"), S(b, "batchNo"), upTo)).Sum(x => (int)Num(S(x, "pigCount"))).ToString());
         return t;
+    }
+
+    // F3's details of a batch from its records: each change (batchNoDetails); per day the pigs moved in and out, dead and
+    // sold, and the live count after them (batchNoPigCountChange); per day the materials used, a column each (batchNoUseMaterielChange).
+    ClassMsg BatchDetails(ClassMsg q, ClassMsg r)
+    {
+        Dictionary<string, string> f = Filters(q);
+        string farm = Get(f, "farmCode"), batch = Get(f, "batchNo") ?? "";
+        DataTable t = BatchChanges(farm, batch), changes = t;
+        if (q.methodName == "batchNoDetails") t.Columns.Remove("column");
+        else if (q.methodName == "batchNoPigCountChange")
+        {
+            t = Need(new DataTable(q.methodName), "changeDate", "moveIn", "moveOut", "deathCount", "salesCount", "pigCount");
+            int live = 0;
+            foreach (var day in Rows(changes).GroupBy(x => S(x, "changeDate")).OrderBy(g => g.Key))
+            {
+                DataRow n = t.Rows.Add(day.Key, "0", "0", "0", "0");
+                foreach (var c in day.GroupBy(x => S(x, "column"))) n[c.Key] = Math.Abs(c.Sum(x => (int)Num(S(x, "pigCount")))).ToString();
+                n["pigCount"] = (live += day.Sum(x => (int)Num(S(x, "pigCount")))).ToString();
+            }
+        }
+        else
+        {
+            t = Need(new DataTable(q.methodName), "日期");
+            foreach (var day in Rows(Table("t_consume")).Where(x => batch != "" && Same(x, "farmCode", farm) && S(x, "batchNo") == batch).GroupBy(x => S(x, "consumeDate")))
+            {
+                DataRow n = t.Rows.Add(day.Key);
+                foreach (var m in day.GroupBy(x => S(x, "materielName")))
+                {
+                    Need(t, m.Key);
+                    n[m.Key] = m.Sum(x => Num(S(x, "consumeCount"))).ToString(CultureInfo.InvariantCulture);
+                }
+            }
+        }
+        r.aryList.Add(t);
+        return r;
     }
 
     // Stock of a receipt (orderCode): bought, less used, fed into batches and returned.
