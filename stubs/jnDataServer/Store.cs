@@ -119,6 +119,7 @@ class Store
                     if (key == "semenFrequency") return SemenFrequency(q, r);
                     if (key == "t_pregnancyTest.CheckEarCode") return PregnancyCheckSow(q, r);
                     if (key.StartsWith("t_batchHistory.batchNo")) return BatchDetails(q, r);
+                    if (key == "t_commercialMove.fn_calculate_feedDaysAndAgeDays") return FeedAndAgeDays(q, r);
                     List<DataRow> views = Views(key);
                     if (views.Count > 0) return View(q, r, views, Filters(q, views));
                     return Select(q, r, key != t.TableName && data.Tables.Contains(key) ? Table(key) : t);
@@ -772,11 +773,23 @@ class Store
         {
             string mated = Rows(Table("t_mating")).Where(x => Same(x, "farmCode", S(sow, "farmCode")) && S(x, "earCode") == S(sow, "earCode"))
                 .Select(x => S(x, "matingDate")).DefaultIfEmpty("").Max();
-            DateTime m, d;
-            if (!DateTime.TryParse(Get(f, "testDate"), CultureInfo.InvariantCulture, DateTimeStyles.None, out d)) d = DateTime.Today;
-            t.Rows.Add(S(sow, "farmCode"), S(sow, "earCode"), S(sow, "parity"), S(sow, "roomNumber"), mated,
-                DateTime.TryParse(mated, CultureInfo.InvariantCulture, DateTimeStyles.None, out m) ? (d.Date - m.Date).Days.ToString() : "");
+            t.Rows.Add(S(sow, "farmCode"), S(sow, "earCode"), S(sow, "parity"), S(sow, "roomNumber"), mated, Days(mated, Get(f, "testDate")));
         }
+        r.aryList.Add(t);
+        return r;
+    }
+
+    // A batch's age and feeding days on a move (F5): from its pigs' birth (the earliest birth date of its intake or
+    // farrowing, else its batchDate) and from its batchDate to the move date sent.
+    ClassMsg FeedAndAgeDays(ClassMsg q, ClassMsg r)
+    {
+        Dictionary<string, string> f = Filters(q);
+        Func<DataRow, bool> ofBatch = x => Same(x, "farmCode", Get(f, "farmCode")) && S(x, "batchNo") == Get(f, "batchNo");
+        string start = S(Rows(Table("t_batchHistory")).FirstOrDefault(ofBatch), "batchDate");
+        string born = Rows(Table("t_order")).Where(ofBatch).Select(x => S(x, "birthDate")).Concat(Rows(Table("t_farrowing")).Where(ofBatch)
+            .Select(x => S(x, "farrowingDate"))).Where(x => x != "").DefaultIfEmpty(start).Min();
+        DataTable t = Need(new DataTable("feedDaysAndAgeDays"), "ageDays", "feedDays");
+        t.Rows.Add(Days(born, Get(f, "moveDate")), Days(start, Get(f, "moveDate")));
         r.aryList.Add(t);
         return r;
     }
@@ -1017,6 +1030,13 @@ class Store
     }
 
     DataTable ByFarm(DataTable t, string farm, bool cache = false) => Copy(t, Rows(t).Where(x => Same(x, "farmCode", farm)), cache);
+    // Whole days from a date to another (empty: today); empty when the first is no date.
+    static string Days(string from, string to)
+    {
+        DateTime a, b;
+        if (!DateTime.TryParse(to, CultureInfo.InvariantCulture, DateTimeStyles.None, out b)) b = DateTime.Today;
+        return DateTime.TryParse(from, CultureInfo.InvariantCulture, DateTimeStyles.None, out a) ? (b.Date - a.Date).Days.ToString() : "";
+    }
     static double Num(string text) { double v; return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0; }
     // "a=b;c=d" -> {a: b, c: d}
     static Dictionary<string, string> Pairs(string text) => text.Split(';').Where(x => x.Contains("=")).ToDictionary(x => x.Split('=')[0], x => x.Substring(x.IndexOf('=') + 1));
