@@ -120,6 +120,7 @@ class Store
                     if (key == "t_pregnancyTest.CheckEarCode") return PregnancyCheckSow(q, r);
                     if (key.StartsWith("t_batchHistory.batchNo")) return BatchDetails(q, r);
                     if (key == "t_commercialMove.fn_calculate_feedDaysAndAgeDays") return FeedAndAgeDays(q, r);
+                    if (key.StartsWith("t_breedSaleTag.getDataBy")) return RegistryPiglets(q, r);
                     List<DataRow> views = Views(key);
                     if (views.Count > 0) return View(q, r, views, Filters(q, views));
                     return Select(q, r, key != t.TableName && data.Tables.Contains(key) ? Table(key) : t);
@@ -790,6 +791,31 @@ class Store
             .Select(x => S(x, "farrowingDate"))).Where(x => x != "").DefaultIfEmpty(start).Min();
         DataTable t = Need(new DataTable("feedDaysAndAgeDays"), "ageDays", "feedDays");
         t.Rows.Add(Days(born, Get(f, "moveDate")), Days(start, Get(f, "moveDate")));
+        r.aryList.Add(t);
+        return r;
+    }
+
+    // PageBreedSalesTag's look-ups of a registry piglet (t_familyPig, its litter in t_family) that is on no sale order yet:
+    // by ear tag (getDataByEartag); by ear notch, the tag's last six characters (getDataByEarGapCode, sent as earTag) or by
+    // order number (getDataByorderNo), born in the year and of the breed (the name of the litter's breed code) sent.
+    ClassMsg RegistryPiglets(ClassMsg q, ClassMsg r)
+    {
+        Dictionary<string, string> f = Filters(q);
+        DataTable t = Need(new DataTable("t_breedSaleTag"), "pigId", "earTag", "orderNo", "roomNumber", "columnNumber", "pigCode", "birthDate",
+                           "fatherPigCode", "motherPigCode", "breed", "gender");
+        var sold = Rows(Table("t_breedSaleTag")).Select(x => S(x, "pigId")).ToList();
+        foreach (DataRow pig in Rows(Table("t_familyPig")).Where(x => !sold.Contains(S(x, "id"))))
+        {
+            DataRow litter = Rows(Table("t_family")).FirstOrDefault(x => S(x, "farrowId") == S(pig, "farrowId"));
+            DataRow code = Rows(Table("t_codeValue")).Concat(Rows(Table("sys_codeValueTemplate"))).FirstOrDefault(x => S(x, "typeKey") == "pz" && S(x, "valueCode") == S(litter, "breed"));
+            string breed = code == null ? S(litter, "breed") : S(code, "valueName");
+            bool found = q.methodName == "getDataByEartag" ? S(pig, "earTag") == Get(f, "earTag")
+                       : (q.methodName == "getDataByEarGapCode" ? S(pig, "earTag").EndsWith(Get(f, "earTag") ?? "") : S(pig, "orderNo") == Get(f, "orderNo"))
+                         && S(litter, "farrowingDate").StartsWith(Get(f, "birthYear") ?? "") && (Get(f, "breed") ?? "") == breed;
+            if (found)
+                t.Rows.Add(S(pig, "id"), S(pig, "earTag"), S(pig, "orderNo"), S(litter, "roomNumber"), "", S(pig, "pigCode"), S(litter, "farrowingDate"),
+                           S(litter, "boarEarCode"), S(litter, "earCode"), breed, S(pig, "gender"));
+        }
         r.aryList.Add(t);
         return r;
     }
