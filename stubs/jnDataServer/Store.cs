@@ -485,12 +485,12 @@ class Store
         return r;
     }
 
-    // Stock of a receipt (orderCode): bought, less used, fed into batches and returned.
+    // Stock of a receipt (orderCode): bought, less used, drawn into feed mixes (with their loss) and returned.
     int Stock(string farm, string order)
     {
         Func<string, string, int> sum = (table, column) => (int)Rows(Table(table))
             .Where(x => Same(x, "farmCode", farm) && S(x, "orderCode") == order).Sum(x => Num(S(x, column)));
-        return sum("t_feedMateriel", "buyCount") - sum("t_consume", "consumeCount") - sum("t_ingredientConsume", "useCount") - sum("t_returnMateriel", "returnCount");
+        return sum("t_feedMateriel", "buyCount") - sum("t_consume", "consumeCount") - sum("t_ingredientConsume", "totalCount") - sum("t_returnMateriel", "returnCount");
     }
 
     DataTable StockTable(Dictionary<string, string> f)
