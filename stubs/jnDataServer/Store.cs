@@ -11,7 +11,8 @@
 //   rows that area's pages see); _sets: what a stored row changes on itself or on its pig (see Sets);
 //   _views: targets (table or table.methodName) answered from other tables, one aryList item per slot (see View);
 //   _idAnswers: tables whose Edit answers the id; _answers: edits answered by a dictionary of the row;
-//   _batchCounts: the records that move pigs into or out of a commercial batch (see BatchChanges).
+//   _batchCounts: the records that move pigs into or out of a commercial batch (see BatchChanges);
+//   _totals: a column of a report's rows that holds the sum of another over the rows answered (a multi-farm 合计).
 // A Select with a methodName M on table X answers from a table "X.M" when data.tsv has one.
 using System;
 using System.Collections;
@@ -315,7 +316,13 @@ class Store
         string text = Item(q, 0);
         var named = t.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => n.EndsWith("Name") || n.EndsWith("Id")).ToList();
         if (text != null && !Markers.Contains(text) && named.Count > 0) rows = rows.Where(x => named.Any(c => S(x, c) == text));
-        Page(r, t, rows.ToList(), q.orderByField, q.orderDirection, q.iTargetPageIndex, !q.isExport && Paged(t));
+        var list = rows.ToList();
+        foreach (DataRow total in Rows(Table("_totals")).Where(x => S(x, "table") == t.TableName))
+        {
+            string sum = list.Sum(x => Num(S(x, S(total, "of")))).ToString(CultureInfo.InvariantCulture);
+            foreach (DataRow x in list) x[S(total, "column")] = sum;
+        }
+        Page(r, t, list, q.orderByField, q.orderDirection, q.iTargetPageIndex, !q.isExport && Paged(t));
         if (text != null) r.aryList.Add(text); // markers such as "PageLoad" come back
         return r;
     }
