@@ -10,7 +10,9 @@
 //   _keys: tables saved as a set, a row found by its key; _defaults: values of new rows (of "Area.table": also the
 //   rows that area's pages see); _sets: what a stored row changes on itself or on its pig (see Sets);
 //   _views: targets (table or table.methodName) answered from other tables, one aryList item per slot (see View);
-//   _idAnswers: tables whose Edit answers the id; _answers: edits answered by a dictionary of the row.
+//   _idAnswers: tables whose Edit answers the id; _answers: edits answered by a dictionary of the row;
+//   _batchCounts: the records that move pigs into or out of a commercial batch (see BatchChanges);
+//   _totals: a column of a report's rows that holds the sum of another over the rows answered (a multi-farm 合计).
 // A Select with a methodName M on table X answers from a table "X.M" when data.tsv has one.
 using System;
 using System.Collections;
@@ -116,6 +118,10 @@ class Store
                     if (q.methodName == "getStockCount") { r.aryList.Add(StockTable(Filters(q))); return r; }
                     if (key == "t_materielStockCount" || key == "t_materialsInventory.select_view_materiel_stockCount") return Receipts(q, r, key != "t_materielStockCount");
                     if (key == "semenFrequency") return SemenFrequency(q, r);
+                    if (key == "t_pregnancyTest.CheckEarCode") return PregnancyCheckSow(q, r);
+                    if (key.StartsWith("t_batchHistory.batchNo")) return BatchDetails(q, r);
+                    if (key == "t_commercialMove.fn_calculate_feedDaysAndAgeDays") return FeedAndAgeDays(q, r);
+                    if (key.StartsWith("t_breedSaleTag.getDataBy")) return RegistryPiglets(q, r);
                     List<DataRow> views = Views(key);
                     if (views.Count > 0) return View(q, r, views, Filters(q, views));
                     return Select(q, r, key != t.TableName && data.Tables.Contains(key) ? Table(key) : t);
@@ -310,7 +316,13 @@ class Store
         string text = Item(q, 0);
         var named = t.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => n.EndsWith("Name") || n.EndsWith("Id")).ToList();
         if (text != null && !Markers.Contains(text) && named.Count > 0) rows = rows.Where(x => named.Any(c => S(x, c) == text));
-        Page(r, t, rows.ToList(), q.orderByField, q.orderDirection, q.iTargetPageIndex, !q.isExport && Paged(t));
+        var list = rows.ToList();
+        foreach (DataRow total in Rows(Table("_totals")).Where(x => S(x, "table") == t.TableName))
+        {
+            string sum = list.Sum(x => Num(S(x, S(total, "of")))).ToString(CultureInfo.InvariantCulture);
+            foreach (DataRow x in list) x[S(total, "column")] = sum;
+        }
+        Page(r, t, list, q.orderByField, q.orderDirection, q.iTargetPageIndex, !q.isExport && Paged(t));
         if (text != null) r.aryList.Add(text); // markers such as "PageLoad" come back
         return r;
     }
@@ -370,7 +382,7 @@ class Store
             {
                 var when = Pairs(S(v, "when"));
                 if (!when.All(p => Get(f, p.Key) == p.Value)) continue;
-                DataTable src = Table(S(v, "from"));
+                DataTable src = S(v, "from") == "liveCount" ? LiveCounts(f) : Table(S(v, "from"));
                 var got = Rows(src).Where(x => (!f.ContainsKey("farmCode") || Same(x, "farmCode", f["farmCode"])) && Meets(x, S(v, "where"), f));
                 if (first == null) got = got.Intersect(Picked(src, f.Where(kv => !when.ContainsKey(kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value), q.displayDisabled));
                 else if (by.Contains("=")) got = got.Where(x => Rows(first).Any(y => S(y, by.Split('=')[0]) == S(x, by.Split('=')[1])));
@@ -416,12 +428,76 @@ class Store
         return p;
     }
 
-    // Stock of a receipt (orderCode): bought, less used, fed into batches and returned.
+    // A batch's head-count changes, one row per record of _batchCounts: a row of its "table" whose "batch" column names
+    // the batch moves its "count" pigs (one when no count is named) on its "date"; column "moveIn" adds, the others
+    // (moveOut, deathCount, salesCount) take off. Up to a day (yyyy-MM-dd) when one is given.
+    DataTable BatchChanges(string farm, string batch, string upTo = "")
+    {
+        DataTable t = Need(new DataTable("batchChanges"), "changeDate", "changeType", "pigCount", "column");
+        foreach (DataRow c in Rows(Table("_batchCounts")))
+            foreach (DataRow x in Rows(Table(S(c, "table"))).Where(x => batch != "" && Same(x, "farmCode", farm) && S(x, S(c, "batch")) == batch))
+            {
+                string day = S(x, S(c, "date")).Length > 10 ? S(x, S(c, "date")).Substring(0, 10) : S(x, S(c, "date"));
+                int count = S(c, "count") == "" ? 1 : (int)Num(S(x, S(c, "count")));
+                if (upTo == "" || string.CompareOrdinal(day, upTo) <= 0)
+                    t.Rows.Add(day, S(c, "name"), (S(c, "column") == "moveIn" ? count : -count).ToString(), S(c, "column"));
+            }
+        return t;
+    }
+
+    // The live count of each batch of the request's farm, up to the request's date (moveDate, inventoryDate…) if it has
+    // one: the view source "liveCount".
+    DataTable LiveCounts(Dictionary<string, string> f)
+    {
+        string upTo = f.Where(kv => kv.Key.EndsWith("Date")).Select(kv => kv.Value).FirstOrDefault() ?? "";
+        DataTable t = Need(new DataTable("liveCount"), "farmCode", "batchNo", "pigCount");
+        foreach (DataRow b in Rows(Table("t_batchHistory")).Where(x => Same(x, "farmCode", Get(f, "farmCode"))))
+            t.Rows.Add(S(b, "farmCode"), S(b, "batchNo"), Rows(BatchChanges(S(b, "farmCode"), S(b, "batchNo"), upTo)).Sum(x => (int)Num(S(x, "pigCount"))).ToString());
+        return t;
+    }
+
+    // F3's details of a batch from its records: each change (batchNoDetails); per day the pigs moved in and out, dead and
+    // sold, and the live count after them (batchNoPigCountChange); per day the materials used, a column each (batchNoUseMaterielChange).
+    ClassMsg BatchDetails(ClassMsg q, ClassMsg r)
+    {
+        Dictionary<string, string> f = Filters(q);
+        string farm = Get(f, "farmCode"), batch = Get(f, "batchNo") ?? "";
+        DataTable t = BatchChanges(farm, batch), changes = t;
+        if (q.methodName == "batchNoDetails") t.Columns.Remove("column");
+        else if (q.methodName == "batchNoPigCountChange")
+        {
+            t = Need(new DataTable(q.methodName), "changeDate", "moveIn", "moveOut", "deathCount", "salesCount", "pigCount");
+            int live = 0;
+            foreach (var day in Rows(changes).GroupBy(x => S(x, "changeDate")).OrderBy(g => g.Key))
+            {
+                DataRow n = t.Rows.Add(day.Key, "0", "0", "0", "0");
+                foreach (var c in day.GroupBy(x => S(x, "column"))) n[c.Key] = Math.Abs(c.Sum(x => (int)Num(S(x, "pigCount")))).ToString();
+                n["pigCount"] = (live += day.Sum(x => (int)Num(S(x, "pigCount")))).ToString();
+            }
+        }
+        else
+        {
+            t = Need(new DataTable(q.methodName), "日期");
+            foreach (var day in Rows(Table("t_consume")).Where(x => batch != "" && Same(x, "farmCode", farm) && S(x, "batchNo") == batch).GroupBy(x => S(x, "consumeDate")))
+            {
+                DataRow n = t.Rows.Add(day.Key);
+                foreach (var m in day.GroupBy(x => S(x, "materielName")))
+                {
+                    Need(t, m.Key);
+                    n[m.Key] = m.Sum(x => Num(S(x, "consumeCount"))).ToString(CultureInfo.InvariantCulture);
+                }
+            }
+        }
+        r.aryList.Add(t);
+        return r;
+    }
+
+    // Stock of a receipt (orderCode): bought, less used, drawn into feed mixes (with their loss) and returned.
     int Stock(string farm, string order)
     {
         Func<string, string, int> sum = (table, column) => (int)Rows(Table(table))
             .Where(x => Same(x, "farmCode", farm) && S(x, "orderCode") == order).Sum(x => Num(S(x, column)));
-        return sum("t_feedMateriel", "buyCount") - sum("t_consume", "consumeCount") - sum("t_ingredientConsume", "useCount") - sum("t_returnMateriel", "returnCount");
+        return sum("t_feedMateriel", "buyCount") - sum("t_consume", "consumeCount") - sum("t_ingredientConsume", "totalCount") - sum("t_returnMateriel", "returnCount");
     }
 
     DataTable StockTable(Dictionary<string, string> f)
@@ -508,7 +584,9 @@ class Store
         if (sent == null && dic != null && !q.aryList.Contains("batch"))
         {
             // A record sent as one dictionary (PageSowPig's initSowPig) is stored in the table's columns and comes back.
-            Put(t, new List<Dictionary<string, string>> { dic.Where(kv => t.Columns.Contains(kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value) }, session, true, q.methodName);
+            var fields = dic.Where(kv => t.Columns.Contains(kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value);
+            if (q.methodName == "initSowPig") SetUpStage(fields, dic);
+            Put(t, new List<Dictionary<string, string>> { fields }, session, true, q.methodName);
             r.aryList.Add(dic);
             return r;
         }
@@ -667,6 +745,15 @@ class Store
         return days != 0 && DateTime.TryParse(v, CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.AddDays(days).ToString("yyyy-MM-dd") : v;
     }
 
+    // A sow set up with her history (建档) is at the stage of the latest event her form gives, on its date: mated 妊娠,
+    // farrowed 哺乳, weaned or found abnormal 空怀; with none a gilt (parity 0) is 后备, an older sow 空怀.
+    static void SetUpStage(Dictionary<string, string> sow, Dictionary<string, string> form)
+    {
+        sow["pigStatus"] = Get(form, "parity") == "0" ? "后备" : "空怀";
+        foreach (string[] e in new[] { "matingDate:妊娠", "farrowingDate:哺乳", "ablactationDate:空怀", "checkDate:空怀" }.Select(x => x.Split(':')))
+            if ((Get(form, e[0]) ?? "") != "") { sow["pigStatus"] = e[1]; sow["eventDate"] = form[e[0]]; }
+    }
+
     // Collections per boar and day of a month: a column per day "1".."31" with that day's volumes.
     ClassMsg SemenFrequency(ClassMsg q, ClassMsg r)
     {
@@ -679,6 +766,62 @@ class Store
             DataRow n = t.Rows.Add(boar.Key);
             foreach (var day in boar.GroupBy(x => DateTime.Parse(S(x, "collectDate")).Day))
                 n[day.Key.ToString()] = string.Join(",", day.Select(x => S(x, "collectVolume")));
+        }
+        r.aryList.Add(t);
+        return r;
+    }
+
+    // The pregnancy check's sow: her parity and pen, her latest mating and its days to the test date sent (else today).
+    ClassMsg PregnancyCheckSow(ClassMsg q, ClassMsg r)
+    {
+        Dictionary<string, string> f = Filters(q);
+        DataTable t = Need(new DataTable("t_pregnancyTest"), "farmCode", "earCode", "parity", "roomNumber", "matingDate", "gestationDays");
+        DataRow sow = Rows(Table("t_sowPig")).FirstOrDefault(x => Same(x, "farmCode", Get(f, "farmCode")) && S(x, "earCode") == Get(f, "earCode"));
+        if (sow != null)
+        {
+            string mated = Rows(Table("t_mating")).Where(x => Same(x, "farmCode", S(sow, "farmCode")) && S(x, "earCode") == S(sow, "earCode"))
+                .Select(x => S(x, "matingDate")).DefaultIfEmpty("").Max();
+            t.Rows.Add(S(sow, "farmCode"), S(sow, "earCode"), S(sow, "parity"), S(sow, "roomNumber"), mated, Days(mated, Get(f, "testDate")));
+        }
+        r.aryList.Add(t);
+        return r;
+    }
+
+    // A batch's age and feeding days on a move (F5): from its pigs' birth (the earliest birth date of its intake or
+    // farrowing, else its batchDate) and from its batchDate to the move date sent.
+    ClassMsg FeedAndAgeDays(ClassMsg q, ClassMsg r)
+    {
+        Dictionary<string, string> f = Filters(q);
+        Func<DataRow, bool> ofBatch = x => Same(x, "farmCode", Get(f, "farmCode")) && S(x, "batchNo") == Get(f, "batchNo");
+        string start = S(Rows(Table("t_batchHistory")).FirstOrDefault(ofBatch), "batchDate");
+        string born = Rows(Table("t_order")).Where(ofBatch).Select(x => S(x, "birthDate")).Concat(Rows(Table("t_farrowing")).Where(ofBatch)
+            .Select(x => S(x, "farrowingDate"))).Where(x => x != "").DefaultIfEmpty(start).Min();
+        DataTable t = Need(new DataTable("feedDaysAndAgeDays"), "ageDays", "feedDays");
+        t.Rows.Add(Days(born, Get(f, "moveDate")), Days(start, Get(f, "moveDate")));
+        r.aryList.Add(t);
+        return r;
+    }
+
+    // PageBreedSalesTag's look-ups of a registry piglet (t_familyPig, its litter in t_family) that is on no sale order yet:
+    // by ear tag (getDataByEartag); by ear notch, the tag's last six characters (getDataByEarGapCode, sent as earTag) or by
+    // order number (getDataByorderNo), born in the year and of the breed (the name of the litter's breed code) sent.
+    ClassMsg RegistryPiglets(ClassMsg q, ClassMsg r)
+    {
+        Dictionary<string, string> f = Filters(q);
+        DataTable t = Need(new DataTable("t_breedSaleTag"), "pigId", "earTag", "orderNo", "roomNumber", "columnNumber", "pigCode", "birthDate",
+                           "fatherPigCode", "motherPigCode", "breed", "gender");
+        var sold = Rows(Table("t_breedSaleTag")).Select(x => S(x, "pigId")).ToList();
+        foreach (DataRow pig in Rows(Table("t_familyPig")).Where(x => !sold.Contains(S(x, "id"))))
+        {
+            DataRow litter = Rows(Table("t_family")).FirstOrDefault(x => S(x, "farrowId") == S(pig, "farrowId"));
+            DataRow code = Rows(Table("t_codeValue")).Concat(Rows(Table("sys_codeValueTemplate"))).FirstOrDefault(x => S(x, "typeKey") == "pz" && S(x, "valueCode") == S(litter, "breed"));
+            string breed = code == null ? S(litter, "breed") : S(code, "valueName");
+            bool found = q.methodName == "getDataByEartag" ? S(pig, "earTag") == Get(f, "earTag")
+                       : (q.methodName == "getDataByEarGapCode" ? S(pig, "earTag").EndsWith(Get(f, "earTag") ?? "") : S(pig, "orderNo") == Get(f, "orderNo"))
+                         && S(litter, "farrowingDate").StartsWith(Get(f, "birthYear") ?? "") && (Get(f, "breed") ?? "") == breed;
+            if (found)
+                t.Rows.Add(S(pig, "id"), S(pig, "earTag"), S(pig, "orderNo"), S(litter, "roomNumber"), "", S(pig, "pigCode"), S(litter, "farrowingDate"),
+                           S(litter, "boarEarCode"), S(litter, "earCode"), breed, S(pig, "gender"));
         }
         r.aryList.Add(t);
         return r;
@@ -784,15 +927,18 @@ class Store
         return cells;
     }
 
-    // checkBatch / checkEarCode: an entered row whose ear code and dates a stored row already has.
+    // checkBatch / checkEarCode: an entered row whose ear code and the dates it gives (a stored row may have more,
+    // filled by _defaults) a stored row already has.
     string EarCodeConflict(DataTable t, DataTable sent)
     {
         if (sent == null || !sent.Columns.Contains("earCode") || !t.Columns.Contains("earCode")) return null;
-        var dates = sent.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => n.EndsWith("Date") && t.Columns.Contains(n)).ToList();
         foreach (DataRow src in sent.Rows)
+        {
+            var dates = sent.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => n.EndsWith("Date") && t.Columns.Contains(n) && S(src, n) != "").ToList();
             if (dates.Count > 0 && S(src, "earCode") != "" && Rows(t).Any(x => S(x, "earCode") == S(src, "earCode")
                 && Same(x, "farmCode", S(src, "farmCode")) && dates.All(d => S(x, d) == S(src, d))))
                 return "耳号 " + S(src, "earCode") + " 的记录已存在！";
+        }
         return null;
     }
 
@@ -917,6 +1063,13 @@ class Store
     }
 
     DataTable ByFarm(DataTable t, string farm, bool cache = false) => Copy(t, Rows(t).Where(x => Same(x, "farmCode", farm)), cache);
+    // Whole days from a date to another (empty: today); empty when the first is no date.
+    static string Days(string from, string to)
+    {
+        DateTime a, b;
+        if (!DateTime.TryParse(to, CultureInfo.InvariantCulture, DateTimeStyles.None, out b)) b = DateTime.Today;
+        return DateTime.TryParse(from, CultureInfo.InvariantCulture, DateTimeStyles.None, out a) ? (b.Date - a.Date).Days.ToString() : "";
+    }
     static double Num(string text) { double v; return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0; }
     // "a=b;c=d" -> {a: b, c: d}
     static Dictionary<string, string> Pairs(string text) => text.Split(';').Where(x => x.Contains("=")).ToDictionary(x => x.Split('=')[0], x => x.Substring(x.IndexOf('=') + 1));
