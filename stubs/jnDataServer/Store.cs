@@ -689,7 +689,7 @@ class Store
             // A new row takes every field; an edit only the table's columns, keeping the id, KeptOnEdit and, when sent empty, creator and createTime.
             foreach (var kv in change.Where(kv => isNew || t.Columns.Contains(kv.Key) && kv.Key != "id" && !KeptOnEdit.Contains(t.TableName + "." + kv.Key)
                                                   && (kv.Value != "" || kv.Key != "creator" && kv.Key != "createTime")))
-                row[kv.Key] = kv.Value;
+                row[kv.Key] = Day(kv.Value);
             if (S(row, "id") == "") row["id"] = Guid.NewGuid().ToString();
             if (isNew)
                 foreach (DataRow d in defaults.Where(d => S(row, S(d, "column")) == ""))
@@ -918,10 +918,10 @@ class Store
         {
             var fields = e.Value as IDictionary;
             if (!(e.Key is List<int[]>) || fields == null || fields.Count == 0) continue;
-            var pairs = fields.Keys.Cast<object>().ToDictionary(k => k.ToString(), k => Convert.ToString(fields[k]));
+            var pairs = fields.Keys.Cast<object>().ToDictionary(k => k.ToString(), k => Day(Convert.ToString(fields[k])));
             if (pairs.Values.All(v => v == "") || !pairs.Keys.All(t.Columns.Contains)) continue;
             foreach (string c in BatchAlso.Where(x => x.StartsWith(t.TableName + ".")).Select(x => x.Substring(t.TableName.Length + 1)))
-                if (sent != null && sent.Columns.Contains(c)) pairs[c] = S(sent.Rows[((List<int[]>)e.Key)[0][0]], c);
+                if (sent != null && sent.Columns.Contains(c)) pairs[c] = Day(S(sent.Rows[((List<int[]>)e.Key)[0][0]], c));
             if (Rows(t).Any(x => (farm == null || Same(x, "farmCode", farm)) && pairs.All(p => S(x, p.Key) == p.Value))) cells.AddRange((List<int[]>)e.Key);
         }
         return cells;
@@ -936,7 +936,7 @@ class Store
         {
             var dates = sent.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => n.EndsWith("Date") && t.Columns.Contains(n) && S(src, n) != "").ToList();
             if (dates.Count > 0 && S(src, "earCode") != "" && Rows(t).Any(x => S(x, "earCode") == S(src, "earCode")
-                && Same(x, "farmCode", S(src, "farmCode")) && dates.All(d => S(x, d) == S(src, d))))
+                && Same(x, "farmCode", S(src, "farmCode")) && dates.All(d => S(x, d) == Day(S(src, d)))))
                 return "耳号 " + S(src, "earCode") + " 的记录已存在！";
         }
         return null;
@@ -1070,6 +1070,14 @@ class Store
         if (!DateTime.TryParse(to, CultureInfo.InvariantCulture, DateTimeStyles.None, out b)) b = DateTime.Today;
         return DateTime.TryParse(from, CultureInfo.InvariantCulture, DateTimeStyles.None, out a) ? (b.Date - a.Date).Days.ToString() : "";
     }
+    // A date as a grid's picker or a picker's text sends it (12/15/2026 12:00:00 AM, 12/15/2026, 2026/12/15) in the stored
+    // form yyyy-MM-dd, with its time when not midnight; other text as it is.
+    static readonly string[] SentDates = { "M/d/yyyy h:mm:ss tt", "M/d/yyyy", "yyyy/M/d H:mm:ss", "yyyy/M/d" };
+    static string Day(string text)
+    {
+        DateTime d;
+        return DateTime.TryParseExact(text, SentDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString(d.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss") : text;
+    }
     static double Num(string text) { double v; return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0; }
     // "a=b;c=d" -> {a: b, c: d}
     static Dictionary<string, string> Pairs(string text) => text.Split(';').Where(x => x.Contains("=")).ToDictionary(x => x.Split('=')[0], x => x.Substring(x.IndexOf('=') + 1));
@@ -1098,7 +1106,7 @@ class Store
         var f = new Dictionary<string, string>();
         foreach (IDictionary d in q.aryList.OfType<IDictionary>().Where(d => views == null || !views.Any(v => S(v, "as") == "echo" && q.aryList.IndexOf(d) == int.Parse(S(v, "slot")))))
             foreach (DictionaryEntry e in d)
-                if (e.Key is string) f[(string)e.Key] = Convert.ToString(e.Value);
+                if (e.Key is string) f[(string)e.Key] = Day(Convert.ToString(e.Value));
         for (int i = 0; i < q.aryList.Count; i++) if (q.aryList[i] is string) f["#" + i] = (string)q.aryList[i]; // "@#n" in a view's where
         DataRow farm = Get(f, "farmCode") != null && f["farmCode"] != "" ? Rows(Table("sys_pigFarm")).FirstOrDefault(x => S(x, "shortName") == f["farmCode"]) : null;
         if (farm != null) f["farmCode"] = FarmCode(farm);
