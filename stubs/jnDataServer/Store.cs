@@ -123,6 +123,8 @@ class Store
                     if (key == "t_commercialMove.fn_calculate_feedDaysAndAgeDays") return FeedAndAgeDays(q, r);
                     if (key.StartsWith("t_breedSaleTag.getDataBy")) return RegistryPiglets(q, r);
                     List<DataRow> views = Views(key);
+                    // PageMove's 天数 (days): how long the sow has been in her stage, from her event date to today.
+                    if (key == "t_move.checkEarCode") { View(q, r, views, Filters(q, views)); foreach (DataRow x in ((DataTable)r.aryList[0]).Rows) x["days"] = Days(S(x, "eventDate"), ""); return r; }
                     if (views.Count > 0) return View(q, r, views, Filters(q, views));
                     return Select(q, r, key != t.TableName && data.Tables.Contains(key) ? Table(key) : t);
                 case msgCommand.InsertData: return Insert(q, r, t, session);
