@@ -296,14 +296,14 @@ class Store
         return dic;
     }
 
-    // Head count per pen (an enabled row is one pig, or pigCount pigs); the client reads pigCount as an int.
+    // Head count per pen (an enabled row is one pig, an unsettled batch its live count); the client reads pigCount as an int.
     DataTable Livestock(string farm, params string[] tables)
     {
         var t = new DataTable("livestock");
         t.Columns.Add("roomNumber");
         t.Columns.Add("pigCount", typeof(int));
         foreach (var room in tables.SelectMany(n => Rows(Table(n))).Where(x => Same(x, "farmCode", farm) && S(x, "roomNumber") != "" && (!x.Table.Columns.Contains("mark") || IsOn(S(x, "mark")))).GroupBy(x => S(x, "roomNumber")))
-            t.Rows.Add(room.Key, room.Sum(x => S(x, "pigCount") == "" ? 1 : (int)Num(S(x, "pigCount"))));
+            t.Rows.Add(room.Key, room.Sum(x => !x.Table.Columns.Contains("batchNo") ? 1 : S(x, "status") == "已结算" ? 0 : Live(S(x, "farmCode"), S(x, "batchNo"))));
         return t;
     }
 
@@ -454,9 +454,12 @@ class Store
         string upTo = f.Where(kv => kv.Key.EndsWith("Date")).Select(kv => kv.Value).FirstOrDefault() ?? "";
         DataTable t = Need(new DataTable("liveCount"), "farmCode", "batchNo", "pigCount");
         foreach (DataRow b in Rows(Table("t_batchHistory")).Where(x => Same(x, "farmCode", Get(f, "farmCode"))))
-            t.Rows.Add(S(b, "farmCode"), S(b, "batchNo"), Rows(BatchChanges(S(b, "farmCode"), S(b, "batchNo"), upTo)).Sum(x => (int)Num(S(x, "pigCount"))).ToString());
+            t.Rows.Add(S(b, "farmCode"), S(b, "batchNo"), Live(S(b, "farmCode"), S(b, "batchNo"), upTo).ToString());
         return t;
     }
+
+    // A batch's live count: the sum of its changes (see BatchChanges).
+    int Live(string farm, string batch, string upTo = "") => Rows(BatchChanges(farm, batch, upTo)).Sum(x => (int)Num(S(x, "pigCount")));
 
     // F3's details of a batch from its records: each change (batchNoDetails); per day the pigs moved in and out, dead and
     // sold, and the live count after them (batchNoPigCountChange); per day the materials used, a column each (batchNoUseMaterielChange).
@@ -734,11 +737,12 @@ class Store
     }
 
     // A rule value: text; "@col" the row's column (or the field sent with it); "@table.col" that column of the table's
-    // row with the row's farmCode and earCode (its pig); "@…+N" a date N days later.
+    // row with the row's farmCode and earCode (its pig); "@…+N" a date N days later; "@live" the live count of the row's batch.
     string Value(DataRow row, string spec, Dictionary<string, string> sent = null)
     {
         if (!spec.StartsWith("@")) return spec;
         string s = spec.Substring(1);
+        if (s == "live") return Live(S(row, "farmCode"), S(row, "batchNo")).ToString();
         int days = s.Contains("+") ? int.Parse(s.Substring(s.IndexOf('+') + 1)) : 0;
         if (days != 0) s = s.Substring(0, s.IndexOf('+'));
         string[] p = s.Split('.');
