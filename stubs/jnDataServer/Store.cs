@@ -123,6 +123,8 @@ class Store
                     if (key == "t_commercialMove.fn_calculate_feedDaysAndAgeDays") return FeedAndAgeDays(q, r);
                     if (key.StartsWith("t_breedSaleTag.getDataBy")) return RegistryPiglets(q, r);
                     List<DataRow> views = Views(key);
+                    // PageMove's 天数 (days): how long the sow has been in her stage, from her event date to today.
+                    if (key == "t_move.checkEarCode") { View(q, r, views, Filters(q, views)); foreach (DataRow x in ((DataTable)r.aryList[0]).Rows) x["days"] = Days(S(x, "eventDate"), ""); return r; }
                     if (views.Count > 0) return View(q, r, views, Filters(q, views));
                     return Select(q, r, key != t.TableName && data.Tables.Contains(key) ? Table(key) : t);
                 case msgCommand.InsertData: return Insert(q, r, t, session);
@@ -294,14 +296,14 @@ class Store
         return dic;
     }
 
-    // Head count per pen (an enabled row is one pig, or pigCount pigs); the client reads pigCount as an int.
+    // Head count per pen (an enabled row is one pig, an unsettled batch its live count); the client reads pigCount as an int.
     DataTable Livestock(string farm, params string[] tables)
     {
         var t = new DataTable("livestock");
         t.Columns.Add("roomNumber");
         t.Columns.Add("pigCount", typeof(int));
         foreach (var room in tables.SelectMany(n => Rows(Table(n))).Where(x => Same(x, "farmCode", farm) && S(x, "roomNumber") != "" && (!x.Table.Columns.Contains("mark") || IsOn(S(x, "mark")))).GroupBy(x => S(x, "roomNumber")))
-            t.Rows.Add(room.Key, room.Sum(x => S(x, "pigCount") == "" ? 1 : (int)Num(S(x, "pigCount"))));
+            t.Rows.Add(room.Key, room.Sum(x => !x.Table.Columns.Contains("batchNo") ? 1 : S(x, "status") == "已结算" ? 0 : Live(S(x, "farmCode"), S(x, "batchNo"))));
         return t;
     }
 
@@ -452,9 +454,12 @@ class Store
         string upTo = f.Where(kv => kv.Key.EndsWith("Date")).Select(kv => kv.Value).FirstOrDefault() ?? "";
         DataTable t = Need(new DataTable("liveCount"), "farmCode", "batchNo", "pigCount");
         foreach (DataRow b in Rows(Table("t_batchHistory")).Where(x => Same(x, "farmCode", Get(f, "farmCode"))))
-            t.Rows.Add(S(b, "farmCode"), S(b, "batchNo"), Rows(BatchChanges(S(b, "farmCode"), S(b, "batchNo"), upTo)).Sum(x => (int)Num(S(x, "pigCount"))).ToString());
+            t.Rows.Add(S(b, "farmCode"), S(b, "batchNo"), Live(S(b, "farmCode"), S(b, "batchNo"), upTo).ToString());
         return t;
     }
+
+    // A batch's live count: the sum of its changes (see BatchChanges).
+    int Live(string farm, string batch, string upTo = "") => Rows(BatchChanges(farm, batch, upTo)).Sum(x => (int)Num(S(x, "pigCount")));
 
     // F3's details of a batch from its records: each change (batchNoDetails); per day the pigs moved in and out, dead and
     // sold, and the live count after them (batchNoPigCountChange); per day the materials used, a column each (batchNoUseMaterielChange).
@@ -689,7 +694,7 @@ class Store
             // A new row takes every field; an edit only the table's columns, keeping the id, KeptOnEdit and, when sent empty, creator and createTime.
             foreach (var kv in change.Where(kv => isNew || t.Columns.Contains(kv.Key) && kv.Key != "id" && !KeptOnEdit.Contains(t.TableName + "." + kv.Key)
                                                   && (kv.Value != "" || kv.Key != "creator" && kv.Key != "createTime")))
-                row[kv.Key] = kv.Value;
+                row[kv.Key] = Day(kv.Value);
             if (S(row, "id") == "") row["id"] = Guid.NewGuid().ToString();
             if (isNew)
                 foreach (DataRow d in defaults.Where(d => S(row, S(d, "column")) == ""))
@@ -732,11 +737,12 @@ class Store
     }
 
     // A rule value: text; "@col" the row's column (or the field sent with it); "@table.col" that column of the table's
-    // row with the row's farmCode and earCode (its pig); "@…+N" a date N days later.
+    // row with the row's farmCode and earCode (its pig); "@…+N" a date N days later; "@live" the live count of the row's batch.
     string Value(DataRow row, string spec, Dictionary<string, string> sent = null)
     {
         if (!spec.StartsWith("@")) return spec;
         string s = spec.Substring(1);
+        if (s == "live") return Live(S(row, "farmCode"), S(row, "batchNo")).ToString();
         int days = s.Contains("+") ? int.Parse(s.Substring(s.IndexOf('+') + 1)) : 0;
         if (days != 0) s = s.Substring(0, s.IndexOf('+'));
         string[] p = s.Split('.');
@@ -882,6 +888,9 @@ class Store
         {
             // A look-up by ear code (views of table.method): [farmCode, earCode] may come as plain texts.
             if (!q.aryList.OfType<IDictionary>().Any()) { f["farmCode"] = Item(q, 0) ?? ""; f["earCode"] = Item(q, 1) ?? ""; }
+            // A sow's 调入耳号 (checkEarCodeIn) that a sow of the target farm already has is refused; else its pens are listed.
+            if (q.methodName == "checkEarCodeIn" && Rows(Table("t_sowPig")).Any(x => Same(x, "farmCode", Get(f, "farmCode")) && S(x, "earCode") == Get(f, "earCode") && IsOn(S(x, "mark"))))
+                return Fail(r, "耳号 " + Get(f, "earCode") + " 在调入猪场已存在！");
             View(q, r, views, f);
             if (((DataTable)r.aryList[0]).Rows.Count == 0 && views.Any(v => Table(S(v, "from")).Columns.Contains("earCode")))
             {
@@ -918,10 +927,10 @@ class Store
         {
             var fields = e.Value as IDictionary;
             if (!(e.Key is List<int[]>) || fields == null || fields.Count == 0) continue;
-            var pairs = fields.Keys.Cast<object>().ToDictionary(k => k.ToString(), k => Convert.ToString(fields[k]));
+            var pairs = fields.Keys.Cast<object>().ToDictionary(k => k.ToString(), k => Day(Convert.ToString(fields[k])));
             if (pairs.Values.All(v => v == "") || !pairs.Keys.All(t.Columns.Contains)) continue;
             foreach (string c in BatchAlso.Where(x => x.StartsWith(t.TableName + ".")).Select(x => x.Substring(t.TableName.Length + 1)))
-                if (sent != null && sent.Columns.Contains(c)) pairs[c] = S(sent.Rows[((List<int[]>)e.Key)[0][0]], c);
+                if (sent != null && sent.Columns.Contains(c)) pairs[c] = Day(S(sent.Rows[((List<int[]>)e.Key)[0][0]], c));
             if (Rows(t).Any(x => (farm == null || Same(x, "farmCode", farm)) && pairs.All(p => S(x, p.Key) == p.Value))) cells.AddRange((List<int[]>)e.Key);
         }
         return cells;
@@ -936,7 +945,7 @@ class Store
         {
             var dates = sent.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => n.EndsWith("Date") && t.Columns.Contains(n) && S(src, n) != "").ToList();
             if (dates.Count > 0 && S(src, "earCode") != "" && Rows(t).Any(x => S(x, "earCode") == S(src, "earCode")
-                && Same(x, "farmCode", S(src, "farmCode")) && dates.All(d => S(x, d) == S(src, d))))
+                && Same(x, "farmCode", S(src, "farmCode")) && dates.All(d => S(x, d) == Day(S(src, d)))))
                 return "耳号 " + S(src, "earCode") + " 的记录已存在！";
         }
         return null;
@@ -1070,6 +1079,14 @@ class Store
         if (!DateTime.TryParse(to, CultureInfo.InvariantCulture, DateTimeStyles.None, out b)) b = DateTime.Today;
         return DateTime.TryParse(from, CultureInfo.InvariantCulture, DateTimeStyles.None, out a) ? (b.Date - a.Date).Days.ToString() : "";
     }
+    // A date as a grid's picker or a picker's text sends it (12/15/2026 12:00:00 AM, 12/15/2026, 2026/12/15) in the stored
+    // form yyyy-MM-dd, with its time when not midnight; other text as it is.
+    static readonly string[] SentDates = { "M/d/yyyy h:mm:ss tt", "M/d/yyyy", "yyyy/M/d H:mm:ss", "yyyy/M/d" };
+    static string Day(string text)
+    {
+        DateTime d;
+        return DateTime.TryParseExact(text, SentDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString(d.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss") : text;
+    }
     static double Num(string text) { double v; return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0; }
     // "a=b;c=d" -> {a: b, c: d}
     static Dictionary<string, string> Pairs(string text) => text.Split(';').Where(x => x.Contains("=")).ToDictionary(x => x.Split('=')[0], x => x.Substring(x.IndexOf('=') + 1));
@@ -1098,7 +1115,7 @@ class Store
         var f = new Dictionary<string, string>();
         foreach (IDictionary d in q.aryList.OfType<IDictionary>().Where(d => views == null || !views.Any(v => S(v, "as") == "echo" && q.aryList.IndexOf(d) == int.Parse(S(v, "slot")))))
             foreach (DictionaryEntry e in d)
-                if (e.Key is string) f[(string)e.Key] = Convert.ToString(e.Value);
+                if (e.Key is string) f[(string)e.Key] = Day(Convert.ToString(e.Value));
         for (int i = 0; i < q.aryList.Count; i++) if (q.aryList[i] is string) f["#" + i] = (string)q.aryList[i]; // "@#n" in a view's where
         DataRow farm = Get(f, "farmCode") != null && f["farmCode"] != "" ? Rows(Table("sys_pigFarm")).FirstOrDefault(x => S(x, "shortName") == f["farmCode"]) : null;
         if (farm != null) f["farmCode"] = FarmCode(farm);
