@@ -888,8 +888,8 @@ class Store
         {
             // A look-up by ear code (views of table.method): [farmCode, earCode] may come as plain texts.
             if (!q.aryList.OfType<IDictionary>().Any()) { f["farmCode"] = Item(q, 0) ?? ""; f["earCode"] = Item(q, 1) ?? ""; }
-            // A sow's 调入耳号 (checkEarCodeIn) that a sow of the target farm already has is refused; else its pens are listed.
-            if (q.methodName == "checkEarCodeIn" && Rows(Table("t_sowPig")).Any(x => Same(x, "farmCode", Get(f, "farmCode")) && S(x, "earCode") == Get(f, "earCode") && IsOn(S(x, "mark"))))
+            // A sow's or boar's 调入耳号 (checkEarCodeIn, checkEarCodeForSingleDR) that one of the target farm already has is refused; else its pens are listed.
+            if ((q.methodName == "checkEarCodeIn" || q.methodName == "checkEarCodeForSingleDR") && Rows(Table(q.methodName == "checkEarCodeIn" ? "t_sowPig" : "t_boarPig")).Any(x => Same(x, "farmCode", Get(f, "farmCode")) && S(x, "earCode") == Get(f, "earCode") && IsOn(S(x, "mark"))))
                 return Fail(r, "耳号 " + Get(f, "earCode") + " 在调入猪场已存在！");
             View(q, r, views, f);
             if (((DataTable)r.aryList[0]).Rows.Count == 0 && views.Any(v => Table(S(v, "from")).Columns.Contains("earCode")))
