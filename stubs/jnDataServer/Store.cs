@@ -319,6 +319,8 @@ class Store
         var named = t.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => n.EndsWith("Name") || n.EndsWith("Id")).ToList();
         if (text != null && !Markers.Contains(text) && named.Count > 0) rows = rows.Where(x => named.Any(c => S(x, c) == text));
         var list = rows.ToList();
+        // F1's list: a batch not yet settled shows its live count (see Live).
+        if (t.TableName == "t_batchHistory") foreach (DataRow x in list.Where(x => S(x, "status") != "已结算")) x["pigCount"] = Live(S(x, "farmCode"), S(x, "batchNo")).ToString();
         foreach (DataRow total in Rows(Table("_totals")).Where(x => S(x, "table") == t.TableName))
         {
             string sum = list.Sum(x => Num(S(x, S(total, "of")))).ToString(CultureInfo.InvariantCulture);
@@ -777,7 +779,8 @@ class Store
         return r;
     }
 
-    // The pregnancy check's sow: her parity and pen, her latest mating and its days to the test date sent (else today).
+    // The pregnancy check's sow: her parity and pen, her latest mating and its days to the test date sent (else today);
+    // with no mating record, a sow set up as mated (妊娠, see SetUpStage) was mated on her event date.
     ClassMsg PregnancyCheckSow(ClassMsg q, ClassMsg r)
     {
         Dictionary<string, string> f = Filters(q);
@@ -786,7 +789,7 @@ class Store
         if (sow != null)
         {
             string mated = Rows(Table("t_mating")).Where(x => Same(x, "farmCode", S(sow, "farmCode")) && S(x, "earCode") == S(sow, "earCode"))
-                .Select(x => S(x, "matingDate")).DefaultIfEmpty("").Max();
+                .Select(x => S(x, "matingDate")).DefaultIfEmpty(S(sow, "pigStatus") == "妊娠" ? S(sow, "eventDate") : "").Max();
             t.Rows.Add(S(sow, "farmCode"), S(sow, "earCode"), S(sow, "parity"), S(sow, "roomNumber"), mated, Days(mated, Get(f, "testDate")));
         }
         r.aryList.Add(t);
