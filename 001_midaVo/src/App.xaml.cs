@@ -1634,6 +1634,12 @@ namespace midaVo
                         {
                             continue;
                         }
+                        DataGridTextColumn textColumn = datagrid.Columns[i] as DataGridTextColumn;
+                        Binding binding = textColumn == null ? null : textColumn.Binding as Binding;
+                        if (datagrid.Columns[i].Header.ToString() != "序号" && (binding == null || binding.Path == null || binding.Path.Path == ""))
+                        {
+                            continue;
+                        }
                         if (i > 0)
                         {
                             str += "\t";
