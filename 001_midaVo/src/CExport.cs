@@ -42,7 +42,7 @@ namespace midaVo
                 // Nothing is written unless the range can be saved as RTF.
                 if (textRange.CanSave(DataFormats.Rtf))
                 {
-                    using (Stream fs = File.OpenWrite(dlg.FileName))
+                    using (Stream fs = File.Create(dlg.FileName))
                     {
                         textRange.Save(fs, System.Windows.DataFormats.Rtf, true);
                     }
