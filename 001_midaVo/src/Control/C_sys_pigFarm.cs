@@ -106,7 +106,7 @@ namespace midaVo.Control
             System.Data.DataTable dt = (pageGrid.gridList.ItemsSource as System.Data.DataView).Table;
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                if (dt.Rows[i]["id"].ToString() == dtEdit.Rows[0]["id"].ToString())
+                if (dt.Rows[i].RowState != System.Data.DataRowState.Deleted && dt.Rows[i]["id"].ToString() == dtEdit.Rows[0]["id"].ToString())
                 {
                     for (int j = 0; j < dtEdit.Columns.Count; j++)
                     {
@@ -136,7 +136,7 @@ namespace midaVo.Control
             dt = (page.gridList.ItemsSource as System.Data.DataView).Table;
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                if (dt.Rows[i]["id"].ToString() == deleteId)
+                if (dt.Rows[i].RowState != System.Data.DataRowState.Deleted && dt.Rows[i]["id"].ToString() == deleteId)
                 {
                     // Delete only marks the row as deleted. DefaultView hides deleted rows, so the
                     // row drops out of the grid.
