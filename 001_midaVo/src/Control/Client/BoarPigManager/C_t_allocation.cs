@@ -269,7 +269,7 @@ namespace midaVo.Control.Client.BoarPigManager
             }
             else
             {
-                Pages.PagesClient.BoarPigManager.PageBoarPig page = ob as Pages.PagesClient.BoarPigManager.PageBoarPig;
+                Pages.PagesClient.BoarPigManager.PageBoarAllocation page = ob as Pages.PagesClient.BoarPigManager.PageBoarAllocation;
                 // Only row 0 of the reply is used. Its mark becomes 启用 for "True" and 禁用 for any
                 // other value, DBNull included.
                 DataTable tabRecord = cmRecv.aryList[0] as DataTable;
