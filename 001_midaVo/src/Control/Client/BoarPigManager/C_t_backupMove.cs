@@ -58,7 +58,7 @@ namespace midaVo.Control.Client.BoarPigManager
             }
             else
             {
-                Pages.PagesClient.BoarPigManager.PageBoarAllocation page = ob as Pages.PagesClient.BoarPigManager.PageBoarAllocation;
+                Pages.PagesClient.BoarPigManager.PageBoarBackupMove page = ob as Pages.PagesClient.BoarPigManager.PageBoarBackupMove;
                 if (cmRecv.aryList.Count == 1)
                 {
                     // int.Parse throws on a non-integer item. A value above 0 flags a duplicate,
@@ -227,7 +227,7 @@ namespace midaVo.Control.Client.BoarPigManager
             }
             else
             {
-                Pages.PagesClient.BoarPigManager.PageBoarPig page = ob as Pages.PagesClient.BoarPigManager.PageBoarPig;
+                Pages.PagesClient.BoarPigManager.PageBoarBackupMove page = ob as Pages.PagesClient.BoarPigManager.PageBoarBackupMove;
                 // Only row 0 is used. A mark other than "True", DBNull included, shows as 禁用.
                 DataTable tabRecord = cmRecv.aryList[0] as DataTable;
                 //将返回结果处理
