@@ -66,12 +66,12 @@ namespace midaVo.Control.Client.BoarPigManager
             {
                 if ((cmRecv.aryList[1]).ToString() == "batch")
                 {
-                    // Even an empty batch list is stored and reported with
-                    // exeAllCheckSuccessOper(false).
+                    // The batch list is stored, and the check is reported as passed
+                    // only when the list is empty.
                     List<int[]> lstIntBatchErr = cmRecv.aryList[0] as List<int[]>;
                     pbp.lstIntErr = lstIntBatchErr;
                     pbp.batchSetCellErr(lstIntBatchErr);
-                    pbp.exeAllCheckSuccessOper(false);
+                    pbp.exeAllCheckSuccessOper(lstIntBatchErr != null && lstIntBatchErr.Count == 0);
                 }
             }
         }
