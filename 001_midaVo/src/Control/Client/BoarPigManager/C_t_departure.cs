@@ -234,7 +234,7 @@ namespace midaVo.Control.Client.BoarPigManager
                 App.PageMessageBox(cmRecv.msgRlt, "");
                 return;
             }
-            PageBoarPig pbp = ob as PageBoarPig;
+            PageBoarDeparture pbp = ob as PageBoarDeparture;
 
             DataTable dtTemp = cmRecv.aryList[0] as DataTable;
             // Rows[0] needs a returned row. Only "True" gives 启用, and anything else gives 禁用.
