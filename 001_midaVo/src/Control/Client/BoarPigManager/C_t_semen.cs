@@ -182,7 +182,7 @@ namespace midaVo.Control.Client.BoarPigManager
                 App.PageMessageBox(cmRecv.msgRlt, "");
             else
             {
-                var page = ob as PageBoarPig;
+                var page = ob as PageBoarSemen;
                 var dataTable = cmRecv.aryList[0] as DataTable;
                 // The stored flag arrives as "True"/"False" text; "True" shows 启用 and any other
                 // value shows 禁用.
