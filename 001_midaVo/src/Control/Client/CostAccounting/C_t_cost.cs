@@ -223,6 +223,26 @@ namespace midaVo.Control.Client.CostAccounting
             // mark becomes 启用 for "True" and 禁用 for anything else. Only the grid copy gets this,
             // since App.dt_t_yard was already updated.
             dt.Rows[0]["mark"] = dt.Rows[0]["mark"].ToString() == "True" ? "启用" : "禁用";
+            // Same lookups as in Select, applied to the edited row.
+            var payType_temp = from c in App.dt_sys_codeTypeTemplate.AsEnumerable()
+                                  where c.Field<string>("typeKey") == dt.Rows[0]["payType"].ToString()
+                                  select c.Field<string>("typeName") into m
+                                  select m;
+
+            var category_temp = from c in App.dt_sys_codeTypeTemplate.AsEnumerable()
+                                   where c.Field<string>("typeKey") == dt.Rows[0]["category"].ToString()
+                                   select c.Field<string>("typeName") into m
+                                   select m;
+
+            var type_temp = from c in App.dt_sys_codeValueTemplate.AsEnumerable()
+                               where c.Field<string>("typeKey") == dt.Rows[0]["category"].ToString()
+                               && c.Field<string>("valueCode") == dt.Rows[0]["type"].ToString()
+                               select c.Field<string>("valueName") into m
+                               select m;
+
+            dt.Rows[0]["payType"] = payType_temp.ToList()[0];
+            dt.Rows[0]["category"] = category_temp.ToList()[0];
+            dt.Rows[0]["type"] = type_temp.ToList()[0];
             DataTable dtfind = (page.dgFind.ItemsSource as DataView).Table;
             for (int i = 0; i < dtfind.Rows.Count; i++)
             {
