@@ -92,6 +92,9 @@ namespace midaVo.Control.Client.DataAnalysis.Nodays
                               };
             
 
+            if (dt.Rows.Count == 0)
+                return;
+
             // Totals row: a title cell, then count, days and average for groups 1 to 3, then
             // total_days. This cell order has to follow the column order of the data rows for the
             // values to line up under them.
