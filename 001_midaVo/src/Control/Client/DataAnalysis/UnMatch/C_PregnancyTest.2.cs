@@ -144,6 +144,12 @@ namespace midaVo.Control.Client.DataAnalysis.UnMatch
                     textRange.Text = rlt.ElementAt(i).rlt.ToString();
                 }
 
+                for (int i = 1; i < 13; i++)
+                {
+                    var paragraph = rgBottom.Rows[0].Cells[i].Blocks.ElementAt(0) as Paragraph;
+                    paragraph.Inlines.Clear();
+                }
+
                 for (int i = 0; i < rlt1.Count(); i++)
                 {
                     var paragraph = rgBottom.Rows[0].Cells[i + 1].Blocks.ElementAt(0) as Paragraph;
