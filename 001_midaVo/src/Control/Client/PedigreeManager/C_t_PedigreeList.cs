@@ -224,6 +224,8 @@ namespace midaVo.Control.Client.PedigreeManager
             {
                 PagePedigreeList aimPage = ob as PagePedigreeList;
                 DataTable dt = (DataTable)cmRecv.aryList[0];
+                dt = Method.Method.replaceType(dt, "breed", "品种", "");
+                dt = Method.Method.replaceType(dt, "breeds", "品系", "");
 
                 DataTable dtModify = ((DataView)aimPage.dgFind.ItemsSource).Table;
                 for (int i = 0; i < dtModify.Rows.Count; i++)
