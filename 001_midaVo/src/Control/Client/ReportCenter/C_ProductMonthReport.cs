@@ -154,6 +154,33 @@ namespace midaVo.Control.Client.ReportCenter
                                 {
                                     flagNewTotalRow = true;
                                 }
+                                else
+                                {
+                                    // A single-row run gets no subtotal; the sums restart from the current row.
+                                    lstDecimal.Clear();
+                                    int n = 0;
+                                    while (n < rowGroup.Rows[i].Cells.Count)
+                                    {
+                                        try
+                                        {
+                                            Paragraph p = rowGroup.Rows[i].Cells[n].Blocks.ElementAt(0) as Paragraph;
+                                            Run r = p.Inlines.ElementAt(0) as Run;
+                                            try
+                                            {
+                                                lstDecimal.Add(decimal.Parse(r.Text));
+                                            }
+                                            catch (Exception eee)
+                                            {
+                                                lstDecimal.Add(decimal.Zero);
+                                            }
+                                        }
+                                        catch (Exception ee)
+                                        {
+                                            lstDecimal.Add(decimal.Zero);
+                                        }
+                                        n++;
+                                    }
+                                }
                                 flagTotalBatchNo = false;
                             }
                         }
@@ -254,9 +281,9 @@ namespace midaVo.Control.Client.ReportCenter
                 if (flagNewTotalRow == true & flagBatchNo == false)
                 {
                     //如果是最后一行数据,判断当前最后的批次是否结束统计,如果结束,则补充最后一行数据
-                    if (i == rowGroup.Rows.Count - 1)
+                    if (i == rowGroup.Rows.Count - 1 && flagTotalBatchNo)
                     {
-                        // On the last row the subtotal goes after it and the pass stops.
+                        // When the run reaches the last row the subtotal goes after it and the pass stops.
                         rowGroup.Rows.Insert(rowGroup.Rows.Count, newRow);
                         break;
                     }
