@@ -159,6 +159,8 @@ namespace midaVo.Control.Client.SowPigManager
             else
             {
                 DataTable dt = cmRecv.aryList[0] as DataTable;
+                dt = Method.Method.replaceYardRoomNumber(dt, "outRoomNumber", "id");
+                dt = Method.Method.replaceYardRoomNumber(dt, "inRoomNumber", "id");
                 PageCurr.dgFind.ItemsSource = dt.DefaultView;
                 PageCurr.curDataGrid = "dgFind";
                 //界面处理
@@ -188,6 +190,8 @@ namespace midaVo.Control.Client.SowPigManager
                 Pages.PagesClient.SowPigManager.PageBackupMove PageCurr = ob as Pages.PagesClient.SowPigManager.PageBackupMove;
                 //此处更新DataGrid里面的内容
                 DataTable dt = cmRecv.aryList[0] as DataTable;
+                dt = Method.Method.replaceYardRoomNumber(dt, "outRoomNumber", "id");
+                dt = Method.Method.replaceYardRoomNumber(dt, "inRoomNumber", "id");
 
                 //修改初始数据源
                 DataTable dtSource = ((PageCurr.dgFind.ItemsSource) as DataView).Table;
