@@ -238,6 +238,10 @@ namespace midaVo.Control.Client.SowPigManager
                 Pages.PagesClient.SowPigManager.PageSowDeparture PageCurr = ob as Pages.PagesClient.SowPigManager.PageSowDeparture;
                 //此处更新DataGrid里面的内容
                 DataTable dt = cmRecv.aryList[0] as DataTable;
+                dt = Method.Method.replaceNameFromSowDepartureCause(dt, "departureCause");
+                dt = Method.Method.replaceType(dt, "pigStatus", "母猪阶段", "");
+                dt = Method.Method.replaceType(dt, "departureType", "母猪死淘类型", "");
+                dt = Method.Method.replaceYardRoomNumber(dt, "roomNumber", "id");
 
                 // "True" becomes 启用, and anything else, including null, becomes 禁用.
                 dt.Rows[0]["mark"] = dt.Rows[0]["mark"].ToString() == "True" ? "启用" : "禁用";
