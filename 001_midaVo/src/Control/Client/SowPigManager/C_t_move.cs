@@ -190,6 +190,12 @@ namespace midaVo.Control.Client.SowPigManager
             {
                 Pages.PagesClient.SowPigManager.PageMove page = ob as Pages.PagesClient.SowPigManager.PageMove;
                 DataTable dtEdit = cmRecv.aryList[0] as DataTable;
+                for (int i = 0; i < dtEdit.Rows.Count; i++)
+                {
+                    dtEdit.Rows[i]["moveType"] = dtEdit.Rows[i]["moveType"].ToString() == "0" ? "调舍" : "临产";
+                }
+                dtEdit = Method.Method.replaceYardRoomNumber(dtEdit, "roomNumber", "id");
+                dtEdit = Method.Method.replaceYardRoomNumber(dtEdit, "inRoomNumber", "id");
                 DataTable dtGrid = (page.dgFind.ItemsSource as DataView).Table;
                 for (int i = 0; i < dtGrid.Rows.Count; i++)
                 {
