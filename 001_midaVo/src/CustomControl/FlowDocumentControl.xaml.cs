@@ -188,18 +188,20 @@ namespace midaVo.CustomControl
             {
                 if (lstRow.Count != 0 && lstCln.Count != 0)
                 {                     
-                    // Each pass overwrites height, so the result is the last row in lstRow plus 2.
-                    // A last row of 20 gives 22. The width loop below likewise keeps the last
-                    // column's width plus 2.
+                    // Each pass adds a row's height plus 2, so the result covers every row in
+                    // lstRow. A single row of 20 gives 22. The width loop below likewise sums
+                    // each column's width plus 2.
+                    height = 0;
+                    width = 0;
                     for (int i = 0; i < lstRow.Count; i++)
                     {
                         Paragraph pg = (lstRow[i].Cells[0].Blocks.ElementAt(0) as Paragraph);
-                        height = getRowHeight(lstRow[i]);
+                        height += getRowHeight(lstRow[i]);
                         height += 2;//边框宽度
                     }
                     for (int i = 0; i < lstCln.Count; i++)
                     {
-                        width = lstCln[i].Width.Value;
+                        width += lstCln[i].Width.Value;
                         width += 2;//边框宽度
                     }
                     // The column header is clipped to the header row height and the row header to
