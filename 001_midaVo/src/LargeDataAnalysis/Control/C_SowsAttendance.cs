@@ -78,7 +78,7 @@ namespace midaVo.LargeDataAnalysis.Control
             /// 导出到excel
             if (cmRecv.isExport == false)
             {
-                pageTemp.dgFind.ItemsSource = (cmRecv.aryList[0] as DataTable).DefaultView;
+                pageTemp.dgFind.ItemsSource = tableChange.DefaultView;
             }
             else
             {
