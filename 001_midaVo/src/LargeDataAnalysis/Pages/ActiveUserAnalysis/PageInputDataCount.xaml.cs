@@ -478,7 +478,7 @@ namespace midaVo.LargeDataAnalysis.Pages.ActiveUserAnalysis
                 cmbCountry.ItemsSource = null;
                 return;
             }
-            string provinceId = selIndex.ToString();
+            string provinceId = ((KeyValuePair<int, string>)cmbProvince.SelectedItem).Key.ToString();
             DataRow[] dr = App.dt_S_City.Select("ProvinceID='" + provinceId + "'");
             DataTable dtCity = App.dt_S_City.Clone();
             for (int i = 0; i < dr.Length; i++)
