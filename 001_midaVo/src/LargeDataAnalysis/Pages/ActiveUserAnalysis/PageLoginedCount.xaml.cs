@@ -431,7 +431,7 @@ namespace midaVo.LargeDataAnalysis.Pages.ActiveUserAnalysis
                 cmbCountry.ItemsSource = null;
                 return;
             }
-            string provinceID = iP.ToString();
+            string provinceID = ((KeyValuePair<int, string>)cmbProvince.SelectedItem).Key.ToString();
             var rows = App.dt_S_City.Select("ProvinceID='" + provinceID + "'");
             DataTable dtC = App.dt_S_City.Clone();
             for (int iR = 0; iR < rows.Length; iR++)
