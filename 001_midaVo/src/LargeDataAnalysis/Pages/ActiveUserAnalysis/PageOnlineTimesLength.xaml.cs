@@ -390,7 +390,7 @@ namespace midaVo.LargeDataAnalysis.Pages.ActiveUserAnalysis
             }
             else
             {
-                string code = index.ToString();
+                string code = Convert.ToString(cmbProvince.SelectedValue);
                 DataRow[] drs = App.dt_S_City.Select("ProvinceID='" + code + "'");
                 DataTable dt = App.dt_S_City.Clone();
                 for (int i = 0; i < drs.Length; i++)
