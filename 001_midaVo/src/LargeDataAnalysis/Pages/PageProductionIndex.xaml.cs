@@ -359,7 +359,7 @@ namespace midaVo.LargeDataAnalysis.Pages
                 cmbCountry.ItemsSource = null;
             }
             else{
-                string prvId = pSel.ToString();
+                string prvId = Convert.ToString(cmbProvince.SelectedValue);
                 DataRow[] drCity = App.dt_S_City.Select("ProvinceID='" + prvId + "'");
                 DataTable dtCity = App.dt_S_City.Clone();
                 for (int i = 0; i < drCity.Length; i++)
