@@ -347,7 +347,7 @@ namespace midaVo.LargeDataAnalysis.Pages
                 cmbCountry.ItemsSource = null;
                 return;
             }
-            string ProvinceID = idx.ToString();
+            string ProvinceID = Convert.ToString(cmbProvince.SelectedValue);
             DataRow[] drc = App.dt_S_City.Select("ProvinceID='" + ProvinceID + "'");
             DataTable dtc = App.dt_S_City.Clone();
             for (int i = 0; i < drc.Length; i++)
