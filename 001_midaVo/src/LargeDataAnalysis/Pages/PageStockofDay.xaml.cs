@@ -382,9 +382,8 @@ namespace midaVo.LargeDataAnalysis.Pages
                 return;
             }
 
-            // The selected index is used as the ProvinceID, so province index 1 must match
-            // ProvinceID 1, and so on.
-            string strTemp = index.ToString();
+            // Cities are looked up by the selected province's ID key.
+            string strTemp = ((KeyValuePair<int, string>)cmbProvince.SelectedItem).Key.ToString();
             DataRow[] dataRowAry = App.dt_S_City.Select("ProvinceID='" + strTemp + "'");
             DataTable dtTemp = App.dt_S_City.Clone();
 
@@ -423,7 +422,7 @@ namespace midaVo.LargeDataAnalysis.Pages
                 return;
             }
 
-            // Districts are looked up by the city's ID key, unlike provinces, which use the index.
+            // Districts are looked up by the city's ID key, as cities are by the province's key.
             KeyValuePair<int, string> kvp = (KeyValuePair<int, string>)cmbCity.SelectedItem;
             string strTemp = kvp.Key.ToString();
             DataRow[] dataRowAry = App.dt_S_District.Select("CityID='" + strTemp + "'");
