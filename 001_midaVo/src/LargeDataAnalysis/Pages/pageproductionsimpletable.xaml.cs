@@ -463,7 +463,7 @@ namespace midaVo.LargeDataAnalysis.Pages
                 return;
             }
 
-            string key = indexSel.ToString();
+            string key = Convert.ToString(cmbProvince.SelectedValue);
             DataRow[] drs = App.dt_S_City.Select("ProvinceID='" + key + "'");
             DataTable dtTmp = App.dt_S_City.Clone();
 
