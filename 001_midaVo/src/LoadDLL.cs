@@ -26,7 +26,7 @@ namespace midaVo
                 || strAsName == "SuperSocket.ClientEngine.Core" || strAsName == "WPFVisifire.Charts")
             {
                 strAsName = strAsName + ".dll";
-                return Assembly.LoadFrom("dll\\" + strAsName);
+                return Assembly.LoadFrom(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dll\\" + strAsName));
 
             }
             return null;
