@@ -251,7 +251,8 @@ namespace midaVo
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            // The window stays hidden until getMenuRlt receives the menu reply and calls Show.
+            // The window stays hidden until getMenuRlt receives the menu reply and calls Show, or
+            // until GetMenu fails to send the request.
             Hide();
             GetMenu();//查询菜单
 
@@ -265,8 +266,8 @@ namespace midaVo
 
             // The frame width leaves out the tree column and the show/hide control. The frame
             // height leaves out the rows above and below it.
-            f1.Width = (this.ActualWidth - App.iMainMenuTreeColumnWidth - App.iMainMenuTreeShowHideCtrlWidth);
-            f1.Height = (this.ActualHeight - 185);
+            f1.Width = (this.Width - App.iMainMenuTreeColumnWidth - App.iMainMenuTreeShowHideCtrlWidth);
+            f1.Height = (this.Height - 185);
 
             setUserInfo();
         }
@@ -291,6 +292,7 @@ namespace midaVo
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+                this.Show();
             }
         }
 
