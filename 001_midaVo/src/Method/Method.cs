@@ -1154,9 +1154,9 @@ namespace midaVo.Method
         public static DateTime getEndMonth()
         {
             int int_day = System.Convert.ToInt32(DateTime.Now.Day);
-            // The time of day is kept from DateTime.Now. On day 10, going one month ahead and back
-            // 10 days lands on the last day of this month.
-            DateTime endMonth = DateTime.Now.AddMonths(1).AddDays(-int_day);
+            // The time of day is kept from DateTime.Now. Going back to day 1, one month ahead and
+            // back one day lands on the last day of this month.
+            DateTime endMonth = DateTime.Now.AddDays(1 - int_day).AddMonths(1).AddDays(-1);
             return endMonth;
         }
 
