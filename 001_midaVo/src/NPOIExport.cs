@@ -152,6 +152,7 @@ namespace midaVo
                     // A failure while building rows shows the exception text and returns before
                     // any file is opened.
                     MessageBox.Show(exx.ToString());
+                    App.tcpClient.mWinClnt.Dispatcher.BeginInvoke(App.tcpClient.mWinClnt.m_dDataState, new object[] { false, null });
                     return;
                 }
                 finally
@@ -306,7 +307,7 @@ namespace midaVo
                                     Dictionary<int, int> rCell = lstrCell[l];
                                     for (int f = 0; f < rCell.Count; f++)
                                     {
-                                        if (rCell.ElementAt(f).Key == m+lstRowNumber && rCell.ElementAt(0).Key != j
+                                        if (rCell.ElementAt(f).Key == m+lstRowNumber && rCell.ElementAt(0).Key != j + lstRowNumber
                                         && rCell.ElementAt(f).Value <= (numberCorrection + k))
                                         {
                                             numberCorrection++;
@@ -345,8 +346,11 @@ namespace midaVo
                         if (columnSpan > 1)
                         {
                             // A column-spanning cell starts at the running column.
-                            cell.Add(j + lstRowNumber, preColumnSpan);
-                            lstrCell.Add(cell);
+                            if (rowSpan <= 1)
+                            {
+                                cell.Add(j + lstRowNumber, preColumnSpan);
+                                lstrCell.Add(cell);
+                            }
                             mergeRow_StartRowIndex        = mergeRowIndex; 
                             mergeRow_EndRowIndex          = mergeRow_StartRowIndex + rowSpan - 1; 
                             mergeRow_FirstColumnInitIndex = cell.ElementAt(0).Value;
