@@ -199,6 +199,7 @@ namespace midaVo.Pages.Dialog
             if (isRepeat)
             {
                 // A duplicate clears the name and sends no save.
+                isSaveing = false;
                 txtBtnName.Text = "";
                 txtBtnName.Focus();
             }
