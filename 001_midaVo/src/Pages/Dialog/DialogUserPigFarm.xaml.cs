@@ -187,6 +187,11 @@ namespace midaVo.Pages.Dialog
         //获取checkBox所在的行索引
         private int getCheckRowIndex(DataGrid dgSource, CheckBox chkTarget)
         {
+            DataRowView drvTarget = chkTarget.DataContext as DataRowView;
+            if (drvTarget != null)
+            {
+                return drvTarget.Row.Table.Rows.IndexOf(drvTarget.Row);
+            }
             Method.CtrlsOper ctrsOper = new Method.CtrlsOper();
             List<CheckBox> lstChkRoom = ctrsOper.GetChildObjects<CheckBox>(dgSource, typeof(CheckBox));
             for (int i = 0; i < lstChkRoom.Count; i++)
