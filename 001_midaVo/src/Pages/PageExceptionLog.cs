@@ -81,6 +81,7 @@ namespace midaVo.Pages
 
         private void btnFind_Click(object sender, RoutedEventArgs e)
         {
+            iCurrent = 1;
             FindData(1);
         }
 
@@ -171,7 +172,8 @@ namespace midaVo.Pages
             if (cmbPageGoTo.SelectedItem != null)
             {
                 // The combo items are page numbers as text and must convert to an int.
-                FindData(Convert.ToInt32(cmbPageGoTo.SelectedItem.ToString()));
+                iCurrent = Convert.ToInt32(cmbPageGoTo.SelectedItem.ToString());
+                FindData(iCurrent);
             }
         }
 
