@@ -94,6 +94,7 @@ namespace midaVo.Pages
 
         private void btnFind_Click(object sender, RoutedEventArgs e)
         {
+            this.iCurrent = 1;
             FindData(1);
         }
 
@@ -176,7 +177,10 @@ namespace midaVo.Pages
                 return;
             // The selected item's text must convert to an int page number.
             if (this.cmbPageGoTo.SelectedItem != null)
-                FindData(Convert.ToInt32(this.cmbPageGoTo.SelectedItem.ToString()));
+            {
+                this.iCurrent = Convert.ToInt32(this.cmbPageGoTo.SelectedItem.ToString());
+                FindData(this.iCurrent);
+            }
         }
 
         private void DataGridCell_GotFocus(object sender, RoutedEventArgs e)
