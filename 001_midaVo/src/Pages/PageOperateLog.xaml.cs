@@ -108,6 +108,7 @@ namespace midaVo.Pages
 
         private void btnFind_Click(object sender, RoutedEventArgs e)
         {
+            this.iCurrent = 1;
             FindData(1);
         }
         /// <summary>
@@ -188,7 +189,8 @@ namespace midaVo.Pages
             if (this.isSelectClick == false) return;
             if (cmbPageGoTo.SelectedItem != null)
             {
-                FindData(Convert.ToInt32(cmbPageGoTo.SelectedItem.ToString()));
+                this.iCurrent = Convert.ToInt32(cmbPageGoTo.SelectedItem.ToString());
+                FindData(this.iCurrent);
 
             }
         }
