@@ -276,6 +276,10 @@ namespace midaVo.Pages.PagesClient.BoarPigManager
             // Requires the grid to already hold a DataView from a query; the export covers its
             // whole underlying table.
             DataView dv = dgFind.ItemsSource as DataView;
+            if (dv == null)
+            {
+                return;
+            }
             DataTable dtPrint = dv.Table;
 
             App.Current.Dispatcher.BeginInvoke(App.mothedNPOIExportDataGrid, dtPrint, dgFind, "采精频率",null,null);// 异步执行 执行打印功能
