@@ -1048,7 +1048,13 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private bool dgNew_EnterEvent(object sender, KeyEventArgs e)
         {
             string inventoryCount = this.dgNew.getCellValueFromBindField("inventoryCount");
-            if (int.Parse(inventoryCount) < 0)
+            int iInventoryCount;
+            if (!int.TryParse(inventoryCount, out iInventoryCount))
+            {
+                MessageBox.Show("盘点数无法识别的数字！");
+                return false;
+            }
+            if (iInventoryCount < 0)
             {
                 MessageBox.Show("盘点数不能为负！");
                 return false;
