@@ -281,7 +281,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                                                           select c).ToList();
                 if (lstDr.Count > 0)
                 {
-                    dgNew.lstDicReadItemColumn.Remove(lstDr[0]);
+                    lstDr.ForEach(d => dgNew.lstDicReadItemColumn.Remove(d));
                 }
             }
         }
@@ -1069,7 +1069,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                                                               select c ).ToList();
                     if (lstDr.Count > 0)
                     {
-                        dgNew.lstDicReadItemColumn.Remove(lstDr[0]);
+                        lstDr.ForEach(d => dgNew.lstDicReadItemColumn.Remove(d));
                     }
                 }
             }
