@@ -232,13 +232,13 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             for (int i = 0; i < dtSourceNew.Rows.Count; i++)
             {
 
-                if (int.Parse(dtSourceNew.Rows[i]["pigCount"].ToString()) > int.Parse(dtSourceNew.Rows[i]["liveCount"].ToString()))
-                {
-                    MessageBox.Show("第 " + (i + 1).ToString() + " 行数量（头）必须小于等于当前存栏（头）！");
-                    return;
-                }
                 try
                 {
+                    if (int.Parse(dtSourceNew.Rows[i]["pigCount"].ToString()) > int.Parse(dtSourceNew.Rows[i]["liveCount"].ToString()))
+                    {
+                        MessageBox.Show("第 " + (i + 1).ToString() + " 行数量（头）必须小于等于当前存栏（头）！");
+                        return;
+                    }
                     if (int.Parse(dtSourceNew.Rows[i]["pigCount"].ToString()) <= 0)
                     {
                         MessageBox.Show("第 " + (i + 1).ToString() + " 行数量（头）必须大于零！");
@@ -863,7 +863,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private bool dgNew_EnterEvent(object sender, System.Windows.Input.KeyEventArgs e)
         {
             string pigCount=dgNew.getCellValueFromBindField("pigCount", false);
-            if (int.Parse(pigCount) <= 0)
+            int iPigCount;
+            if (!int.TryParse(pigCount, out iPigCount) || iPigCount <= 0)
             {
                 MessageBox.Show("数量（头）必须大于零！");
                 return false;
