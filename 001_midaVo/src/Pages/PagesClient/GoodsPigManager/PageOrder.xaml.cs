@@ -1150,9 +1150,10 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private bool dgNew_EnterEvent(object sender, KeyEventArgs e)
         {
             string strNumber = this.dgNew.getCellValueFromBindField("pigCount", false);
+            int iNumber;
             // Returning false keeps the Enter key from completing the row while the head count is
             // 0 or less.
-            if (int.Parse(strNumber) <= 0)
+            if (!int.TryParse(strNumber, out iNumber) || iNumber <= 0)
             {
                 MessageBox.Show("引入数量必须大于零！");
                 return false;
