@@ -262,7 +262,7 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            // Only the injection date is required; supplier and model may be blank or typed
+            // The injection date and an ear code are required; supplier and model may be blank or typed
             // freely, as both combo boxes are editable.
             if (dpInjectionDate.Text.Replace(" ", "") == "")
             {
@@ -283,7 +283,12 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
             int index = int.Parse(bdInputWindow.Tag.ToString());
             // Save reads the ear-code text box, not the table, so codes the user edits in the
             // panel are what gets sent, one row each.
-            string[] arrEarCodes = txtCurEarCode.Text.Split('、');
+            string[] arrEarCodes = txtCurEarCode.Text.Split(new char[] { '、' }, StringSplitOptions.RemoveEmptyEntries);
+            if (arrEarCodes.Length == 0)
+            {
+                MessageBox.Show("耳号不能为空！");
+                return;
+            }
             for (int i = 0; i < arrEarCodes.Length; i++)
             {
                 DataRow dr = dt.NewRow();
@@ -333,7 +338,10 @@ namespace midaVo.Pages.PagesClient.ImmuneHealthcare
         private void btnRight_Click(object sender, RoutedEventArgs e)
         {
             table.Columns[clnIndex].Width = new GridLength(0);
-            clnIndex--;
+            if (clnIndex > 0)
+            {
+                clnIndex--;
+            }
         }
 
         private void btnBottom_Click(object sender, RoutedEventArgs e)
