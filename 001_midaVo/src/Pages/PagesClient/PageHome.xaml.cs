@@ -951,10 +951,10 @@ namespace midaVo.Pages.PagesClient
             #region 数据表格dataGrid1不为空
             if (dgFind.ItemsSource != null)
             {
-                // With no selection, the details panel shows the first row of the table.
+                // With no selection, the details panel shows the first row of the view.
                 int i = dgFind.SelectedIndex == -1 ? 0 : dgFind.SelectedIndex;
-                DataTable dt = (dgFind.ItemsSource as DataView).Table;
-                var dr = dt.Rows[i];
+                DataView dv = dgFind.ItemsSource as DataView;
+                var dr = dv[i].Row;
                 tbDes.Text = dr["description"].ToString();
                 tbOperType.Text = dr["operateType"].ToString();
                 tbFarmName.Text = dr["farmCode"].ToString();
