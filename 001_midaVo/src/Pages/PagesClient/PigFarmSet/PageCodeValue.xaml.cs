@@ -524,7 +524,12 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
         {
             if (tvCodeTypeTemplate.SelectedItem != null)
             {
-                DataRow dr = (dgCodeValue.CurrentItem as DataRowView).Row;
+                DataRowView drv = dgCodeValue.SelectedItem as DataRowView;
+                if (drv == null)
+                {
+                    return;
+                }
+                DataRow dr = drv.Row;
                 // The request is sent only on Yes, and the id goes out as a string.
                 if (MessageBox.Show("确定删除字典 " + dr["valueName"].ToString() + " 吗？将删除该字典相关的所有数据，删除后不可恢复！", "警告", MessageBoxButton.YesNo, MessageBoxImage.Hand) == MessageBoxResult.Yes)
                 {
@@ -657,6 +662,8 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
             if (!(e.OriginalSource is TextBlock))
                 return;
             DataGridCell dc = (e.OriginalSource as TextBlock).Parent as DataGridCell;
+            if (dc == null)
+                return;
             DataGridCellInfo DCInfo = new DataGridCellInfo(dc);
             int rowIndex = dgCodeValue.Items.IndexOf(DCInfo.Item);
             DataGridRow dataGridRow = DataGridPlus.GetRow(dgCodeValue, rowIndex);
