@@ -738,9 +738,10 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
             // deptId, gender, mark and status send the displayed text, while post and education
             // send the selected key. Keep this in mind if keys and display values ever differ.
             dicParam.Add("deptId", txtDeptId.Text.ToString());
-            // Convert.ToDateTime throws FormatException when the picker is empty or unparsable.
+            // An empty or unparsable picker sends an empty string.
             // Any date that parses is sent as zero-padded yyyy-MM-dd.
-            dicParam.Add("joinDate", Convert.ToDateTime(this.txtJoinDate.Text.Trim().ToString()).ToString("yyyy-MM-dd"));//解决日期整型转换
+            DateTime joinDate;
+            dicParam.Add("joinDate", DateTime.TryParse(this.txtJoinDate.Text.Trim(), out joinDate) ? joinDate.ToString("yyyy-MM-dd") : "");//解决日期整型转换
             dicParam.Add("mark",cmMark.Text);
             dicParam.Add("status", cmStatus.Text);
             dicParam.Add("account", txtAccount.Text.Trim());
