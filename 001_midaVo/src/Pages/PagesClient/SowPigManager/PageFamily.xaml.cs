@@ -1359,7 +1359,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
         private void btnViewPrevious_Click(object sender, RoutedEventArgs e)
         {
-            if(pFlagRowNum%20==0 || (pFlagRowNum-1) % 20 == 0)
+            if((pFlagRowNum-1) % 20 == 0)
             {
                 bdEditWindow.Visibility = Visibility.Collapsed;
                 operMessageBox(false);
@@ -1406,7 +1406,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
         }
         private void NextMethod()
         {
-            if (pFlagRowNum % 20 == 0 || (pFlagRowNum - 1) % 20 == 0)
+            // The grid holds only the current page, so the last record is the one with no rowNum after it.
+            if (((DataView)dgFind.ItemsSource).Table.Select("rowNum=" + (pFlagRowNum + 1)).Length == 0)
             {
                 bdEditWindow.Visibility = Visibility.Collapsed;
                 operMessageBox(false);
