@@ -783,6 +783,12 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 MessageBox.Show("胎次不能为空！");
                 return;
             }
+            int iParity;
+            if (!int.TryParse(parity, out iParity))
+            {
+                MessageBox.Show("胎次必须为整数！");
+                return;
+            }
             //数据检验
             if (int.Parse(parity) <= 1)
             {
