@@ -159,6 +159,7 @@ namespace midaVo
             catch (Exception exc)
             {
                 MessageBox.Show(exc.Message);
+                return;
             }
 
             // Shrinks the window to nothing instead of closing it, because getFunctionRlt needs
