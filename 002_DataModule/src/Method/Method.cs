@@ -85,9 +85,45 @@ namespace DataModule.Method
             MemoryStream stream = new MemoryStream(binaryData);
             stream.Position = 0;
             IFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new MessageBinder();
             object obj = formatter.Deserialize(stream);
 
             return obj;
+        }
+
+        private sealed class MessageBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type != null && IsAllowed(type))
+                    return type;
+                throw new SerializationException("Type not allowed: " + typeName);
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                    return IsAllowed(type.GetElementType());
+                if (type.Assembly == typeof(Method).Assembly || type.Assembly == typeof(DataTable).Assembly
+                    || type == typeof(System.Collections.ArrayList))
+                    return true;
+                if (type.Assembly != typeof(object).Assembly)
+                    return false;
+                if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
+                    || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid) || type == typeof(Version))
+                    return true;
+                if (type.IsGenericType && type.Namespace == "System.Collections.Generic")
+                {
+                    foreach (Type arg in type.GetGenericArguments())
+                    {
+                        if (!IsAllowed(arg))
+                            return false;
+                    }
+                    return true;
+                }
+                return false;
+            }
         }
 
         public static FieldInfo[] GetFieldInfoArray(object tp)
