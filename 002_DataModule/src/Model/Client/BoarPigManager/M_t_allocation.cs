@@ -4,6 +4,7 @@ namespace DataModule.Model.Client.BoarPigManager
 	/// A transfer record with an out side (farmName, farmCode, earCode, roomNumber, columnNumber)
 	/// and an in side prefixed "in". The two sides are set independently.
 	/// </summary>
+	[System.Serializable]
 	public class M_t_allocation : GenericClass
 	{
 		#region Private members
