@@ -1701,6 +1701,7 @@ namespace midaVo
                 catch (Exception e)
                 {
                     MessageBox.Show(e.ToString());
+                    tcpClient.mWinClnt.Dispatcher.BeginInvoke(tcpClient.mWinClnt.m_dDataState, new object[] { false, null });
                     return;
                 }
                 finally
@@ -1749,6 +1750,12 @@ namespace midaVo
                     {
                         // Columns with MaxWidth 0 are written here too.
                         if (datagrid.Columns[i].Header.ToString() == "id")
+                        {
+                            continue;
+                        }
+                        DataGridTextColumn textColumn = datagrid.Columns[i] as DataGridTextColumn;
+                        Binding binding = textColumn == null ? null : textColumn.Binding as Binding;
+                        if (datagrid.Columns[i].Header.ToString() != "序号" && (binding == null || binding.Path == null || binding.Path.Path == ""))
                         {
                             continue;
                         }
@@ -1804,6 +1811,7 @@ namespace midaVo
                 catch (Exception e)
                 {
                     MessageBox.Show(e.ToString());
+                    tcpClient.mWinClnt.Dispatcher.BeginInvoke(tcpClient.mWinClnt.m_dDataState, new object[] { false, null });
                     return;
                 }
                 finally

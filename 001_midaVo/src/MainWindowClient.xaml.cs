@@ -218,6 +218,7 @@ namespace midaVo
                 catch (Exception ex)
                 {
                     MessageBox.Show(ex.Message);
+                    this.Show();
                 }
             }
             else
