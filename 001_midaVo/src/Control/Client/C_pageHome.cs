@@ -69,6 +69,7 @@ namespace midaVo.Control.Client
 				DataTable dtSource = cmRecv.aryList[0] as DataTable;
 
 				pg.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
+				pg.iCurrent = cmRecv.iTargetPageIndex;
 				// The navigation bar appears only when more than 20 records exist in total.
 				if (cmRecv.iAllDataCount > 20)
 				{

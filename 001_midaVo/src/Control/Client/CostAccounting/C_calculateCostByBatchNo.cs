@@ -28,6 +28,7 @@ namespace midaVo.Control.Client.CostAccounting
             DataTable dt = cmRecv.aryList[0] as DataTable;
 
             page.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
+            page.iCurrent = cmRecv.iTargetPageIndex;
             // Above 20 records the bar shows the page count, record count and current page, and
             // otherwise it is hidden.
             if (cmRecv.iAllDataCount > 20)

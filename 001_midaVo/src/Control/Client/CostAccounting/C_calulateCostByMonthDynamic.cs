@@ -27,6 +27,7 @@ namespace midaVo.Control.Client.CostAccounting
             DataTable dt = cmRecv.aryList[0] as DataTable;
 
             page.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
+            page.iCurrent = cmRecv.iTargetPageIndex;
             // The navigation bar and its texts show only above 20 records. The page list below is
             // rebuilt either way.
             if (cmRecv.iAllDataCount > 20)

@@ -26,6 +26,7 @@ namespace midaVo.Control.Client.CostAccounting
             DataTable dt = cmRecv.aryList[0] as DataTable;
 
             page.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
+            page.iCurrent = cmRecv.iTargetPageIndex;
             // With 20 records or fewer the bar is hidden and its old texts are left unchanged.
             if (cmRecv.iAllDataCount > 20)
             {

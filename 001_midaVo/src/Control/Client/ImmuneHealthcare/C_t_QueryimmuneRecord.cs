@@ -28,6 +28,7 @@ namespace midaVo.Control.Client.ImmuneHealthcare {
             }
             System.Data.DataTable dt = ((System.Data.DataTable)(cmRecv.aryList[0]));
             page.iMaxPageCount = Method.GetPageCount(cmRecv.iAllDataCount);
+            page.iCurrent = cmRecv.iTargetPageIndex;
             // The navigation bar appears only when there are more than 20 results in total.
             if ((cmRecv.iAllDataCount > 20)) {
                 page.NavigationBar.Visibility = Visibility.Visible;

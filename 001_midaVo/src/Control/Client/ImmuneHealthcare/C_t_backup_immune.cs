@@ -26,7 +26,7 @@ namespace midaVo.Control.Client.ImmuneHealthcare
             }
         }
         /// <summary>
-        /// Same paging and export handling as the pedigree list, but iCurrent is not updated here.
+        /// Same paging and export handling as the pedigree list.
         /// </summary>
         public void Select(object ob, ClassMsg cmRecv)
         {
@@ -41,6 +41,7 @@ namespace midaVo.Control.Client.ImmuneHealthcare
                 if (!cmRecv.isExport)
                 {
                     aimPage.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
+                    aimPage.iCurrent = cmRecv.iTargetPageIndex;
                     // The navigation bar appears only above 20 records. For example, 21 records
                     // show it and 20 hide it.
                     if (cmRecv.iAllDataCount > 20)

@@ -29,6 +29,7 @@ namespace midaVo.Control.Client.Remind
 				{
 
 					pg.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
+					pg.iCurrent = cmRecv.iTargetPageIndex;
 					if (cmRecv.iAllDataCount > 20)
 					{
 						pg.NavigationBar.Visibility = Visibility.Visible;

@@ -30,6 +30,7 @@ namespace midaVo.Control.Client.Remind
 
 
 					pg.iMaxPageCount = GetPageCount(cmRecv.iAllDataCount);
+					pg.iCurrent = cmRecv.iTargetPageIndex;
 					if (cmRecv.iAllDataCount > 20)
 					{
 						pg.NavigationBar.Visibility = Visibility.Visible;

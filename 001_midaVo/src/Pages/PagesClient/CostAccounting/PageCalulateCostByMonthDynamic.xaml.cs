@@ -239,7 +239,7 @@ namespace midaVo.Pages.PagesClient.CostAccounting
             if (cmbPageGoTo.SelectedItem != null)
             {
                 // The item text must parse as an integer, or Convert.ToInt32 throws
-                // FormatException. iCurrent is not changed here.
+                // FormatException. The reply sets iCurrent to the page shown.
                 FindData(Convert.ToInt32(cmbPageGoTo.SelectedItem.ToString()));
             }
         }

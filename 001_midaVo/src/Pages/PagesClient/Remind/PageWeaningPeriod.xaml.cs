@@ -258,7 +258,7 @@ namespace midaVo.Pages.PagesClient.Remind
             {
                 if (cmbPageGoTo.SelectedItem != null)
                 {
-                    // Jumping through the combo does not update iCurrent.
+                    // The reply sets iCurrent to the page jumped to.
                     FindData(Convert.ToInt32(cmbPageGoTo.SelectedItem.ToString()));
                 }
             }
