@@ -103,6 +103,7 @@ namespace midaVo.Pages.Dialog
             this.IsEnabled = true;
             if (isRepeat)
             {
+                isSaveing = false;
                 txtAccount.Text = "";
                 txtAccount.Focus();
                 return;

@@ -635,7 +635,7 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
                 }
                 // A row counts as a platform value when its id also appears in
                 // App.dt_sys_codeValueTemplate.
-                string id = dt.Rows[i]["id"].ToString();//牧场表中值的ID
+                string id = (e.Row.Item as DataRowView)["id"].ToString();//牧场表中值的ID
                 EnumerableRowCollection<DataRow> ieResult =
                     from c in App.dt_sys_codeValueTemplate.AsEnumerable()
                     where c.Field<string>("id") == id//平台表中值的ID中寻找和牧场表中值的ID相同的记录
