@@ -1220,10 +1220,10 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private bool dgNew_EnterEvent(object sender, KeyEventArgs e)
         {
 
-            // int.Parse throws on an empty or non-numeric pigCount, and zero or less is rejected.
+            // An empty, non-numeric, zero or negative pigCount is rejected.
             string breedSows = this.dgNew.getCellValueFromBindField("pigCount",false);
-
-            if (int.Parse(breedSows) <= 0)
+            int iBreedSows;
+            if (!int.TryParse(breedSows, out iBreedSows) || iBreedSows <= 0)
             {
                 MessageBox.Show("数量（头）必须大于零！");
                 return false;

@@ -1137,8 +1137,8 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         {
 
             string pigCount = dgNew.getCellValueFromBindField("pigCount");
-            // int.Parse throws if the count cell isn't a whole number.
-            if (int.Parse(pigCount) <= 0)
+            int iPigCount;
+            if (!int.TryParse(pigCount, out iPigCount) || iPigCount <= 0)
             {
                 MessageBox.Show("数量（头）必须大于零！");
                 return false;

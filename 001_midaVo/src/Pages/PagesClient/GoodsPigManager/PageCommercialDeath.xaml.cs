@@ -1078,15 +1078,16 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         private bool dgNew_EnterEvent(object sender, KeyEventArgs e)
         {
             // Column 7 is liveCount, after id, farmCode, orderCode, deathDate, roomNumber, batchNo
-            // and deathType. A blank or non-numeric count makes int.Parse throw here.
+            // and deathType. A blank or non-numeric live count makes int.Parse throw here.
             string liveCount = new CtrlsOper().GetDataGridCellText(dgNew, App.getDataGridCurItemIndex(dgNew), 7);
             string pigCount = this.dgNew.getCellValueFromBindField("pigCount", false);
-            if (int.Parse(pigCount) <= 0)
+            int iPigCount;
+            if (!int.TryParse(pigCount, out iPigCount) || iPigCount <= 0)
             {
                 MessageBox.Show("数量（头）必须大于零！");
                 return false;
             }
-            else if (int.Parse(pigCount) > int.Parse(liveCount))
+            else if (iPigCount > int.Parse(liveCount))
             {
                 MessageBox.Show("数量（头）必须小于等于当前存栏（头）！");
                 return false;
