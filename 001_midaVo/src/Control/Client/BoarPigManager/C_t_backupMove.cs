@@ -205,9 +205,11 @@ namespace midaVo.Control.Client.BoarPigManager
             }
             else
             {
-                // The reply is bound as returned, with no pen columns mapped. The dgNew reset
-                // matches the other insert handlers.
+                // The pen columns are mapped as in Select. The dgNew reset matches the other
+                // insert handlers.
                 DataTable dt = cmRecv.aryList[0] as DataTable;
+                dt = Method.Method.replaceYardRoomNumber(dt, "inRoomNumber", "id");
+                dt = Method.Method.replaceYardRoomNumber(dt, "outRoomNumber", "id");
                 page.dgFind.ItemsSource = dt.DefaultView;
 
                 page.curDataGrid = "dgFind";

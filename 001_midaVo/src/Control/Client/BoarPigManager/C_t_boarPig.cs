@@ -147,8 +147,7 @@ namespace midaVo.Control.Client.BoarPigManager
         }
 
         /// <summary>
-        /// The reply is the refreshed list. Unlike Select, mark and room numbers are bound as
-        /// received.
+        /// The reply is the refreshed list, converted as in Select.
         /// </summary>
         public void Insert(Object ob, ClassMsg cmRecv)
         {
@@ -162,6 +161,11 @@ namespace midaVo.Control.Client.BoarPigManager
             dtTemp = midaVo.Method.Method.replaceType(dtTemp, "pigStatus", "公猪阶段", "");
             dtTemp = midaVo.Method.Method.replaceType(dtTemp, "breed", "品种", "");
             dtTemp = midaVo.Method.Method.replaceType(dtTemp, "breeds", "品系", "");
+            for (int i = 0; i < dtTemp.Rows.Count; i++)
+            {
+                dtTemp.Rows[i]["mark"] = dtTemp.Rows[i]["mark"].ToString() == "1" ? "是" : "否";
+            }
+            dtTemp = midaVo.Method.Method.replaceYardRoomNumber(dtTemp, "roomNumber", "id");
             pbp.dgFind.ItemsSource = dtTemp.DefaultView;
             pbp.operMessageBox(false, "");
             pbp.curDataGrid = "dgFind";

@@ -63,7 +63,7 @@ namespace midaVo.Control.Client.BoarPigManager
                     App.PageMessageBox(cmRecv.msgRlt, "");
                     return;
                 }
-                PageBoarSemen pbs = ob as PageBoarSemen;
+                PageBoarDeparture pbs = ob as PageBoarDeparture;
                 if (cmRecv.aryList.Count == 1)
                 {
                     // int.Parse throws on non-integer text. A value above zero marks a duplicate.
