@@ -28,6 +28,9 @@ namespace DataModule.Tests
             Assert.Equal(3, back.iTargetPageIndex);
             Assert.Equal("A栋", back.tables[0].Rows[0]["name"]);
             Assert.Equal("F01", ((Dictionary<string, string>)back.aryList[0])["farmCode"]);
+
+            msg.aryList.Add(new System.Text.StringBuilder("F01"));
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => M.RetrieveObject(M.GetBinaryFormatData(msg)));
         }
 
         [Fact]
