@@ -151,6 +151,10 @@ namespace midaVo.Control.Client.PigFarmSet
 				PageDepartment pg = ob as PageDepartment;
 				pg.operMessageBox( false, "");
 				DataTable dt = cmRecv.aryList[0] as DataTable;
+				for (int i = 0; i < dt.Rows.Count; i++)
+				{
+					dt.Rows[i]["mark"] = dt.Rows[i]["mark"].ToString() == "True" ? "启用" : "禁用";
+				}
 				// The reply table replaces the grid contents rather than being merged into them.
 				pg.dgFind.ItemsSource = dt.DefaultView;
 				pg.curDataGrid = "dgFind";
