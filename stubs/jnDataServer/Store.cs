@@ -319,7 +319,7 @@ class Store
         var named = t.Columns.Cast<DataColumn>().Select(c => c.ColumnName).Where(n => n.EndsWith("Name") || n.EndsWith("Id")).ToList();
         if (text != null && !Markers.Contains(text) && named.Count > 0) rows = rows.Where(x => named.Any(c => S(x, c) == text));
         var list = rows.ToList();
-        // F1's list: a batch not yet settled shows its live count (see Live).
+        // The batch list: a batch not yet settled shows its live count (see Live).
         if (t.TableName == "t_batchHistory") foreach (DataRow x in list.Where(x => S(x, "status") != "已结算")) x["pigCount"] = Live(S(x, "farmCode"), S(x, "batchNo")).ToString();
         foreach (DataRow total in Rows(Table("_totals")).Where(x => S(x, "table") == t.TableName))
         {
@@ -463,7 +463,7 @@ class Store
     // A batch's live count: the sum of its changes (see BatchChanges).
     int Live(string farm, string batch, string upTo = "") => Rows(BatchChanges(farm, batch, upTo)).Sum(x => (int)Num(S(x, "pigCount")));
 
-    // F3's details of a batch from its records: each change (batchNoDetails); per day the pigs moved in and out, dead and
+    // A batch's details from its records: each change (batchNoDetails); per day the pigs moved in and out, dead and
     // sold, and the live count after them (batchNoPigCountChange); per day the materials used, a column each (batchNoUseMaterielChange).
     ClassMsg BatchDetails(ClassMsg q, ClassMsg r)
     {
@@ -796,7 +796,7 @@ class Store
         return r;
     }
 
-    // A batch's age and feeding days on a move (F5): from its pigs' birth (the earliest birth date of its intake or
+    // A batch's age and feeding days on a move: from its pigs' birth (the earliest birth date of its intake or
     // farrowing, else its batchDate) and from its batchDate to the move date sent.
     ClassMsg FeedAndAgeDays(ClassMsg q, ClassMsg r)
     {
