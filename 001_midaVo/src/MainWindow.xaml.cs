@@ -764,11 +764,11 @@ namespace midaVo
         {
             // The search climbs from the clicked element to the nearest TreeViewItem, so a click
             // inside a child item resolves to that child.
-            TreeViewItem tvvv =  (VisualUpwardSearch<TreeViewItem>(e.OriginalSource as DependencyObject)) as TreeViewItem;
+            TreeViewItem tvi =  (VisualUpwardSearch<TreeViewItem>(e.OriginalSource as DependencyObject)) as TreeViewItem;
 
-            if (tvvv != null)
+            if (tvi != null)
             {
-                DataModule.Model.M_sys_menu m = tvvv.Header as DataModule.Model.M_sys_menu;
+                DataModule.Model.M_sys_menu m = tvi.Header as DataModule.Model.M_sys_menu;
 
                 // Rows with an empty windowName only group other items and open no page.
                 if(m.windowName != "")

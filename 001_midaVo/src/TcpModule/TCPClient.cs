@@ -769,9 +769,9 @@ namespace midaVo.TcpModule
 
             System.Drawing.Image img = new System.Drawing.Bitmap(iWidth, iHeight);
 
-            System.Drawing.Graphics imggg = System.Drawing.Graphics.FromImage(img);
+            System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(img);
 
-            imggg.CopyFromScreen(new System.Drawing.Point(0, 0), new System.Drawing.Point(0, 0), new System.Drawing.Size(iWidth, iHeight));
+            graphics.CopyFromScreen(new System.Drawing.Point(0, 0), new System.Drawing.Point(0, 0), new System.Drawing.Size(iWidth, iHeight));
 
             img.Save(ms, ImageFormat.Jpeg);
 

@@ -242,8 +242,8 @@ namespace midaVo.Control.Client.ImmuneHealthcare {
             int cellIndex = (colIndex + 5);
             for (int j = 0; (j < source.table.RowGroups[1].Rows.Count); j++) {
                 System.Windows.Documents.Paragraph par1_7 = (System.Windows.Documents.Paragraph)(source.table.RowGroups[1].Rows[j].Cells[cellIndex].Blocks.ElementAt(0));
-                System.Windows.Documents.InlineUIContainer uimIppc2 = (System.Windows.Documents.InlineUIContainer)(par1_7.Inlines.ElementAt(0));
-                CheckBox chk = (CheckBox)(uimIppc2.Child);
+                System.Windows.Documents.InlineUIContainer inline = (System.Windows.Documents.InlineUIContainer)(par1_7.Inlines.ElementAt(0));
+                CheckBox chk = (CheckBox)(inline.Child);
                 // Only cells without a recorded injection follow the title checkbox. Recorded ones
                 // stay checked.
                 if ((chk.Content == null)) {
@@ -260,8 +260,8 @@ namespace midaVo.Control.Client.ImmuneHealthcare {
             int cellIndex = (colIndex + 5);
             for (int j = 0; (j < source.table.RowGroups[1].Rows.Count); j++) {
                 System.Windows.Documents.Paragraph par1_7 = (System.Windows.Documents.Paragraph)(source.table.RowGroups[1].Rows[j].Cells[cellIndex].Blocks.ElementAt(0));
-                System.Windows.Documents.InlineUIContainer uimIppc2 = (System.Windows.Documents.InlineUIContainer)(par1_7.Inlines.ElementAt(0));
-                CheckBox chk = (CheckBox)(uimIppc2.Child);
+                System.Windows.Documents.InlineUIContainer inline = (System.Windows.Documents.InlineUIContainer)(par1_7.Inlines.ElementAt(0));
+                CheckBox chk = (CheckBox)(inline.Child);
                 // One checked, not yet injected cell is enough to allow opening the input window.
                 if (((chk.IsChecked.Value == true) 
                             && (chk.Content == null))) {
@@ -309,8 +309,8 @@ namespace midaVo.Control.Client.ImmuneHealthcare {
             string injectionDate = source.dpInjectionDate.SelectedDate.Value.ToString("yyyy-MM-dd");
             for (int j = 0; (j < source.table.RowGroups[1].Rows.Count); j++) {
                 System.Windows.Documents.Paragraph par1_7 = (System.Windows.Documents.Paragraph)(source.table.RowGroups[1].Rows[j].Cells[colIndex].Blocks.ElementAt(0));
-                System.Windows.Documents.InlineUIContainer uimIppc2 = (System.Windows.Documents.InlineUIContainer)(par1_7.Inlines.ElementAt(0));
-                CheckBox chk = (CheckBox)(uimIppc2.Child);
+                System.Windows.Documents.InlineUIContainer inline = (System.Windows.Documents.InlineUIContainer)(par1_7.Inlines.ElementAt(0));
+                CheckBox chk = (CheckBox)(inline.Child);
                 // Only checked cells without a date receive it. Cells with an existing date keep
                 // theirs, and afterwards chk_Click locks the newly dated cells as well.
                 if (((chk.IsChecked.Value == true) 

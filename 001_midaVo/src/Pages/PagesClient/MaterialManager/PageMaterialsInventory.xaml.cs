@@ -1179,7 +1179,7 @@ namespace midaVo.Pages.PagesClient.MaterialManager
 
                 string s2 = dgNew.getCellValueFromBindField("price", false); ;
 
-                decimal ddddd = 0;
+                decimal amount = 0;
 
                 CtrlsOper coCurrent = new CtrlsOper();
 
@@ -1191,11 +1191,11 @@ namespace midaVo.Pages.PagesClient.MaterialManager
                     // If any of the three fails to parse, both results are blanked in the catch
                     // below.
                     decimal iCount = decimal.Parse(s1) - decimal.Parse(coCurrent.GetDataGridCellText(dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 7));
-                    ddddd = iCount * decimal.Parse(s2);
+                    amount = iCount * decimal.Parse(s2);
 
-                    coCurrent.SetDataGridCellText(dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 10, ddddd.ToString());
+                    coCurrent.SetDataGridCellText(dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 10, amount.ToString());
                     coCurrent.SetDataGridCellText(dgNew, dgNew.Items.IndexOf(dgNew.CurrentItem), 11, iCount.ToString());
-                    (dgNew.CurrentItem as DataRowView)["amount"] = ddddd.ToString();
+                    (dgNew.CurrentItem as DataRowView)["amount"] = amount.ToString();
                     (dgNew.CurrentItem as DataRowView)["differenceCount"] = iCount.ToString();
 
                     // The count cell is rewritten with its decimal value, so "007.50" shows as

@@ -914,12 +914,11 @@ namespace midaVo.Pages.PagesClient.PigFarmSet
             //鼠标指向位置
             Point p = Mouse.GetPosition(dg);
             DataGridRow r = TreeHelper.FindPointProperty<DataGridRow>(dg, p);
-            DataGridRow eeee = r;
             if (r != null)
             {
                 // A right-click selects the row under the pointer, so edit and delete act on that
                 // row.
-                eeee.IsSelected = true;
+                r.IsSelected = true;
 
             }
 

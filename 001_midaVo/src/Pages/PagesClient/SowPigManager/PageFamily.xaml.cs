@@ -374,15 +374,15 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                     // bad cell stops the save and reports its 1-based row number.
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        int ii = -1;
+                        int iNipples = -1;
                         if (!string.IsNullOrEmpty(dt.Rows[i]["leftNipple"].ToString()))
                         {
-                            if (!int.TryParse(dt.Rows[i]["leftNipple"].ToString(), out ii))
+                            if (!int.TryParse(dt.Rows[i]["leftNipple"].ToString(), out iNipples))
                             {
                                 MessageBox.Show("第"+(i+1)+"行左乳头数必须正整数");
                                 return;
                             }
-                            else if (ii < 0)
+                            else if (iNipples < 0)
                             {
                                 MessageBox.Show("第" + (i+1) + "行左乳头数必须正整数");
                                 return;
@@ -390,26 +390,26 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                         }
                         if (!string.IsNullOrEmpty(dt.Rows[i]["rightNipple"].ToString()))
                         {
-                            if (!int.TryParse(dt.Rows[i]["rightNipple"].ToString(), out ii))
+                            if (!int.TryParse(dt.Rows[i]["rightNipple"].ToString(), out iNipples))
                             {
                                 MessageBox.Show("第" + (i+1) + "行右乳头数必须正整数");
                                 return;
                             }
-                            else if (ii < 0)
+                            else if (iNipples < 0)
                             {
                                 MessageBox.Show("第" + (i+1) + "行右乳头数必须正整数");
                                 return;
                             }
                         }
-                        decimal iii = 0;
+                        decimal birthWeight = 0;
                         if (!string.IsNullOrEmpty(dt.Rows[i]["birthWeight"].ToString()))
                         {
-                            if (!decimal.TryParse(dt.Rows[i]["birthWeight"].ToString(), out iii))
+                            if (!decimal.TryParse(dt.Rows[i]["birthWeight"].ToString(), out birthWeight))
                             {
                                 MessageBox.Show("第" + (i+1) + "行出生重必须正整数或带小数的数值");
                                 return;
                             }
-                            else if (iii < 0)
+                            else if (birthWeight < 0)
                             {
                                 MessageBox.Show("第" + (i+1) + "行出生重必须正整数或带小数的数值");
                                 return;
@@ -1314,29 +1314,29 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             // 2 weak give 9 healthy.
             if(currentCell.Column.Header.ToString()=="母仔"|| currentCell.Column.Header.ToString() == "公仔"|| currentCell.Column.Header.ToString() == "弱仔")
             {
-                string boarCount = dgFindSelectedTwo.getCellValueFromBindField("liveSow", false);
-                string sowCount = dgFindSelectedTwo.getCellValueFromBindField("liveBoar", false);
+                string liveSowCount = dgFindSelectedTwo.getCellValueFromBindField("liveSow", false);
+                string liveBoarCount = dgFindSelectedTwo.getCellValueFromBindField("liveBoar", false);
                 string weakCount = dgFindSelectedTwo.getCellValueFromBindField("weakCount", false);
-                if(string.IsNullOrEmpty(boarCount))
-                    boarCount ="0";
-                if (string.IsNullOrEmpty(sowCount))
-                    sowCount = "0";
+                if(string.IsNullOrEmpty(liveSowCount))
+                    liveSowCount ="0";
+                if (string.IsNullOrEmpty(liveBoarCount))
+                    liveBoarCount = "0";
                 if (string.IsNullOrEmpty(weakCount))
                     weakCount = "0";
-                int i = 0;
-                int ii = 0;
-                int iii = 0;
-                if (!int.TryParse(boarCount, out i))
+                int iLiveSow = 0;
+                int iLiveBoar = 0;
+                int iWeak = 0;
+                if (!int.TryParse(liveSowCount, out iLiveSow))
                 {
                     MessageBox.Show("母仔数字不正确");
                     return;
                 }
-                if (!int.TryParse(sowCount, out ii))
+                if (!int.TryParse(liveBoarCount, out iLiveBoar))
                 {
                     MessageBox.Show("公仔数字不正确");
                     return;
                 }
-                if (!int.TryParse(weakCount, out iii))
+                if (!int.TryParse(weakCount, out iWeak))
                 {
                     MessageBox.Show("弱仔数字不正确");
                     return;
@@ -1347,13 +1347,13 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                     DataGridCellInfo ci = new DataGridCellInfo(currentCell);
                     dgFindSelectedTwo.CurrentCell= ci;
                 }
-                int iiii = i + ii;
+                int iLive = iLiveSow + iLiveBoar;
                 DataRow r = (dgFindSelectedTwo.ItemsSource as DataView).Table.Rows[0];
-                r["liveCount"] = iiii;
-                r["healthCount"] = (iiii - iii).ToString();
-                new CtrlsOper().SetDataGridCellText(dgFindSelectedTwo, dgFindSelectedTwo.Items.IndexOf(dgFindSelectedTwo.CurrentItem),9, iiii.ToString());
-                if (iii > 0)
-                    new CtrlsOper().SetDataGridCellText(dgFindSelectedTwo, dgFindSelectedTwo.Items.IndexOf(dgFindSelectedTwo.CurrentItem), 10, (iiii - iii).ToString());
+                r["liveCount"] = iLive;
+                r["healthCount"] = (iLive - iWeak).ToString();
+                new CtrlsOper().SetDataGridCellText(dgFindSelectedTwo, dgFindSelectedTwo.Items.IndexOf(dgFindSelectedTwo.CurrentItem),9, iLive.ToString());
+                if (iWeak > 0)
+                    new CtrlsOper().SetDataGridCellText(dgFindSelectedTwo, dgFindSelectedTwo.Items.IndexOf(dgFindSelectedTwo.CurrentItem), 10, (iLive - iWeak).ToString());
             }
         }
 

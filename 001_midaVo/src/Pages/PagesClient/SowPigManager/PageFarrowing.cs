@@ -454,11 +454,11 @@ namespace midaVo.Pages.PagesClient.SowPigManager
             {
                 if (lstIntErr != null)
                 {
-                    int[] aaa = new CtrlsOper().GetRowColumnIndexFromCell(dgNew, dgc);
+                    int[] rowColumnIndex = new CtrlsOper().GetRowColumnIndexFromCell(dgNew, dgc);
                     for (int i = 0; i < lstIntErr.Count; i++)
                     {
-                        bool xxxxx= App.compareArr(lstIntErr[i], aaa);
-                        if (xxxxx)
+                        bool isErrCell= App.compareArr(lstIntErr[i], rowColumnIndex);
+                        if (isErrCell)
                         {
                             lstIntErr.RemoveAt(i);
                             break;
@@ -904,7 +904,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 {
                     return;
                 }
-                string xxx = dp.SelectedDate.Value.ToString("yyyy-MM-dd");
+                string checkDate = dp.SelectedDate.Value.ToString("yyyy-MM-dd");
             ClassMsg cm1 = new ClassMsg();
             cm1.cmd = msgCommand.SelectData;
                 cm1.mtype = msgType.SendRequest;
@@ -916,7 +916,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 /*************************************体现位置：编辑单元格完成***********************************/
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 dic.Add("earCode", earCode);
-                dic.Add("checkDate", xxx);
+                dic.Add("checkDate", checkDate);
                 dic.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
                 cm1.aryList.Add(dic);
                 byte[] data = DataModule.Method.Method.GetBinaryFormatData(cm1);
