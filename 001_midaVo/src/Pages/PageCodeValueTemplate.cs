@@ -242,7 +242,7 @@ namespace midaVo.Pages
         {
             MenuItem mItem = sender as MenuItem;
             
-            DataRow row = (System.Data.DataRow)(gdCodeValueTemplate.SelectedItem as DataRowView).Row;
+            DataRow row = (gdCodeValueTemplate.SelectedItem as DataRowView).Row;
             ClassMsg cmSend = new ClassMsg();
             cmSend.cmd = msgCommand.DeleteData;
             cmSend.mtype = msgType.SendRequest;
@@ -263,7 +263,7 @@ namespace midaVo.Pages
         }
         private void btEdit_Click(object sender, RoutedEventArgs e) //编辑字典值模板
         {
-            DataRow row = (System.Data.DataRow)(gdCodeValueTemplate.SelectedItem as DataRowView).Row;
+            DataRow row = (gdCodeValueTemplate.SelectedItem as DataRowView).Row;
             // Clone copies only the columns, and ImportRow copies the row into that empty table.
             // The dialog gets a one-row table apart from the grid's own data.
             DataTable src = (gdCodeValueTemplate.ItemsSource as DataView).Table.Clone();

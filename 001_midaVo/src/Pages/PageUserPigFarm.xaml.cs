@@ -324,7 +324,7 @@ namespace midaVo.Pages
             dtSelected.ImportRow(drSelected);
             dlgUserPigFarm = new DialogUserPigFarm();
             
-            dlgUserPigFarm.btnSave.Tag = (object)dtSelected;
+            dlgUserPigFarm.btnSave.Tag = dtSelected;
             dlgUserPigFarm.OperMode = DataOperMode.Edit;
             dlgUserPigFarm.dtUser = dtUser.Copy();
             dlgUserPigFarm.dtPigFarm = dtPigFarm.Copy();

@@ -102,41 +102,27 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
         {
             // Server replies arrive off the UI thread, so each callback queues its handler on the
             // page's Dispatcher; BeginInvoke returns without waiting for the handler to run.
-            this.Dispatcher.BeginInvoke((Delegate)this.mothedSelect, new object[1]
-              {
-                (object) cmRecv
-              });
+            this.Dispatcher.BeginInvoke(this.mothedSelect, cmRecv);
         }
 
         public void ReivceInsert(ClassMsg cmRecv)
         {
-            this.Dispatcher.BeginInvoke((Delegate)this.mothedInsert, new object[1]
-              {
-                (object) cmRecv
-              });
+            this.Dispatcher.BeginInvoke(this.mothedInsert, cmRecv);
         }
 
         public void ReivceEdit(ClassMsg cmRecv)
         {
-            this.Dispatcher.BeginInvoke((Delegate)this.mothedEdit, new object[1]
-              {
-                (object) cmRecv
-              });
+            this.Dispatcher.BeginInvoke(this.mothedEdit, cmRecv);
         }
 
         public void ReivceDelete(ClassMsg cmRecv)
         {
-            this.Dispatcher.BeginInvoke((Delegate)this.mothedDelete, new object[1]
-              {
-                (object) cmRecv
-              });
+            this.Dispatcher.BeginInvoke(this.mothedDelete, cmRecv);
         }
 
         public void ReivceCheckRepeat(ClassMsg cmRecv)
         {
-            this.Dispatcher.BeginInvoke((Delegate)this.mothedCheckRepeat, new object[1]{
-                (object) cmRecv
-              });
+            this.Dispatcher.BeginInvoke(this.mothedCheckRepeat, cmRecv);
         }
         #endregion
 

@@ -319,7 +319,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             cmSnd.aryList.Add(this.dtSourceNew);
             //以二进制的形式发送给服务器，服务器要以二进制的方式接收
 
-            byte[] buffer = DataModule.Method.Method.GetBinaryFormatData((object)cmSnd);
+            byte[] buffer = DataModule.Method.Method.GetBinaryFormatData(cmSnd);
 
             try
             {
@@ -377,7 +377,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             cmSnd.aryList.Add(dic);
             //以二进制的形式发送给服务器，服务器要以二进制的方式发送
 
-            byte[] buffer = DataModule.Method.Method.GetBinaryFormatData((object)cmSnd);
+            byte[] buffer = DataModule.Method.Method.GetBinaryFormatData(cmSnd);
 
             try
             {
@@ -405,7 +405,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             cmSnd.aryList.Add(theRow["id"].ToString());
             //以二进制的形式发送给服务器，服务器要以二进制的方式发送
 
-            byte[] buffer = DataModule.Method.Method.GetBinaryFormatData((object)cmSnd);
+            byte[] buffer = DataModule.Method.Method.GetBinaryFormatData(cmSnd);
 
             try
             {
@@ -587,7 +587,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 cmSnd.aryList.Add(dic);
                 //以二进制的形式发送给服务器，服务器要以二进制的方式发送
 
-                byte[] buffer = DataModule.Method.Method.GetBinaryFormatData((object)cmSnd);
+                byte[] buffer = DataModule.Method.Method.GetBinaryFormatData(cmSnd);
 
                 try
                 {
@@ -657,7 +657,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 cmSnd.aryList.Add(dic);
                 //以二进制的形式发送给服务器，服务器要以二进制的方式发送
 
-                byte[] buffer = DataModule.Method.Method.GetBinaryFormatData((object)cmSnd);
+                byte[] buffer = DataModule.Method.Method.GetBinaryFormatData(cmSnd);
 
                 try
                 {
@@ -721,7 +721,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
                 cmSnd.aryList.Add(dic);
                 //以二进制的形式发送给服务器，服务器要以二进制的方式发送
 
-                byte[] buffer = DataModule.Method.Method.GetBinaryFormatData((object)cmSnd);
+                byte[] buffer = DataModule.Method.Method.GetBinaryFormatData(cmSnd);
 
                 try
                 {
@@ -938,7 +938,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             cmSnd.aryList.Add(dic);
             //以二进制的形式发送给服务器，服务器要以二进制的方式发送
 
-            byte[] buffer = DataModule.Method.Method.GetBinaryFormatData((object)cmSnd);
+            byte[] buffer = DataModule.Method.Method.GetBinaryFormatData(cmSnd);
 
             try
             {
@@ -1109,7 +1109,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             dic.Add("farmCode", App.dt_PigFarm.Rows[0]["farmCode"].ToString());
             dic.Add("batchNo", batchNo);
             cmSnd.aryList.Add(dic);
-            byte[] buffer = DataModule.Method.Method.GetBinaryFormatData((object)cmSnd);
+            byte[] buffer = DataModule.Method.Method.GetBinaryFormatData(cmSnd);
 
             try
             {

@@ -457,8 +457,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                     int[] rowColumnIndex = new CtrlsOper().GetRowColumnIndexFromCell(dgNew, dgc);
                     for (int i = 0; i < lstIntErr.Count; i++)
                     {
-                        bool isErrCell= App.compareArr(lstIntErr[i], rowColumnIndex);
-                        if (isErrCell)
+                        if (App.compareArr(lstIntErr[i], rowColumnIndex))
                         {
                             lstIntErr.RemoveAt(i);
                             break;
