@@ -18,7 +18,7 @@ namespace midaVo.Control{
             // With 20 or fewer records the navigation bar is collapsed. The page list below is
             // rebuilt either way, with one entry per page.
             page_loginLog.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
-            if (cmRecv.iAllDataCount > 20) {
+            if (cmRecv.iAllDataCount > App.iRowsPerPage) {
                 page_loginLog.NavigationBar.Visibility = Visibility.Visible;
 
                 page_loginLog.tbTotalPages.Text = "共 " + page_loginLog.iMaxPageCount.ToString() + "页";

@@ -18,7 +18,7 @@ namespace midaVo.Control{
             // The navigation bar shows only above 20 records, but the go-to list is always
             // refilled with pages 1 to iMaxPageCount.
             page_ExceptionLog.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
-            if (cmRecv.iAllDataCount > 20) {
+            if (cmRecv.iAllDataCount > App.iRowsPerPage) {
                 page_ExceptionLog.NavigationBar.Visibility = Visibility.Visible;
 
                 page_ExceptionLog.tbTotalPages.Text = "共 " + page_ExceptionLog.iMaxPageCount.ToString() + "页";

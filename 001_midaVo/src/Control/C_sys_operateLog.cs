@@ -19,7 +19,7 @@ namespace midaVo.Control{
             // More than 20 records shows the navigation bar with totals and the current page. The
             // go-to list is refilled in every case.
             page_operateLog.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
-            if (cmRecv.iAllDataCount > 20) {
+            if (cmRecv.iAllDataCount > App.iRowsPerPage) {
                 page_operateLog.NavigationBar.Visibility = Visibility.Visible;
 
                 page_operateLog.tbTotalPages.Text = "共 " + page_operateLog.iMaxPageCount.ToString() + "页";

@@ -17,13 +17,13 @@ namespace midaVo.Method
         {
             // Pages hold 20 rows. 45 rows gives 3 pages, 40 gives 2, and 0 gives 0.
             Int32 Pc = 1;
-            if ((iDataCount % 20) == 0)
+            if ((iDataCount % DataModule.ServerClientParms.iPageDataCount) == 0)
             {
-                Pc = iDataCount / 20;
+                Pc = iDataCount / DataModule.ServerClientParms.iPageDataCount;
             }
             else
             {
-                Pc = iDataCount / 20 + 1;
+                Pc = iDataCount / DataModule.ServerClientParms.iPageDataCount + 1;
             }
             return Pc;
         }

@@ -55,7 +55,7 @@ namespace midaVo.TcpModule
                 loginClnt = lgn as LogimivaLia;
             }
             App.ip = App.lstServers[index].ToString();
-            ep = new IPEndPoint(IPAddress.Parse(App.ip), 2000);
+            ep = new IPEndPoint(IPAddress.Parse(App.ip), App.port);
             tcpSession = new AsyncTcpSession();
             tcpSession.ReceiveBufferSize = ServerClientParms.iRecvLen;
             tcpSession.Connected += new EventHandler(tcpSession_Connected);
@@ -80,7 +80,7 @@ namespace midaVo.TcpModule
                 if (!tcpSession.IsConnected && !blnAppExit)
                 {
                     App.ip = App.lstServers[index].ToString();
-                    ep = new IPEndPoint(IPAddress.Parse(App.ip), 2000);
+                    ep = new IPEndPoint(IPAddress.Parse(App.ip), App.port);
                     tcpSession = new AsyncTcpSession();
                     tcpSession.ReceiveBufferSize = ServerClientParms.iRecvLen;
                     tcpSession.Connected += new EventHandler(tcpSession_Connected);
@@ -178,7 +178,7 @@ namespace midaVo.TcpModule
                 return;
             }
             App.ip = App.lstServers[index].ToString();
-            ep = new IPEndPoint(IPAddress.Parse(App.ip), 2000);
+            ep = new IPEndPoint(IPAddress.Parse(App.ip), App.port);
             tcpSession = new AsyncTcpSession();
             tcpSession.ReceiveBufferSize = ServerClientParms.iRecvLen;
             tcpSession.Connected += new EventHandler(tcpSession_Connected);

@@ -71,7 +71,7 @@ namespace midaVo.Control.Client
 				pg.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
 				pg.iCurrent = cmRecv.iTargetPageIndex;
 				// The navigation bar appears only when more than 20 records exist in total.
-				if (cmRecv.iAllDataCount > 20)
+				if (cmRecv.iAllDataCount > App.iRowsPerPage)
 				{
 					pg.NavigationBar.Visibility = Visibility.Visible;
 					pg.tbTotalPages.Text = "共 " + pg.iMaxPageCount.ToString() + "页";

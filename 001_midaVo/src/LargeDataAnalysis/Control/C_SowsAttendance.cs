@@ -47,7 +47,7 @@ namespace midaVo.LargeDataAnalysis.Control
                 pageTemp.iCurrent = cmRecv.iTargetPageIndex;
 
                 // 数据网格下方翻页功能
-                if (cmRecv.iAllDataCount > 20)
+                if (cmRecv.iAllDataCount > App.iRowsPerPage)
                 {
                     pageTemp.NavigationBar.Visibility = System.Windows.Visibility.Visible;
                     pageTemp.tbTotalPages.Text = "共 " + pageTemp.iMaxPageCount.ToString() + "页";

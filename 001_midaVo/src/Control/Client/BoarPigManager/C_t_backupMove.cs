@@ -158,7 +158,7 @@ namespace midaVo.Control.Client.BoarPigManager
                     {
                         page.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
                         page.iCurrent = cmRecv.iTargetPageIndex;
-                        if (cmRecv.iAllDataCount > 20)
+                        if (cmRecv.iAllDataCount > App.iRowsPerPage)
                         {
                             page.NavigationBar.Visibility = Visibility.Visible;
                             page.tbTotalPages.Text = "共 " + page.iMaxPageCount.ToString() + "页";

@@ -95,7 +95,7 @@ namespace midaVo.Control.Client.BoarPigManager
                 pbp.iCurrent = cmRecv.iTargetPageIndex;
                 // The navigation bar is shown only above 20 rows. The page combo is refilled
                 // either way.
-                if (cmRecv.iAllDataCount > 20)
+                if (cmRecv.iAllDataCount > App.iRowsPerPage)
                 {
                     pbp.NavigationBar.Visibility = System.Windows.Visibility.Visible;
                     pbp.tbTotalPages.Text = "共 " + pbp.iMaxPageCount + "页";

@@ -83,7 +83,7 @@ namespace midaVo.Control.Client.BoarPigManager
                     page.iCurrent = cmRecv.iTargetPageIndex;
                     // With 20 records or fewer the navigation bar is hidden. Above that it shows
                     // the page count, record count and current page.
-                    if (cmRecv.iAllDataCount > 20)
+                    if (cmRecv.iAllDataCount > App.iRowsPerPage)
                     {
                         page.NavigationBar.Visibility = Visibility.Visible;
                         page.tbTotalPages.Text = "共 " + page.iMaxPageCount.ToString() + "页";

@@ -104,7 +104,7 @@ namespace midaVo.Control.Client.BoarPigManager
                 pbp.iCurrent = cmRecv.iTargetPageIndex;
                 // The navigation bar is shown only above 20 rows. With 20 or fewer it is hidden,
                 // but the combo is still refilled.
-                if (cmRecv.iAllDataCount > 20)
+                if (cmRecv.iAllDataCount > App.iRowsPerPage)
                 {
                     pbp.NavigationBar.Visibility = System.Windows.Visibility.Visible;
                     pbp.tbTotalPages.Text = "共 " + pbp.iMaxPageCount + "页";

@@ -146,7 +146,7 @@ namespace midaVo.Control.Client.BoarPigManager
                 pbd.iCurrent = cmRecv.iTargetPageIndex;
                 // The navigation bar appears only above 20 rows. The combo still lists every page
                 // from 1.
-                if (cmRecv.iAllDataCount > 20)
+                if (cmRecv.iAllDataCount > App.iRowsPerPage)
                 {
                     pbd.NavigationBar.Visibility = System.Windows.Visibility.Visible;
                     pbd.tbTotalPages.Text = "共 " + pbd.iMaxPageCount + "页";

@@ -123,7 +123,7 @@ namespace midaVo.Control.Client.BoarPigManager
                     // The paging bar is shown only when there are more than 20 records in total.
                     page.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
                     page.iCurrent = cmRecv.iTargetPageIndex;
-                    if (cmRecv.iAllDataCount > 20)
+                    if (cmRecv.iAllDataCount > App.iRowsPerPage)
                     {
                         page.NavigationBar.Visibility = Visibility.Visible;
                         page.tbTotalPages.Text = "共 " + page.iMaxPageCount + "页";

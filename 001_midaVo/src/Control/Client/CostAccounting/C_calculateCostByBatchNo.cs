@@ -31,7 +31,7 @@ namespace midaVo.Control.Client.CostAccounting
             page.iCurrent = cmRecv.iTargetPageIndex;
             // Above 20 records the bar shows the page count, record count and current page, and
             // otherwise it is hidden.
-            if (cmRecv.iAllDataCount > 20)
+            if (cmRecv.iAllDataCount > App.iRowsPerPage)
             {
                 page.NavigationBar.Visibility = Visibility.Visible;
                 page.tbTotalPages.Text = "共 " + page.iMaxPageCount + "页";

@@ -30,7 +30,7 @@ namespace midaVo.Control.Client.CostAccounting
             page.iCurrent = cmRecv.iTargetPageIndex;
             // The navigation bar and its texts show only above 20 records. The page list below is
             // rebuilt either way.
-            if (cmRecv.iAllDataCount > 20)
+            if (cmRecv.iAllDataCount > App.iRowsPerPage)
             {
                 page.NavigationBar.Visibility = Visibility.Visible;
                 page.tbTotalPages.Text = "共 " + page.iMaxPageCount + "页";

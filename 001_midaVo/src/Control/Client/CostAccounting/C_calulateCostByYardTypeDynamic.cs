@@ -28,7 +28,7 @@ namespace midaVo.Control.Client.CostAccounting
             page.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
             page.iCurrent = cmRecv.iTargetPageIndex;
             // With 20 records or fewer the bar is hidden and its old texts are left unchanged.
-            if (cmRecv.iAllDataCount > 20)
+            if (cmRecv.iAllDataCount > App.iRowsPerPage)
             {
                 page.NavigationBar.Visibility = Visibility.Visible;
                 page.tbTotalPages.Text = "共 " + page.iMaxPageCount + "页";

@@ -86,7 +86,7 @@ namespace midaVo.Control.Client.CostAccounting
 
             page.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
             page.iCurrent = cmRecv.iTargetPageIndex;
-            if (cmRecv.iAllDataCount > 20)
+            if (cmRecv.iAllDataCount > App.iRowsPerPage)
             {
                 page.NavigationBar.Visibility = System.Windows.Visibility.Visible;
                 page.tbTotalPages.Text = "共 " + page.iMaxPageCount + "页";

@@ -76,7 +76,7 @@ namespace midaVo.Control.Client.GoodsPigManager
                 {
                     curPage.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
                     curPage.iCurrent = cmRecv.iTargetPageIndex;
-                    if (cmRecv.iAllDataCount > 20)
+                    if (cmRecv.iAllDataCount > App.iRowsPerPage)
                     {
                         curPage.NavigationBar.Visibility = Visibility.Visible;
                         curPage.tbTotalPages.Text = "共 " + curPage.iMaxPageCount.ToString() + "页";

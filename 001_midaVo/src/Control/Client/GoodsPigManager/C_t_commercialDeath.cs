@@ -120,7 +120,7 @@ namespace midaVo.Control.Client.GoodsPigManager
                     pcd.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
                     pcd.iCurrent = cmRecv.iTargetPageIndex;
                     // The navigation bar is shown only when there are more than 20 rows.
-                    if (cmRecv.iAllDataCount > 20)
+                    if (cmRecv.iAllDataCount > App.iRowsPerPage)
                     {
                         pcd.NavigationBar.Visibility = System.Windows.Visibility.Visible;
                         pcd.tbTotalPages.Text = "共 " + pcd.iMaxPageCount.ToString() + "页";

@@ -128,7 +128,7 @@ namespace midaVo.Control.Client.GoodsPigManager
                                         pcci.iCurrent = cmRecv.iTargetPageIndex;
                                         // The navigation bar is shown only when there are more
                                         // than 20 rows.
-                                        if (cmRecv.iAllDataCount > 20)
+                                        if (cmRecv.iAllDataCount > App.iRowsPerPage)
                                         {
                                             pcci.NavigationBar.Visibility = System.Windows.Visibility.Visible;
                                             pcci.tbTotalPages.Text = "共 " + pcci.iMaxPageCount.ToString() + "页";

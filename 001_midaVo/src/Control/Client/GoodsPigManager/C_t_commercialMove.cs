@@ -139,7 +139,7 @@ namespace midaVo.Control.Client.GoodsPigManager
                                         pcm.iCurrent = cmRecv.iTargetPageIndex;
                                         // The navigation bar is shown only when there are more
                                         // than 20 rows.
-                                        if (cmRecv.iAllDataCount > 20)
+                                        if (cmRecv.iAllDataCount > App.iRowsPerPage)
                                         {
                                             pcm.NavigationBar.Visibility = System.Windows.Visibility.Visible;
                                             pcm.tbTotalPages.Text = "共 " + pcm.iMaxPageCount.ToString() + "页";

@@ -120,7 +120,7 @@ namespace midaVo.Control.Client.GoodsPigManager
                     pcs.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
                     pcs.iCurrent = cmRecv.iTargetPageIndex;
                     // The navigation bar is shown only when there are more than 20 rows.
-                    if (cmRecv.iAllDataCount > 20)
+                    if (cmRecv.iAllDataCount > App.iRowsPerPage)
                     {
                         pcs.NavigationBar.Visibility = System.Windows.Visibility.Visible;
                         pcs.tbTotalPages.Text = "共 " + pcs.iMaxPageCount.ToString() + "页";

@@ -98,7 +98,7 @@ namespace midaVo.Control.Client.GoodsPigManager
                     page.iCurrent = cmRecv.iTargetPageIndex;
                     // The bar is shown only above 20 rows in total. The page combo is still
                     // refilled when the bar is hidden.
-                    if (cmRecv.iAllDataCount > 20)
+                    if (cmRecv.iAllDataCount > App.iRowsPerPage)
                     {
                         page.NavigationBar.Visibility = Visibility.Visible;
                         page.tbTotalPages.Text = "共 " + page.iMaxPageCount + "页";

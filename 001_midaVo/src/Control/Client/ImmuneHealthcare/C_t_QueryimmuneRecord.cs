@@ -30,7 +30,7 @@ namespace midaVo.Control.Client.ImmuneHealthcare {
             page.iMaxPageCount = Method.GetPageCount(cmRecv.iAllDataCount);
             page.iCurrent = cmRecv.iTargetPageIndex;
             // The navigation bar appears only when there are more than 20 results in total.
-            if ((cmRecv.iAllDataCount > 20)) {
+            if ((cmRecv.iAllDataCount > App.iRowsPerPage)) {
                 page.NavigationBar.Visibility = Visibility.Visible;
                 page.tbTotalPages.Text = "共 " + (page.iMaxPageCount .ToString() + "页");
                 page.tbTotalData.Text = (cmRecv.iAllDataCount.ToString() + " 条数据");

@@ -44,7 +44,7 @@ namespace midaVo.Control.Client.ImmuneHealthcare
                     aimPage.iCurrent = cmRecv.iTargetPageIndex;
                     // The navigation bar appears only above 20 records. For example, 21 records
                     // show it and 20 hide it.
-                    if (cmRecv.iAllDataCount > 20)
+                    if (cmRecv.iAllDataCount > App.iRowsPerPage)
                     {
                         aimPage.NavigationBar.Visibility = Visibility.Visible;
                         aimPage.tbTotalPages.Text = "共 " + aimPage.iMaxPageCount.ToString() + "页";

@@ -87,7 +87,7 @@ namespace midaVo.Control.Client.ImmuneHealthcare
             obj.iMaxPageCount = midaVo.Method.Method.GetPageCount(cmRecv.iAllDataCount);
             obj.iCurrent = cmRecv.iTargetPageIndex;
             // The navigation bar is only shown when there are more than 20 rows in total.
-            if (cmRecv.iAllDataCount > 20)
+            if (cmRecv.iAllDataCount > App.iRowsPerPage)
             {
                 obj.NavigationBar.Visibility = Visibility.Visible;
                 obj.tbTotalPages.Text = "共 " + obj.iMaxPageCount.ToString() + "页";

@@ -101,7 +101,7 @@ namespace midaVo.Control.Client.MaterialManager
                     page.iCurrent = cmRecv.iTargetPageIndex;     // 当前目标分页 通用
 
                     // 分页区
-                    if (cmRecv.iAllDataCount > 20)
+                    if (cmRecv.iAllDataCount > App.iRowsPerPage)
                     {
                         page.NavigationBar.Visibility = Visibility.Visible;
                         page.tbTotalPages.Text = "共 " + page.iMaxPageCount + "页";

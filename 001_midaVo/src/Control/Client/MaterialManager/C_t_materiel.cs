@@ -107,7 +107,7 @@ namespace midaVo.Control.Client.MaterialManager
                 page.iCurrent = cmRecv.iTargetPageIndex;
 
                 // The bar appears only above 20 records; the page combo is refilled either way.
-                if (cmRecv.iAllDataCount > 20)
+                if (cmRecv.iAllDataCount > App.iRowsPerPage)
                 {
                     page.NavigationBar.Visibility = Visibility.Visible;
                     page.tbTotalPages.Text = "共 " + page.iMaxPageCount.ToString() + "页";

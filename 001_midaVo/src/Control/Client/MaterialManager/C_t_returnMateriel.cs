@@ -42,7 +42,7 @@ namespace midaVo.Control.Client.MaterialManager
             page.iCurrent = cmRecv.iTargetPageIndex;
 
             // Above 20 records the bar shows the totals; otherwise it is hidden.
-            if (cmRecv.iAllDataCount > 20)
+            if (cmRecv.iAllDataCount > App.iRowsPerPage)
             {
                 page.NavigationBar.Visibility = Visibility.Visible;
                 page.tbTotalPages.Text = "共 " + page.iMaxPageCount.ToString() + "页";

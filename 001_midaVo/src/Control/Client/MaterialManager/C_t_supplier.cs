@@ -106,7 +106,7 @@ namespace midaVo.Control.Client.MaterialManager
                 page.iCurrent = cmRecv.iTargetPageIndex;
 
                 // The navigation bar appears only above 20 records.
-                if (cmRecv.iAllDataCount > 20)
+                if (cmRecv.iAllDataCount > App.iRowsPerPage)
                 {
                     page.NavigationBar.Visibility = Visibility.Visible;
                     page.tbTotalPages.Text = "共 " + page.iMaxPageCount.ToString() + "页";

@@ -106,7 +106,7 @@ namespace midaVo.Control.Client.PedigreeManager
                         aimPage.iCurrent = cmRecv.iTargetPageIndex;
                         // The navigation bar is shown only above 20 records. For example, 45
                         // records show it and 20 records hide it.
-                        if (cmRecv.iAllDataCount > 20)
+                        if (cmRecv.iAllDataCount > App.iRowsPerPage)
                         {
                             aimPage.NavigationBar.Visibility = Visibility.Visible;
                             aimPage.tbTotalPages.Text = "共 " + aimPage.iMaxPageCount.ToString() + "页";

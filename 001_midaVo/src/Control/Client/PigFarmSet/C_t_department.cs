@@ -107,7 +107,7 @@ namespace midaVo.Control.Client.PigFarmSet
 				pg.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
 				// Stores the 1-based page index that the server answered.
 				pg.iCurrent = cmRecv.iTargetPageIndex;
-				if (cmRecv.iAllDataCount > 20)
+				if (cmRecv.iAllDataCount > App.iRowsPerPage)
 				{
 					pg.NavigationBar.Visibility = Visibility.Visible;
 					pg.tbTotalPages.Text = "共 " + pg.iMaxPageCount.ToString() + "页";

@@ -31,7 +31,7 @@ namespace midaVo.Control.Client.Remind
 
 					pg.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
 					pg.iCurrent = cmRecv.iTargetPageIndex;
-					if (cmRecv.iAllDataCount > 20)
+					if (cmRecv.iAllDataCount > App.iRowsPerPage)
 					{
 						pg.NavigationBar.Visibility = Visibility.Visible;
 						pg.tbTotalPages.Text = "共 " + pg.iMaxPageCount.ToString() + "页";

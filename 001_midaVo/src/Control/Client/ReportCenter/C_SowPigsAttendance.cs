@@ -30,7 +30,7 @@ namespace midaVo.Control.Client.ReportCenter
                 //  当前页数
                 page.iCurrent = cmRecv.iTargetPageIndex;
                 // The page bar is shown only when the total row count is above 20.
-                if (cmRecv.iAllDataCount > 20)
+                if (cmRecv.iAllDataCount > App.iRowsPerPage)
                 {
                     page.NavigationBar.Visibility = Visibility.Visible;
                     page.tbTotalPages.Text = "共 " + page.iMaxPageCount + "页";

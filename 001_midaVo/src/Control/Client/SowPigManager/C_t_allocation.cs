@@ -127,7 +127,7 @@ namespace midaVo.Control.Client.SowPigManager
                     PageCurr.iCurrent = cmRecv.iTargetPageIndex;
                     // 20 rows make one page. For example, 45 rows show the navigation bar, while
                     // 20 or fewer hide it.
-                    if (cmRecv.iAllDataCount > 20)
+                    if (cmRecv.iAllDataCount > App.iRowsPerPage)
                     {
                         PageCurr.NavigationBar.Visibility = Visibility.Visible;
                         PageCurr.tbTotalPages.Text = "共 " + PageCurr.iMaxPageCount + "页";

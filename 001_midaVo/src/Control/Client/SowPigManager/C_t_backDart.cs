@@ -54,7 +54,7 @@ namespace midaVo.Control.Client.SowPigManager
                 {
                     PageCurr.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
                     PageCurr.iCurrent = cmRecv.iTargetPageIndex;
-                    if (cmRecv.iAllDataCount > 20)
+                    if (cmRecv.iAllDataCount > App.iRowsPerPage)
                     {
                         PageCurr.NavigationBar.Visibility = Visibility.Visible;
                         PageCurr.tbTotalPages.Text = "共 " + PageCurr.iMaxPageCount + "页";

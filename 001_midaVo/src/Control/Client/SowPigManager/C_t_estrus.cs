@@ -128,7 +128,7 @@ namespace midaVo.Control.Client.SowPigManager
 
                 // The navigation bar is shown only when there are more than 20 records in total.
                 // At 20 or fewer it is hidden.
-                if (cmRecv.iAllDataCount > 20)
+                if (cmRecv.iAllDataCount > App.iRowsPerPage)
                 {
                     page.NavigationBar.Visibility = Visibility.Visible;
                     page.tbTotalPages.Text = "共 " + page.iMaxPageCount.ToString() + "页";

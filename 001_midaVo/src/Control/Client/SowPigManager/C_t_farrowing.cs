@@ -151,7 +151,7 @@ namespace midaVo.Control.Client.SowPigManager
                         pageFarrowing.iCurrent = cmRecv.iTargetPageIndex;
                         // The navigation bar is shown only when there are more than 20 rows in
                         // total; at exactly 20 it stays collapsed.
-                        if (cmRecv.iAllDataCount > 20)
+                        if (cmRecv.iAllDataCount > App.iRowsPerPage)
                         {
                             pageFarrowing.NavigationBar.Visibility = Visibility.Visible;
                             pageFarrowing.tbTotalPages.Text = "共 " + pageFarrowing.iMaxPageCount.ToString() + "页";

@@ -153,7 +153,7 @@ namespace midaVo.Control.Client.SowPigManager
                         pageMating.iCurrent = cmRecv.iTargetPageIndex;
                         // The navigation bar is shown only when there are more than 20 rows in
                         // total.
-                        if (cmRecv.iAllDataCount > 20)
+                        if (cmRecv.iAllDataCount > App.iRowsPerPage)
                         {
                             pageMating.NavigationBar.Visibility = Visibility.Visible;
                             pageMating.tbTotalPages.Text = "共 " + pageMating.iMaxPageCount.ToString() + "页";

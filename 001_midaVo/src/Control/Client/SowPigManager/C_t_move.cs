@@ -94,7 +94,7 @@ namespace midaVo.Control.Client.SowPigManager
                         page.iCurrent = cmRecv.iTargetPageIndex; ;
 
                         // The bar is shown only when the total is above 20 rows.
-                        if (cmRecv.iAllDataCount > 20)
+                        if (cmRecv.iAllDataCount > App.iRowsPerPage)
                         {
                             page.NavigationBar.Visibility = Visibility.Visible;
                             page.tbTotalPages.Text = "共 " + page.iMaxPageCount.ToString() + "页";

@@ -70,7 +70,7 @@ namespace midaVo.Control.Client.SowPigManager
                 page.iMaxPageCount = Method.Method.GetPageCount(cmRecv.iAllDataCount);
                 page.iCurrent = cmRecv.iTargetPageIndex;
 
-                if (cmRecv.iAllDataCount > 20)
+                if (cmRecv.iAllDataCount > App.iRowsPerPage)
                 {
                     page.NavigationBar.Visibility = Visibility.Visible;
                     page.tbTotalPages.Text = "共 " + page.iMaxPageCount.ToString() + "页";
