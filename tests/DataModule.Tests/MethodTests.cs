@@ -20,6 +20,8 @@ namespace DataModule.Tests
             var msg = new ClassMsg { cmd = msgCommand.SelectData, mtype = msgType.SendRequest, target = ServerClientParms.jnDataServer_Control_Client_PigFarmSet_C_t_yard, iTargetPageIndex = 3 };
             msg.tables.Add(dt);
             msg.aryList.Add(new Dictionary<string, string> { { "farmCode", "F01" } });
+            var cells = new List<int[]> { new[] { 0, 1 } };
+            msg.aryList.Add(new Dictionary<object, object> { { "farmCode", "1001" }, { cells, new Dictionary<string, string> { { "name", "配怀9" } } } });
 
             var back = (ClassMsg)M.RetrieveObject(M.GetBinaryFormatData(msg));
 
@@ -28,6 +30,11 @@ namespace DataModule.Tests
             Assert.Equal(3, back.iTargetPageIndex);
             Assert.Equal("A栋", back.tables[0].Rows[0]["name"]);
             Assert.Equal("F01", ((Dictionary<string, string>)back.aryList[0])["farmCode"]);
+            var batch = (Dictionary<object, object>)back.aryList[1];
+            Assert.Equal("1001", batch["farmCode"]);
+            var backCells = Assert.IsType<List<int[]>>(new List<object>(batch.Keys)[1]);
+            Assert.Equal(new[] { 0, 1 }, backCells[0]);
+            Assert.Equal("配怀9", ((Dictionary<string, string>)batch[backCells])["name"]);
 
             msg.aryList.Add(new System.Text.StringBuilder("F01"));
             Assert.Throws<System.Runtime.Serialization.SerializationException>(() => M.RetrieveObject(M.GetBinaryFormatData(msg)));

@@ -110,7 +110,7 @@ namespace DataModule.Method
                     return true;
                 if (type.Assembly != typeof(object).Assembly)
                     return false;
-                if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
+                if (type.IsPrimitive || type.IsEnum || type == typeof(object) || type == typeof(string) || type == typeof(decimal)
                     || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid) || type == typeof(Version))
                     return true;
                 if (type.IsGenericType && type.Namespace == "System.Collections.Generic")
