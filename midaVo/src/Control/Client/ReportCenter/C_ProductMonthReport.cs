@@ -122,28 +122,7 @@ namespace midaVo.Control.Client.ReportCenter
                                 // A null Tag on the previous row means that row is an inserted
                                 // subtotal, whose first cell has no Tag. The sums restart from the
                                 // current row.
-                                int n = 0;
-                                while (n < rowGroup.Rows[i].Cells.Count)
-                                {
-                                    try
-                                    {
-                                        Paragraph p = rowGroup.Rows[i].Cells[n].Blocks.ElementAt(0) as Paragraph;
-                                        Run r = p.Inlines.ElementAt(0) as Run;
-                                        try
-                                        {
-                                            lstDecimal.Add(decimal.Parse(r.Text));
-                                        }
-                                        catch (Exception eee)
-                                        {
-                                            lstDecimal.Add(decimal.Zero);
-                                        }
-                                    }
-                                    catch (Exception ee)
-                                    {
-                                        lstDecimal.Add(decimal.Zero);
-                                    }
-                                    n++;
-                                }
+                                addRowValues(rowGroup.Rows[i], lstDecimal);
                             }
                             else
                             {
@@ -158,28 +137,7 @@ namespace midaVo.Control.Client.ReportCenter
                                 {
                                     // A single-row run gets no subtotal; the sums restart from the current row.
                                     lstDecimal.Clear();
-                                    int n = 0;
-                                    while (n < rowGroup.Rows[i].Cells.Count)
-                                    {
-                                        try
-                                        {
-                                            Paragraph p = rowGroup.Rows[i].Cells[n].Blocks.ElementAt(0) as Paragraph;
-                                            Run r = p.Inlines.ElementAt(0) as Run;
-                                            try
-                                            {
-                                                lstDecimal.Add(decimal.Parse(r.Text));
-                                            }
-                                            catch (Exception eee)
-                                            {
-                                                lstDecimal.Add(decimal.Zero);
-                                            }
-                                        }
-                                        catch (Exception ee)
-                                        {
-                                            lstDecimal.Add(decimal.Zero);
-                                        }
-                                        n++;
-                                    }
+                                    addRowValues(rowGroup.Rows[i], lstDecimal);
                                 }
                                 flagTotalBatchNo = false;
                             }
@@ -187,28 +145,7 @@ namespace midaVo.Control.Client.ReportCenter
                         else if (i == 0)
                         {
                             // The first row seeds the sums.
-                            int n = 0;
-                            while (n < rowGroup.Rows[i].Cells.Count)
-                            {
-                                try
-                                {
-                                    Paragraph p = rowGroup.Rows[i].Cells[n].Blocks.ElementAt(0) as Paragraph;
-                                    Run r = p.Inlines.ElementAt(0) as Run;
-                                    try
-                                    {
-                                        lstDecimal.Add(decimal.Parse(r.Text));
-                                    }
-                                    catch (Exception eee)
-                                    {
-                                        lstDecimal.Add(decimal.Zero);
-                                    }
-                                }
-                                catch (Exception ee)
-                                {
-                                    lstDecimal.Add(decimal.Zero);
-                                }
-                                n++;
-                            }
+                            addRowValues(rowGroup.Rows[i], lstDecimal);
                         }
                     }
 
@@ -297,6 +234,27 @@ namespace midaVo.Control.Client.ReportCenter
             }
 
             setHeadVerticalCenter(page.table);
+        }
+
+        /// <summary>
+        /// Appends one value per cell of the row to lstDecimal. A cell whose first inline is not a
+        /// Run holding a number gives 0.
+        /// </summary>
+        private void addRowValues(TableRow row, List<decimal> lstDecimal)
+        {
+            foreach (TableCell cell in row.Cells)
+            {
+                try
+                {
+                    Paragraph p = cell.Blocks.ElementAt(0) as Paragraph;
+                    Run r = p.Inlines.ElementAt(0) as Run;
+                    lstDecimal.Add(decimal.Parse(r.Text));
+                }
+                catch (Exception)
+                {
+                    lstDecimal.Add(decimal.Zero);
+                }
+            }
         }
 
         /// <summary>
