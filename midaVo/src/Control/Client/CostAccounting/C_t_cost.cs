@@ -113,30 +113,38 @@ namespace midaVo.Control.Client.CostAccounting
             // are ignored.
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                var payType_temp = from c in App.dt_sys_codeTypeTemplate.AsEnumerable()
-                                      where c.Field<string>("typeKey") == dt.Rows[i]["payType"].ToString()
-                                      select c.Field<string>("typeName") into m
-                                      select m;
-
-                var category_temp = from c in App.dt_sys_codeTypeTemplate.AsEnumerable()
-                                         where c.Field<string>("typeKey") == dt.Rows[i]["category"].ToString()
-                                         select c.Field<string>("typeName") into m
-                                         select m;
-
-                var type_temp = from c in App.dt_sys_codeValueTemplate.AsEnumerable()
-                                     where c.Field<string>("typeKey") == dt.Rows[i]["category"].ToString()
-                                     && c.Field<string>("valueCode") == dt.Rows[i]["type"].ToString()
-                                     select c.Field<string>("valueName") into m
-                                     select m;
-
-                dt.Rows[i]["payType"] = payType_temp.ToList()[0];
-                dt.Rows[i]["category"] = category_temp.ToList()[0];
-                dt.Rows[i]["type"] = type_temp.ToList()[0];
+                replaceCodeNames(dt.Rows[i]);
             }
             page.dgFind.ItemsSource = dt.DefaultView;
 
         }
 
+
+        /// <summary>
+        /// The code-to-name lookups described in Select, applied to one row.
+        /// </summary>
+        private void replaceCodeNames(DataRow row)
+        {
+            var payType_temp = from c in App.dt_sys_codeTypeTemplate.AsEnumerable()
+                                  where c.Field<string>("typeKey") == row["payType"].ToString()
+                                  select c.Field<string>("typeName") into m
+                                  select m;
+
+            var category_temp = from c in App.dt_sys_codeTypeTemplate.AsEnumerable()
+                                   where c.Field<string>("typeKey") == row["category"].ToString()
+                                   select c.Field<string>("typeName") into m
+                                   select m;
+
+            var type_temp = from c in App.dt_sys_codeValueTemplate.AsEnumerable()
+                               where c.Field<string>("typeKey") == row["category"].ToString()
+                               && c.Field<string>("valueCode") == row["type"].ToString()
+                               select c.Field<string>("valueName") into m
+                               select m;
+
+            row["payType"] = payType_temp.ToList()[0];
+            row["category"] = category_temp.ToList()[0];
+            row["type"] = type_temp.ToList()[0];
+        }
 
         /// <summary>
         /// Binds the grid to the inserted rows only, then switches the page back from entry to
@@ -159,25 +167,7 @@ namespace midaVo.Control.Client.CostAccounting
             // Same lookups as in Select, with the same rule that every code must match.
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                var payType_temp = from c in App.dt_sys_codeTypeTemplate.AsEnumerable()
-                                      where c.Field<string>("typeKey") == dt.Rows[i]["payType"].ToString()
-                                      select c.Field<string>("typeName") into m
-                                      select m;
-
-                var category_temp = from c in App.dt_sys_codeTypeTemplate.AsEnumerable()
-                                       where c.Field<string>("typeKey") == dt.Rows[i]["category"].ToString()
-                                       select c.Field<string>("typeName") into m
-                                       select m;
-
-                var type_temp = from c in App.dt_sys_codeValueTemplate.AsEnumerable()
-                                   where c.Field<string>("typeKey") == dt.Rows[i]["category"].ToString()
-                                   && c.Field<string>("valueCode") == dt.Rows[i]["type"].ToString()
-                                   select c.Field<string>("valueName") into m
-                                   select m;
-
-                dt.Rows[i]["payType"] = payType_temp.ToList()[0];
-                dt.Rows[i]["category"] = category_temp.ToList()[0];
-                dt.Rows[i]["type"] = type_temp.ToList()[0];
+                replaceCodeNames(dt.Rows[i]);
             }
             page.dgFind.ItemsSource = dt.DefaultView;
 
@@ -224,25 +214,7 @@ namespace midaVo.Control.Client.CostAccounting
             // since App.dt_t_yard was already updated.
             dt.Rows[0]["mark"] = dt.Rows[0]["mark"].ToString() == "True" ? "启用" : "禁用";
             // Same lookups as in Select, applied to the edited row.
-            var payType_temp = from c in App.dt_sys_codeTypeTemplate.AsEnumerable()
-                                  where c.Field<string>("typeKey") == dt.Rows[0]["payType"].ToString()
-                                  select c.Field<string>("typeName") into m
-                                  select m;
-
-            var category_temp = from c in App.dt_sys_codeTypeTemplate.AsEnumerable()
-                                   where c.Field<string>("typeKey") == dt.Rows[0]["category"].ToString()
-                                   select c.Field<string>("typeName") into m
-                                   select m;
-
-            var type_temp = from c in App.dt_sys_codeValueTemplate.AsEnumerable()
-                               where c.Field<string>("typeKey") == dt.Rows[0]["category"].ToString()
-                               && c.Field<string>("valueCode") == dt.Rows[0]["type"].ToString()
-                               select c.Field<string>("valueName") into m
-                               select m;
-
-            dt.Rows[0]["payType"] = payType_temp.ToList()[0];
-            dt.Rows[0]["category"] = category_temp.ToList()[0];
-            dt.Rows[0]["type"] = type_temp.ToList()[0];
+            replaceCodeNames(dt.Rows[0]);
             DataTable dtfind = (page.dgFind.ItemsSource as DataView).Table;
             for (int i = 0; i < dtfind.Rows.Count; i++)
             {
