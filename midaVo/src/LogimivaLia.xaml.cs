@@ -48,13 +48,13 @@ namespace midaVo
             App.userConfigPath = App.appStartupPath + "\\Config\\" + App.tcpClient.user + ".dat";
 
             #region 记住密码
-            if (chkSaveID.IsChecked == true && !File.Exists(userRecordPath))
-            {
-                Directory.CreateDirectory(App.appStartupPath + "\\Config");
-                File.WriteAllText(userRecordPath, "<Users></Users>");
-            }
             if (chkSaveID.IsChecked == true)
             {
+                if (!File.Exists(userRecordPath))
+                {
+                    Directory.CreateDirectory(App.appStartupPath + "\\Config");
+                    File.WriteAllText(userRecordPath, "<Users></Users>");
+                }
                 new UserRecord().WriteXML(userRecordPath, App.tcpClient.user, txtPWD.Password.Trim(), "true");
             }
             else if (File.Exists(userRecordPath))
