@@ -115,19 +115,7 @@ namespace midaVo.Control.Client.BoarPigManager
                 pbp.cmbPageGoTo.SelectedIndex = cmRecv.iTargetPageIndex - 1;
                 pbp.isSelectClick = true;
             }
-            dtTemp = midaVo.Method.Method.replaceType(dtTemp, "pigStatus", "公猪阶段", "");
-            dtTemp = midaVo.Method.Method.replaceType(dtTemp, "breed", "品种", "");
-            dtTemp = midaVo.Method.Method.replaceType(dtTemp, "breeds", "品系", "");
-            for (int i = 0; i < dtTemp.Rows.Count; i++)
-            {
-                // Only "1" becomes 是. Every other value, empty included, becomes 否.
-                dtTemp.Rows[i]["mark"] = dtTemp.Rows[i]["mark"].ToString() == "1" ? "是" : "否";
-            }
-            if (dtTemp.Rows.Count > 0)
-            {
-                // Room numbers are replaced only when rows exist.
-                dtTemp = midaVo.Method.Method.replaceYardRoomNumber(dtTemp, "roomNumber", "id");
-            }
+            dtTemp = convertRows(dtTemp);
             if (!cmRecv.isExport)
             {
                 pbp.dgFind.ItemsSource = dtTemp.DefaultView;
@@ -147,6 +135,27 @@ namespace midaVo.Control.Client.BoarPigManager
         }
 
         /// <summary>
+        /// The codes of a list reply shown as names, as Select and Insert bind it.
+        /// </summary>
+        private DataTable convertRows(DataTable dtTemp)
+        {
+            dtTemp = midaVo.Method.Method.replaceType(dtTemp, "pigStatus", "公猪阶段", "");
+            dtTemp = midaVo.Method.Method.replaceType(dtTemp, "breed", "品种", "");
+            dtTemp = midaVo.Method.Method.replaceType(dtTemp, "breeds", "品系", "");
+            for (int i = 0; i < dtTemp.Rows.Count; i++)
+            {
+                // Only "1" becomes 是. Every other value, empty included, becomes 否.
+                dtTemp.Rows[i]["mark"] = dtTemp.Rows[i]["mark"].ToString() == "1" ? "是" : "否";
+            }
+            if (dtTemp.Rows.Count > 0)
+            {
+                // Room numbers are replaced only when rows exist.
+                dtTemp = midaVo.Method.Method.replaceYardRoomNumber(dtTemp, "roomNumber", "id");
+            }
+            return dtTemp;
+        }
+
+        /// <summary>
         /// The reply is the refreshed list, converted as in Select.
         /// </summary>
         public void Insert(Object ob, ClassMsg cmRecv)
@@ -158,14 +167,7 @@ namespace midaVo.Control.Client.BoarPigManager
             }
             PageBoarPig pbp = ob as PageBoarPig;
             DataTable dtTemp = cmRecv.aryList[0] as DataTable;
-            dtTemp = midaVo.Method.Method.replaceType(dtTemp, "pigStatus", "公猪阶段", "");
-            dtTemp = midaVo.Method.Method.replaceType(dtTemp, "breed", "品种", "");
-            dtTemp = midaVo.Method.Method.replaceType(dtTemp, "breeds", "品系", "");
-            for (int i = 0; i < dtTemp.Rows.Count; i++)
-            {
-                dtTemp.Rows[i]["mark"] = dtTemp.Rows[i]["mark"].ToString() == "1" ? "是" : "否";
-            }
-            dtTemp = midaVo.Method.Method.replaceYardRoomNumber(dtTemp, "roomNumber", "id");
+            dtTemp = convertRows(dtTemp);
             pbp.dgFind.ItemsSource = dtTemp.DefaultView;
             pbp.operMessageBox(false, "");
             pbp.curDataGrid = "dgFind";
