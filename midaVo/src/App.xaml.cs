@@ -1602,6 +1602,17 @@ namespace midaVo
 
 
         /// <summary>
+        /// A column other than 序号 that is not a DataGridTextColumn bound to a field writes no
+        /// cell in the data lines, so it gets no header either.
+        /// </summary>
+        private static bool isUnboundColumn(DataGridColumn column)
+        {
+            DataGridTextColumn textColumn = column as DataGridTextColumn;
+            Binding binding = textColumn == null ? null : textColumn.Binding as Binding;
+            return column.Header.ToString() != "序号" && (binding == null || binding.Path == null || binding.Path.Path == "");
+        }
+
+        /// <summary>
         /// This writes tab-separated text, not a workbook: one header line, then one line per row
         /// of dtSource in table order, whatever the grid's sort or paging.
         /// </summary>
@@ -1634,9 +1645,7 @@ namespace midaVo
                         {
                             continue;
                         }
-                        DataGridTextColumn textColumn = datagrid.Columns[i] as DataGridTextColumn;
-                        Binding binding = textColumn == null ? null : textColumn.Binding as Binding;
-                        if (datagrid.Columns[i].Header.ToString() != "序号" && (binding == null || binding.Path == null || binding.Path.Path == ""))
+                        if (isUnboundColumn(datagrid.Columns[i]))
                         {
                             continue;
                         }
@@ -1753,9 +1762,7 @@ namespace midaVo
                         {
                             continue;
                         }
-                        DataGridTextColumn textColumn = datagrid.Columns[i] as DataGridTextColumn;
-                        Binding binding = textColumn == null ? null : textColumn.Binding as Binding;
-                        if (datagrid.Columns[i].Header.ToString() != "序号" && (binding == null || binding.Path == null || binding.Path.Path == ""))
+                        if (isUnboundColumn(datagrid.Columns[i]))
                         {
                             continue;
                         }
