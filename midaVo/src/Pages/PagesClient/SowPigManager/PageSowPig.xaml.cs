@@ -790,17 +790,17 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 return;
             }
             //数据检验
-            if (int.Parse(parity) <= 1)
+            if (iParity <= 1)
             {
                 // Parity 0 or 1 has no previous litter, so any previous weaning date the user
-                // typed is dropped instead of rejected. Parity is parsed with int.Parse here and
-                // in the checks below, so by this point it must be whole-number text.
+                // typed is dropped instead of rejected. The checks below read the same parsed
+                // parity.
                 preAblactationDate= "";
             }
             // From the second parity on, the previous weaning date is required. That guarantees
             // preAblactationDate is non-empty when it is converted in the mating-date comparison
             // below.
-            if (preAblactationDate== "" && int.Parse(parity) > 1)
+            if (preAblactationDate== "" && iParity > 1)
             {
                 MessageBox.Show("当胎次大于1时，上胎断奶日期不能为空！");
                 return;
@@ -815,7 +815,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 // DateTime.Compare > 0 rejects only a strictly earlier date. A mating on the same
                 // day as the previous weaning passes. The same same-day rule applies to every date
                 // comparison below.
-                if (int.Parse(parity) > 1 && DateTime.Compare(Convert.ToDateTime(preAblactationDate), Convert.ToDateTime(matingDate)) > 0)
+                if (iParity > 1 && DateTime.Compare(Convert.ToDateTime(preAblactationDate), Convert.ToDateTime(matingDate)) > 0)
                 {
                     MessageBox.Show("配种日期不能在上胎断奶日期之前！");
                     return;
@@ -882,7 +882,7 @@ namespace midaVo.Pages.PagesClient.SowPigManager
                 
                 // Without a mating date, only parity 1 is refused. A higher parity with no mating
                 // date is accepted, and none of the later dates are compared.
-                if (int.Parse(parity) == 1)
+                if (iParity == 1)
                 {
                     MessageBox.Show("配种日期不能为空，胎次为1的后备猪必须录入配种记录！");
                     return;
