@@ -1605,7 +1605,7 @@ namespace midaVo
         /// A column other than 序号 that is not a DataGridTextColumn bound to a field writes no
         /// cell in the data lines, so it gets no header either.
         /// </summary>
-        private static bool isUnboundColumn(DataGridColumn column)
+        internal static bool isUnboundColumn(DataGridColumn column)
         {
             DataGridTextColumn textColumn = column as DataGridTextColumn;
             Binding binding = textColumn == null ? null : textColumn.Binding as Binding;

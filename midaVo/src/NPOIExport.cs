@@ -74,9 +74,9 @@ namespace midaVo
                         // the wrong header.
                         if (datagrid.Columns[i].Header.ToString() == "id")
                             continue;
-                        // The data rows write no cell for a column that is not a text column
-                        // (the 切换/选择 checkbox column) unless it is "序号", so it gets no header.
-                        if (!(datagrid.Columns[i] is DataGridTextColumn) && datagrid.Columns[i].Header.ToString() != "序号")
+                        // The data rows write no cell for a column other than "序号" with no bound
+                        // text (the 切换/选择 checkbox column), so it gets no header.
+                        if (App.isUnboundColumn(datagrid.Columns[i]))
                             continue;
                         // A column with MaxWidth 0 counts as hidden and is left out unless its
                         // grid index is in lstInclude. lstExclude is checked afterwards and drops
