@@ -697,13 +697,14 @@ class Store
             foreach (var kv in change.Where(kv => isNew || t.Columns.Contains(kv.Key) && kv.Key != "id" && !KeptOnEdit.Contains(t.TableName + "." + kv.Key)
                                                   && (kv.Value != "" || kv.Key != "creator" && kv.Key != "createTime")))
                 row[kv.Key] = Day(kv.Value);
-            if (S(row, "id") == "") row["id"] = Guid.NewGuid().ToString();
+            string id = Guid.NewGuid().ToString();
+            if (S(row, "id") == "") row["id"] = id;
             if (isNew)
                 foreach (DataRow d in defaults.Where(d => S(row, S(d, "column")) == ""))
                     row[S(d, "column")] = Value(row, S(d, "value"));
-            // A new row gets a fresh id, after the defaults ("@id" reads a sent one: PageFamily sends its farrowing's); a
-            // sent id may be another table's row (a stock-take sends its receipts'), and the material ledger lists both.
-            if (isNew) row["id"] = Guid.NewGuid().ToString();
+            // A new row gets its own id, after the defaults ("@id" reads a sent one, PageFamily sending its farrowing's, else
+            // this one); a sent id may be another table's row (a stock-take sends its receipts'), and the material ledger lists both.
+            if (isNew) row["id"] = id;
             Stamp(row, !isNew, session);
             if (isNew) t.Rows.Add(row);
             done.Add(row);
