@@ -1359,7 +1359,8 @@ namespace midaVo.Pages.PagesClient.SowPigManager
 
         private void btnViewPrevious_Click(object sender, RoutedEventArgs e)
         {
-            if((pFlagRowNum-1) % 20 == 0)
+            // The grid holds only the current page, so the first record is the one with no rowNum before it.
+            if (((DataView)dgFind.ItemsSource).Table.Select("rowNum=" + (pFlagRowNum - 1)).Length == 0)
             {
                 bdEditWindow.Visibility = Visibility.Collapsed;
                 operMessageBox(false);
