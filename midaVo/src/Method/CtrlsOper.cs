@@ -383,12 +383,13 @@ namespace midaVo.Method
         /// <param name="img"></param>
         public void SetDefalut(System.Windows.Controls.Image img)
         {
-            // The image is rebuilt from the text of its current Source. The one-argument Uri
-            // constructor accepts only an absolute URI, so that text must be one.
+            // The image is rebuilt from the text of its current Source, or of the original image
+            // when SetGrayscale has replaced it. The one-argument Uri constructor accepts only an
+            // absolute URI, so that text must be one.
             img.IsEnabled = true;
             BitmapImage btm = new BitmapImage();
             btm.BeginInit();
-            btm.UriSource = new Uri(img.Source.ToString());
+            btm.UriSource = new Uri(((img.Source as FormatConvertedBitmap)?.Source ?? img.Source).ToString());
             btm.EndInit();
             img.Source = btm;
         }
@@ -406,10 +407,11 @@ namespace midaVo.Method
             // rejects changes to Items while one is set.
             tree.Items.Clear();
 
-            // Roots are items whose pId matches no id in the list, the item's own id included.
-            // rank goes through Convert.ToInt32, so it must be numeric text or a number, and null
-            // counts as 0. Items with equal rank keep their input order because OrderBy is stable.
-            List<M_sys_menu> children = lstMenu.Where(c => !lstMenu.Select(d => d.id).Contains(c.pId))//查找初始目录(父id在lstMenu中没有出现的数据)
+            // Roots are items whose pId matches the id of no other item in the list, so an item
+            // whose pId equals its own id is a root too. rank goes through Convert.ToInt32, so it
+            // must be numeric text or a number, and null counts as 0. Items with equal rank keep
+            // their input order because OrderBy is stable.
+            List<M_sys_menu> children = lstMenu.Where(c => !lstMenu.Where(d => d.id != c.id).Select(d => d.id).Contains(c.pId))//查找初始目录(父id在lstMenu中没有出现的数据)
                 .OrderBy(c => Convert.ToInt32(c.rank))//升序
                 .ToList();
             lstFatherMotherMenu.Add(children);//第一级(最初级)是一级目录
@@ -418,11 +420,10 @@ namespace midaVo.Method
             lstMenu = lstMenu.Where(c => lstMenu.Where(d => d.id != c.id).Select(d => d.id).Contains(c.pId)).ToList();
             // The list filtered just above comes from ToList, so it is a new list and the removals
             // below never touch the caller's list. It keeps only items whose pId is the id of some
-            // other item. An item whose pId equals its own id is neither a root nor kept here, so
-            // it drops out of this tree. Each pass moves into a new level the items whose parent
-            // is in the deepest level built so far, so the levels grow one depth per pass. The
-            // loop exits only once every kept item has been placed, so each one must reach a root
-            // through its pId chain. Example: A(id 1, pId 0), B(2, 1), C(3, 2) and D(4, 1) give
+            // other item, which are exactly the items that are not roots. Each pass moves into a
+            // new level the items whose parent is in the deepest level built so far, so the levels
+            // grow one depth per pass. The loop exits only once every kept item has been placed,
+            // so each one must reach a root through its pId chain. Example: A(id 1, pId 0), B(2, 1), C(3, 2) and D(4, 1) give
             // the levels [A], [B, D], [C]. An empty input gives one empty level and an empty tree.
             while (true)
             {
@@ -470,9 +471,9 @@ namespace midaVo.Method
                 for (int j = 0; j < lstFatherMotherMenu[i].Count; j++)
                 {
                     TreeViewItem tvItem = new TreeViewItem();
-                    // icon is read as a relative URI. The Uri constructor throws on null, so every
-                    // menu needs an icon value.
-                    BitmapImage btmapImg = new BitmapImage(new Uri(lstFatherMotherMenu[i][j].icon, UriKind.Relative));
+                    // icon is read as a relative URI. A menu without an icon gets no image, since
+                    // an empty URI names no resource to load.
+                    BitmapImage btmapImg = string.IsNullOrEmpty(lstFatherMotherMenu[i][j].icon) ? null : new BitmapImage(new Uri(lstFatherMotherMenu[i][j].icon, UriKind.Relative));
                     StackPanel treeItem = App.ctrl.CreateTreeViewItem(lstFatherMotherMenu[i][j].menuName, btmapImg, 30);
                     tvItem.Header = treeItem;
                     tvItem.Tag = lstFatherMotherMenu[i][j];
@@ -515,7 +516,7 @@ namespace midaVo.Method
             List<List<M_sys_menu>> lstFatherMotherMenu = new List<List<M_sys_menu>>();
             List<List<TreeViewItem>> lstFatherMotherMenu_tree = new List<List<TreeViewItem>>();
 
-            // Unlike GreateTreeView, the item's own id is left out of the test. An item whose pId
+            // As in GreateTreeView, the item's own id is left out of the test. An item whose pId
             // equals its id therefore becomes a root here.
             List<M_sys_menu> children = lstMenu.Where(c => !lstMenu.Where(d => d.id != c.id).Select(d => d.id).Contains(c.pId))//查找初始目录(父id在lstMenu中没有出现的数据)
               .OrderBy(c => Convert.ToInt32(c.rank))//升序
@@ -969,9 +970,9 @@ namespace midaVo.Method
             // Items is filled directly, so the tree must not have an ItemsSource.
             tree.Items.Clear();
 
-            // The root test includes the item's own id. As in GreateTreeView, an organisation
-            // whose pId equals its id is dropped.
-            List<M_sys_organization> children = lstOrganization.Where(c => !lstOrganization.Select(d => d.id).Contains(c.pId))//查找初始目录(父id在lstMenu中没有出现的数据)
+            // The root test leaves out the item's own id. As in GreateTreeView, an organisation
+            // whose pId equals its id is a root.
+            List<M_sys_organization> children = lstOrganization.Where(c => !lstOrganization.Where(d => d.id != c.id).Select(d => d.id).Contains(c.pId))//查找初始目录(父id在lstMenu中没有出现的数据)
                 .OrderBy(c => Convert.ToInt32(c.rank))//升序
                 .ToList();
             lstFatherMotherMenu.Add(children);//第一级(最初级)是一级目录
@@ -1166,9 +1167,9 @@ namespace midaVo.Method
             List<List<TreeViewItem>> lstFatherMotherMenu_tree = new List<List<TreeViewItem>>();
             tree.Items.Clear();
 
-            // Code types are ordered by id, not rank, at every level. The root test includes the
-            // item's own id, so a self-parented entry is dropped.
-            List<M_sys_codeTypeTemplate> children = lstMenu.Where(c => !lstMenu.Select(d => d.id).Contains(c.pId))//查找初始目录(父id在lstMenu中没有出现的数据)
+            // Code types are ordered by id, not rank, at every level. The root test leaves out the
+            // item's own id, so a self-parented entry is a root.
+            List<M_sys_codeTypeTemplate> children = lstMenu.Where(c => !lstMenu.Where(d => d.id != c.id).Select(d => d.id).Contains(c.pId))//查找初始目录(父id在lstMenu中没有出现的数据)
                 .OrderBy(c => c.id)//升序
                 .ToList();
             lstFatherMotherMenu.Add(children);//第一级(最初级)是一级目录
@@ -1217,9 +1218,8 @@ namespace midaVo.Method
                 for (int j = 0; j < lstFatherMotherMenu[i].Count; j++)
                 {
                     TreeViewItem tvItem = new TreeViewItem();
-                    // The image is never null here, so CreateTreeViewItem always adds the image
-                    // slot before the type name.
-                    BitmapImage btmapImg = new BitmapImage(new Uri("", UriKind.Relative));
+                    // No image is passed, so CreateTreeViewItem shows the type name only.
+                    BitmapImage btmapImg = null;
                     StackPanel treeItem = App.ctrl.CreateTreeViewItem(lstFatherMotherMenu[i][j].typeName, btmapImg, 30);
                     tvItem.Header = treeItem;
                     tvItem.Tag = lstFatherMotherMenu[i][j];

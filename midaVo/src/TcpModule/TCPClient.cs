@@ -262,7 +262,11 @@ namespace midaVo.TcpModule
             isSendUserInfo = false;
             blnOffLined = true;
             displayConnectState(false);
-            againConnectToServer();
+            //同一会话断开时可能先后触发Closed和Error,只有当前会话重连一次
+            if (sender == tcpSession)
+            {
+                againConnectToServer();
+            }
         }
 
         //客户端连接成功事件
@@ -352,7 +356,7 @@ namespace midaVo.TcpModule
             blnOffLined = true;
             displayConnectState(false);
 
-            if (!blnAppExit)
+            if (!blnAppExit && sender == tcpSession)
             {
                 againConnectToServer();
             }

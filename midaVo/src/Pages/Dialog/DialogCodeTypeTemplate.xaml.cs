@@ -129,9 +129,8 @@ namespace midaVo.Pages.Dialog
                 // up to the edited type's old parent, and Save() writes it as a second row.
                 if (model.pId == menuChild.id || lstRlt.Count != 0)
                 {
-                    // This changes the model held in the tree item's Tag, not a copy.
-                    model.pId = menuChild.pId;
-                    lstTag.Add(model);
+                    // A copy, so the model held in the tree item's Tag and lstCodeTypeTemplate keeps its pId.
+                    lstTag.Add(new DataModule.Model.M_sys_codeTypeTemplate { id = model.id, typeName = model.typeName, typeKey = model.typeKey, pId = menuChild.pId, ownedStatus = model.ownedStatus, mark = model.mark, creator = model.creator, createTime = model.createTime });
                     tv.Tag = lstTag;
                 }
             }

@@ -71,14 +71,14 @@ namespace midaVo.Control.Client.BoarPigManager
             if (cmRecv.aryList.Count == 2)
             {
                 // Two items with "batch" in the second carry the row and column positions of every
-                // failing cell as int arrays. The list is kept on the page and marked, and the
-                // check is reported as not passed even when the list is empty.
+                // failing cell as int arrays. The list is kept on the page and marked, and an
+                // empty list means every cell passed, so the check succeeds and the rows are saved.
                 if ((cmRecv.aryList[1]).ToString() == "batch")
                 {
                     List<int[]> lstIntBatchErr = cmRecv.aryList[0] as List<int[]>;
                     pbp.lstIntErr = lstIntBatchErr;
                     pbp.batchSetCellErr(lstIntBatchErr);
-                    pbp.exeAllCheckSuccessOper(false);
+                    pbp.exeAllCheckSuccessOper(lstIntBatchErr.Count == 0);
                 }
             }
         }

@@ -159,10 +159,6 @@ namespace midaVo.Control.Client.CostAccounting
                 return;
             }
             DataTable dt = cmRecv.aryList[0] as DataTable;
-            for(int i=0;i<dt.Rows.Count;  i++){
-                // ImportRow copies the rows before the lookups below turn codes into names.
-                App.dt_t_yard.ImportRow(dt.Rows[i]);
-            }
 
             // Same lookups as in Select, with the same rule that every code must match.
             for (int i = 0; i < dt.Rows.Count; i++)
@@ -187,8 +183,8 @@ namespace midaVo.Control.Client.CostAccounting
         }
 
         /// <summary>
-        /// Replaces the edited row, matched by id, in App.dt_t_yard and in the grid's table. Only
-        /// the reply's first row is used.
+        /// Replaces the edited row, matched by id, in the grid's table. Only the reply's first row
+        /// is used.
         /// </summary>
         public void Edit(object ob, ClassMsg cmRecv)
         {
@@ -199,20 +195,6 @@ namespace midaVo.Control.Client.CostAccounting
             }
             PageCost page = ob as PageCost;
             DataTable dt = cmRecv.aryList[0] as DataTable;
-            // yardType is turned into a name before the row is copied into App.dt_t_yard.
-            dt = Method.Method.replaceType(dt, "yardType", "栋舍类型", "");
-            for (int i = 0; i < App.dt_t_yard.Rows.Count; i++)
-            {
-                if (App.dt_t_yard.Rows[i]["id"].ToString() == dt.Rows[0]["id"].ToString())
-                {
-                    App.dt_t_yard.Rows[i].ItemArray = dt.Rows[0].ItemArray;
-                    break;
-                }
-            }
-
-            // mark becomes 启用 for "True" and 禁用 for anything else. Only the grid copy gets this,
-            // since App.dt_t_yard was already updated.
-            dt.Rows[0]["mark"] = dt.Rows[0]["mark"].ToString() == "True" ? "启用" : "禁用";
             // Same lookups as in Select, applied to the edited row.
             replaceCodeNames(dt.Rows[0]);
             DataTable dtfind = (page.dgFind.ItemsSource as DataView).Table;

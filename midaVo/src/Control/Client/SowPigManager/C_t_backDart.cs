@@ -132,22 +132,9 @@ namespace midaVo.Control.Client.SowPigManager
                 //此处更新DataGrid里面的内容
                 DataTable dt = cmRecv.aryList[0] as DataTable;
 
-                // The returned row also overwrites the App.dt_t_yard row with the same id,
-                // position by position, before mark is turned into text.
-                dt = Method.Method.replaceType(dt, "yardType", "栋舍类型", "");
-
-                //修改全局栋舍数据表
-                for (int i = 0; i < App.dt_t_yard.Rows.Count; i++)
-                {
-                    if (App.dt_t_yard.Rows[i]["id"].ToString() == dt.Rows[0]["id"].ToString())
-                    {
-                        App.dt_t_yard.Rows[i].ItemArray = dt.Rows[0].ItemArray;
-                        break;
-                    }
-                }
-                // "True" becomes 启用, and anything else, including null, becomes 禁用. This runs
-                // after the App.dt_t_yard copy, so that table keeps the raw value.
-                dt.Rows[0]["mark"] = dt.Rows[0]["mark"].ToString() == "True" ? "启用" : "禁用";
+                // Same replacements as Select and Insert, so the edited row shows names too.
+                dt = Method.Method.replaceType(dt, "dartType", "背膘检测阶段", "");
+                dt = Method.Method.replaceYardRoomNumber(dt, "roomNumber", "id");
                 //修改初始数据源
                 DataTable dtSource = ((PageCurr.dgFind.ItemsSource) as DataView).Table;
                 for (int i = 0; i < dtSource.Rows.Count; i++)

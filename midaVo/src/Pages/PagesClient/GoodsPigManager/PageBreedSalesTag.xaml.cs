@@ -401,7 +401,7 @@ namespace midaVo.Pages.PagesClient.GoodsPigManager
             cmSnd.cmd = DataModule.msgCommand.DeleteData;
             cmSnd.mtype = DataModule.msgType.SendRequest;
             cmSnd.source = this.GetType().Name;
-            cmSnd.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_commercialSales";
+            cmSnd.target = "jnDataServer.Control.Client.GoodsPigManager.C_t_breedSaleTag";
             cmSnd.aryList.Add(theRow["id"].ToString());
             //以二进制的形式发送给服务器，服务器要以二进制的方式发送
 
